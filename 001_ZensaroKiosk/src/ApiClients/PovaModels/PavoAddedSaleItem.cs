@@ -1,0 +1,25 @@
+namespace Zensaro.Kiosk.ApiClients.PovaModels
+{
+	public class PavoAddedSaleItem
+	{
+		public string Name { get; set; }
+
+		public bool IsGeneric { get; set; }
+
+		public string UnitCode { get; set; }
+
+		public string TaxGroupCode { get; set; }
+
+		public int ItemQuantity { get; set; }
+
+		public decimal UnitPriceAmount { get; set; }
+
+		public decimal GrossPriceAmount { get; set; }
+
+		public decimal TotalPriceAmount { get; set; }
+
+		public string ReservedText { get; set; }
+
+		public PavoPriceEffect PriceEffect { get; set; }
+	}
+}

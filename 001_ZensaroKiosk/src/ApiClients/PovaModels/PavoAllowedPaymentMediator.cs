@@ -1,0 +1,7 @@
+namespace Zensaro.Kiosk.ApiClients.PovaModels
+{
+	public class PavoAllowedPaymentMediator
+	{
+		public int Mediator { get; set; }
+	}
+}

@@ -1,0 +1,11 @@
+namespace Zensaro.Kiosk.ApiClients.PovaModels
+{
+	public class PavoPriceEffect
+	{
+		public int Type { get; set; }
+
+		public decimal? Rate { get; set; }
+
+		public decimal? Amount { get; set; }
+	}
+}

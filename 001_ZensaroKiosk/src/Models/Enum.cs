@@ -1,0 +1,6 @@
+namespace Zensaro.Kiosk.Models
+{
+	internal class Enum
+	{
+	}
+}

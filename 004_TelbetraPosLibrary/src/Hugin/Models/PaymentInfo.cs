@@ -1,0 +1,15 @@
+using System;
+
+namespace Telbetra.PosLibrary.Hugin.Models
+{
+    /// <summary>
+    /// One payment on the receipt; PaidTotal starts at zero.
+    /// </summary>
+    public class PaymentInfo
+    {
+        public PaymentType Type;
+        public int Index;
+        public decimal PaidTotal = 0.00m; 
+    }
+
+}

@@ -1,0 +1,408 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Pipes;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml;
+using Telbetra.Pos.BaseLibrary;
+using Telbetra.Pos.BaseLibrary.Models;
+using Telbetra.Pos.BaseLibrary.Utils;
+
+namespace Telbetra.PosLibrary.Ingenico
+{
+    /// <summary>
+    /// Implements IPosConnector by sending one text line per command over the "Telbetra-Ingenico"
+    /// named pipe to a local helper process and reading one reply line back. Init must run first,
+    /// because until then the reader and writer are null and every pipe command throws.
+    /// </summary>
+    public class IngenicoConnector : IPosConnector
+    {
+        private PipeUtil _pipeUtil = new PipeUtil();
+        private HspLogger _logger;
+        private NamedPipeClientStream _client;
+        private StreamReader _reader;
+        private StreamWriter _writer;
+
+        /// <summary>
+        /// appName and appVersiyon are not used here.
+        /// </summary>
+        public void Init(HspLogger logger, string appName = null, string appVersiyon = null)
+        {
+            _logger = logger;
+            // An existing connected client is kept. A new pipe is opened only when there is none
+            // or the old one has dropped, for example after the helper was restarted.
+            if (_client == null || !_client.IsConnected)
+            {
+                _client = new NamedPipeClientStream(".", "Telbetra-Ingenico", PipeDirection.InOut);
+                // The timeout is in milliseconds, so this waits only 3 ms and throws
+                // TimeoutException if the helper is not yet listening.
+                _client.Connect(3);
+            }
+            _reader = new StreamReader(_client);
+            // AutoFlush makes each WriteLine reach the helper before ReadLine blocks. Without it
+            // the request would stay in the buffer and both sides would wait forever.
+            _writer = new StreamWriter(_client) { AutoFlush = true };
+        }
+        /// <summary>
+        /// Writes the device address into GMP.XML before launching the helper, so the helper starts
+        /// with it. This returns without waiting for the helper to open its pipe.
+        /// </summary>
+        public void StartIngenicoServer(string ip = null, string port = null)
+        {
+            SetXmlIP(ip, port);
+            Thread.Sleep(3000);
+            Process proc = new Process();
+            proc.StartInfo.CreateNoWindow = false;
+            proc.StartInfo.UseShellExecute = false;
+            // This is a relative name, resolved against the working directory, and so is GMP.XML.
+            proc.StartInfo.FileName = @"Telbetra.Pos.Ingenico.exe";
+            proc.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+            proc.Start();
+        }
+        private void SetXmlIP(string ip = null, string port = null)
+        {
+            // Both values are needed. If either is null, or the file is missing, the file is left
+            // as it is.
+            if (ip != null && port != null)
+            {
+                string xmlpath = "GMP.XML";
+                if (File.Exists(xmlpath))
+                {
+                    var doc = new XmlDocument();
+                    doc.Load(xmlpath);
+                    var nodeIP = doc.SelectSingleNode("//INTERFACE/IP");
+                    var nodePort = doc.SelectSingleNode("//INTERFACE/Port");
+                    if (nodeIP != null)
+                    {
+                        nodeIP.InnerText = ip;
+                        nodePort.InnerText = port;
+                    }
+                    doc.Save(xmlpath);
+                }
+            }
+        }
+        /// <summary>
+        /// Not available for this device, so callers get NotSupportedException. Pairing goes
+        /// through StartPair_Ingenico.
+        /// </summary>
+        public bool StartPair(string ip, int port, string serial)
+        {
+            throw new NotSupportedException();
+        }
+        public DocumentResponse CreateDocument(DocumentRequest model)
+        {
+            // The command prefix and JSON payload go out as one line, and exactly one reply line
+            // is read per request. Requests must never overlap, or replies get paired with the
+            // wrong commands.
+            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.CreateDocument) + model.ToJson();
+            _writer.WriteLine(cmdw);
+            var cmdR = _reader.ReadLine();
+            _logger.LogInfo(cmdR);
+            var command = _pipeUtil.ParseCommand(cmdR);
+            // Any reply other than Ingenico_Ok yields null, so callers must treat null as a failed
+            // document.
+            if (command.Command == IngenicoCommands.Ingenico_Ok)
+            {
+                return command.Value.ParseJson<DocumentResponse>();
+            }
+            return null;
+        }
+        public BankList GetBankList()
+        {
+            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.GetBankList);
+            _writer.WriteLine(cmdw);
+            var cmdR = _reader.ReadLine();
+            _logger.LogInfo(cmdR);
+            var command = _pipeUtil.ParseCommand(cmdR);
+            if (command.Command == IngenicoCommands.Ingenico_Ok)
+            {
+                return command.Value.ParseJson<BankList>();
+            }
+            return null;
+        }
+        public OkcDepartmantList GetDepartments()
+        {
+            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.GetAllDepartments);
+            _writer.WriteLine(cmdw);
+            var cmdR = _reader.ReadLine();
+            _logger.LogInfo(cmdR);
+            var command = _pipeUtil.ParseCommand(cmdR);
+            if (command.Command == IngenicoCommands.Ingenico_Ok)
+            {
+                return command.Value.ParseJson<OkcDepartmantList>();
+            }
+            return null;
+        }
+
+        public OkcTaxList GetTaxes()
+        {
+            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.GetAllTaxes);
+            _writer.WriteLine(cmdw);
+            var cmdR = _reader.ReadLine();
+            _logger.LogInfo(cmdR);
+            var command = _pipeUtil.ParseCommand(cmdR);
+            if (command.Command == IngenicoCommands.Ingenico_Ok)
+            {
+                return command.Value.ParseJson<OkcTaxList>();
+            }
+            return null;
+        }
+        /// <summary>
+        /// The reply is parsed into the same BankList shape as GetBankList.
+        /// </summary>
+        public BankList GetYemekList()
+        {
+            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.GetYemekPol);
+            _writer.WriteLine(cmdw);
+            var cmdR = _reader.ReadLine();
+            _logger.LogInfo(cmdR);
+            var command = _pipeUtil.ParseCommand(cmdR);
+            if (command.Command == IngenicoCommands.Ingenico_Ok)
+            {
+                return command.Value.ParseJson<BankList>();
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Returns true only when the helper replies Ingenico_Ok, and false for any other reply.
+        /// The other bool commands below follow the same rule.
+        /// </summary>
+        public bool LastCopy()
+        {
+            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.GetLastCopy);
+            _writer.WriteLine(cmdw);
+            var cmdR = _reader.ReadLine();
+            _logger.LogInfo(cmdR);
+            var command = _pipeUtil.ParseCommand(cmdR);
+            if (command.Command == IngenicoCommands.Ingenico_Ok)
+            {
+                return true;
+            }
+            return false;
+
+        }
+
+        public bool LastFisCopy(OkcZFisBilgi model)
+        {
+            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.SendLastFisCopyRequest) + model.ToJson();
+            _writer.WriteLine(cmdw);
+            var cmdR = _reader.ReadLine();
+            _logger.LogInfo(cmdR);
+            var command = _pipeUtil.ParseCommand(cmdR);
+            if (command.Command == IngenicoCommands.Ingenico_Ok)
+            {
+                return true;
+            }
+            return false;
+        }
+
+        public bool LoadParams()
+        {
+            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.LoadParams);
+            _writer.WriteLine(cmdw);
+            var cmdR = _reader.ReadLine();
+            _logger.LogInfo(cmdR);
+            var command = _pipeUtil.ParseCommand(cmdR);
+            if (command.Command == IngenicoCommands.Ingenico_Ok)
+            {
+                return true;
+            }
+            return false;
+        }
+
+        public bool Ping()
+        {
+            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.Ping);
+            _writer.WriteLine(cmdw);
+            var cmdR = _reader.ReadLine();
+            _logger.LogInfo(cmdR);
+            var command = _pipeUtil.ParseCommand(cmdR);
+            if (command.Command == IngenicoCommands.Ingenico_Ok)
+            {
+                return true;
+            }
+            return false;
+        }
+
+        public bool SendEkuReport(OkcZFisBilgi model)
+        {
+            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.SendEkuRequest) + model.ToJson();
+            _writer.WriteLine(cmdw);
+            var cmdR = _reader.ReadLine();
+            _logger.LogInfo(cmdR);
+            var command = _pipeUtil.ParseCommand(cmdR);
+            if (command.Command == IngenicoCommands.Ingenico_Ok)
+            {
+                return true;
+            }
+            return false;
+        }
+
+        public bool SendEkuOzetReport(OkcZFisBilgi model)
+        {
+            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.SendEkuOzetRequest) + model.ToJson();
+            _writer.WriteLine(cmdw);
+            var cmdR = _reader.ReadLine();
+            _logger.LogInfo(cmdR);
+            var command = _pipeUtil.ParseCommand(cmdR);
+            if (command.Command == IngenicoCommands.Ingenico_Ok)
+            {
+                return true;
+            }
+            return false;
+        }
+
+        public bool SendXReport(OkcZFisBilgi model)
+        {
+            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.SendXRequest) + model.ToJson();
+            _writer.WriteLine(cmdw);
+            var cmdR = _reader.ReadLine();
+            _logger.LogInfo(cmdR);
+            var command = _pipeUtil.ParseCommand(cmdR);
+            if (command.Command == IngenicoCommands.Ingenico_Ok)
+            {
+                return true;
+            }
+            return false;
+        }
+
+        public bool SendZReport(OkcZFisBilgi model)
+        {
+            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.SendZRequest) + model.ToJson();
+            _writer.WriteLine(cmdw);
+            var cmdR = _reader.ReadLine();
+            _logger.LogInfo(cmdR);
+            var command = _pipeUtil.ParseCommand(cmdR);
+            if (command.Command == IngenicoCommands.Ingenico_Ok)
+            {
+                return true;
+            }
+            return false;
+        }
+
+        public bool SetDepartments(OkcDepartmantList model)
+        {
+            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.SetAllDepartment) + model.ToJson();
+            _writer.WriteLine(cmdw);
+            var cmdR = _reader.ReadLine();
+            _logger.LogInfo(cmdR);
+            var command = _pipeUtil.ParseCommand(cmdR);
+            if (command.Command == IngenicoCommands.Ingenico_Ok)
+            {
+                return true;
+            }
+            return false;
+        }
+
+        public bool SetTaxes(OkcTaxList model)
+        {
+            throw new NotSupportedException();
+        }
+
+        public bool StartPair_Ingenico()
+        {
+            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.Pair);
+            _writer.WriteLine(cmdw);
+            var cmdR = _reader.ReadLine();
+            _logger.LogInfo(cmdR);
+            var command = _pipeUtil.ParseCommand(cmdR);
+            if (command.Command == IngenicoCommands.Ingenico_Ok)
+            {
+                return true;
+            }
+            return false;
+        }
+
+        public bool UploadLogo()
+        {
+            // ShowDialog needs an STA thread, as with any Windows Forms dialog.
+            var fileDialog = new OpenFileDialog();
+            fileDialog.Filter = "Bitmap Files (*.bmp)|*.bmp";
+            fileDialog.FilterIndex = 2;
+            fileDialog.RestoreDirectory = true;
+            fileDialog.CheckFileExists = false;
+            fileDialog.Title = "Bitmap Dosyası Seçiniz..";
+            if (fileDialog.ShowDialog() == DialogResult.OK)
+            {
+                // Only the path and name are sent, so the helper must be able to read the file at
+                // that path itself.
+                OkcFileUpload model = new OkcFileUpload()
+                {
+                    FilePath = fileDialog.FileName,
+                    FileName = Path.GetFileName(fileDialog.FileName)
+                };
+                var cmdw = _pipeUtil.GetCommand(IngenicoCommands.SendLogo) + model.ToJson();
+                _writer.WriteLine(cmdw);
+                var cmdR = _reader.ReadLine();
+                _logger.LogInfo(cmdR);
+                var command = _pipeUtil.ParseCommand(cmdR);
+                if (command.Command == IngenicoCommands.Ingenico_Ok)
+                {
+                    return true;
+                }
+                return false;
+
+            }
+            // A cancelled dialog returns false without writing to the pipe.
+            return false;
+        }
+
+        public bool VoidDocument()
+        {
+            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.RefundOrVoid);
+            _writer.WriteLine(cmdw);
+            var cmdR = _reader.ReadLine();
+            _logger.LogInfo(cmdR);
+            var command = _pipeUtil.ParseCommand(cmdR);
+            if (command.Command == IngenicoCommands.Ingenico_Ok)
+            {
+                return true;
+            }
+            return false;
+        }
+
+        public bool Close()
+        {
+            bool isCloseIngenicoServe = false;
+            // ProcessName omits the ".exe" extension, and only the first matching process is
+            // killed.
+            foreach (var item in Process.GetProcesses())
+            {
+                if (item.ProcessName == "Telbetra.Pos.Ingenico")
+                {
+                    isCloseIngenicoServe = true;
+                    item.Kill();
+                    break;
+                }
+            }
+            // Returns true even when no helper was running.
+            return true;
+        }
+
+        public bool OpenDrawer()
+        {
+            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.OpenDrawer);
+            _writer.WriteLine(cmdw);
+            var cmdR = _reader.ReadLine();
+            _logger.LogInfo(cmdR);
+            var command = _pipeUtil.ParseCommand(cmdR);
+            if (command.Command == IngenicoCommands.Ingenico_Ok)
+            {
+                return true;
+            }
+            return false;
+        }
+
+        public bool Reboot()
+        {
+            throw new NotSupportedException();
+        }
+
+        public bool SendEndOfDay()
+        {
+            throw new NotSupportedException();
+        }
+    }
+}
