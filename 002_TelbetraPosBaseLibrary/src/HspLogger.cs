@@ -38,12 +38,9 @@ namespace Telbetra.Pos.BaseLibrary
                     var clearCount = mcount - 1000;
                     for (int i = 0; i < clearCount; i++)
                     {
-                        charCount += _txtLog.Lines[i].Length;
+                        charCount += _txtLog.Lines[i].Length + Environment.NewLine.Length;
                     }
-                    // Each removed line's length is summed and one is added for a single
-                    // separator, so with several lines cut the selection can stop short of their
-                    // line breaks.
-                    _txtLog.SelectionLength = charCount + 1;
+                    _txtLog.SelectionLength = charCount;
                     _txtLog.SelectedText = "";
                 }
                 _txtLog.SelectionStart = _txtLog.Text.Length;

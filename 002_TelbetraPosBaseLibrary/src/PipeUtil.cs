@@ -13,7 +13,7 @@ namespace Telbetra.Pos.BaseLibrary
         {
             return cmd.ToString().ToUpper() + ":";
         }
-        public (IngenicoCommands, string) ParseCommand(string line)
+        public (IngenicoCommands Command, string Data) ParseCommand(string line)
         {
             var cmd = "";
             if (line.Length > 5)
@@ -27,9 +27,8 @@ namespace Telbetra.Pos.BaseLibrary
             var command_text = string.Empty;
             if (line.Length > 6)
             {
-                // Removes every occurrence of the prefix, not just the leading one, so a payload
-                // that repeats it loses those copies too.
-                command_text = line.Replace((cmd + ':'), "");
+                // Only the leading prefix is cut, so a payload that repeats it keeps those copies.
+                command_text = cmd.Length > 0 ? line.Substring(6) : line;
             }
             return (command, command_text);
         }

@@ -55,7 +55,7 @@ namespace Telbetra.Pos.BaseLibrary.Models
     }
     public enum OkcDocumentTypes
     {
-        FIS, EFATURA, EARSIV, YEMEKCEKI, GIDERPUSULASI, CARIHESAP_TAHSILAT, IADE_FISI
+        FIS, EFATURA, EARSIV, YEMEKCEKI, GIDERPUSULASI, CARIHESAP_TAHSILAT, IADE_FISI, EKUSATIS
     }
     public enum OkcDiscountTypes
     {

@@ -51,6 +51,46 @@ namespace Telbetra.Pos.BaseLibrary.Models
 
     }
 
+    public class DocumentItem
+    {
+        public int Departmant { get; set; }
+        public string Name { get; set; }
+        public string Barcode { get; set; }
+        public decimal Quantity { get; set; }
+        public decimal Price { get; set; }
+        public int Unit { get; set; }
+        public int TaxRate { get; set; }
+        public bool Konaklama { get; set; }
+        public DocumentItemDiscount Discount { get; set; }
+    }
+
+    public class DocumentPavoCustomerInfo
+    {
+        public OkcCustomerTypes CustomerType { get; set; }
+        public string FirstName { get; set; }
+        public string MiddleName { get; set; }
+        public string FamilyName { get; set; }
+        public string CompanyName { get; set; }
+        public string TaxNumber { get; set; }
+        public string TaxOfficeCode { get; set; }
+        public string TaxOfficeName { get; set; }
+        public string Address { get; set; }
+        public string Neighborhood { get; set; }
+        public string District { get; set; }
+        public string City { get; set; }
+        public string Country { get; set; }
+        public string Phone { get; set; }
+        public string EMail { get; set; }
+    }
+
+    public class DocumentPavoNotify
+    {
+        public bool SendEMailNotification { get; set; }
+        public bool SendPhoneNotification { get; set; }
+        public string NotificationEMail { get; set; }
+        public string NotificationPhone { get; set; }
+    }
+
     /// <summary>
     /// For PERCENT the whole-number Percentage applies, for VALUE the Amount.
     /// </summary>

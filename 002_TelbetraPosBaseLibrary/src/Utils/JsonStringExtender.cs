@@ -46,9 +46,9 @@ namespace Telbetra.Pos.BaseLibrary.Utils
 
     }
 
-    public class Logger
+    public static class Logger
     {
-        public static string GetErrorMessage(Exception ex, bool trace = false)
+        public static string GetErrorMessage(this Exception ex, bool trace = false)
         {
             // Walks to the innermost exception, since wrappers often hide the real cause.
             while (ex.InnerException != null)

@@ -1,5 +1,6 @@
 using Hugin.Common;
 using Hugin.POS.CompactPrinter.FP300;
+using Hugin.POS.CompactPrinter.FP300.Server;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -220,7 +221,7 @@ namespace Telbetra.PosLibrary.Hugin
                     {
                         // Adjustment type 3 is a percentage discount and 2 an amount discount;
                         // both values are passed and the type selects which one the printer uses.
-                        var _type = item.Discount.Type == OkcDiscountTypes.Percentage ? 3 : 2;
+                        var _type = item.Discount.Type == OkcDiscountTypes.PERCENT ? 3 : 2;
                         var resp2 = new CPResponse(Printer.PrintAdjustment(_type, item.Discount.Amount, item.Discount.Percentage));
                         if (resp2.ErrorCode == 0)
                         {
@@ -382,15 +383,15 @@ namespace Telbetra.PosLibrary.Hugin
         public bool PrintMessage(MessageItem msg)
         {
             CPResponse resp = null;
-            if (msg.MsgType == MessageTypes.Text)
+            if (msg.MsgType == MessageTypes.TEXT)
             {
                 resp = new CPResponse(Printer.PrintRemarkLine(new string[] { msg.Text }));
             }
-            else if (msg.MsgType == MessageTypes.Code39)
+            else if (msg.MsgType == MessageTypes.BARCODE)
             {
                 resp = new CPResponse(Printer.PrintReceiptBarcode(1, msg.Text));
             }
-            else if (msg.MsgType == MessageTypes.MaxiCode)
+            else if (msg.MsgType == MessageTypes.QRCODE)
             {
                 resp = new CPResponse(Printer.PrintReceiptBarcode(2, msg.Text));
             }
@@ -411,13 +412,13 @@ namespace Telbetra.PosLibrary.Hugin
             // leaves the device untouched and returns only the error message.
             try
             {
-                if (model.DocType == OkcDocumentTypes.MealVoucher)
+                if (model.DocType == OkcDocumentTypes.YEMEKCEKI)
                     throw new Exception("Yemek çeki işlemi desteklenmiyor.");
 
-                if (model.DocType == OkcDocumentTypes.ExpenseLetter)
+                if (model.DocType == OkcDocumentTypes.GIDERPUSULASI)
                     throw new Exception("Gider pusulası işlemi desteklenmiyor.");
 
-                if (model.DocType == OkcDocumentTypes.RefundReceipt)
+                if (model.DocType == OkcDocumentTypes.IADE_FISI)
                     throw new Exception("İade fişi işlemi desteklenmiyor.");
 
                 if (model.Items != null)
@@ -434,7 +435,7 @@ namespace Telbetra.PosLibrary.Hugin
                 {
                     // A discount of the chosen type must carry a non-zero value of that type:
                     // percentage discounts need Percentage, amount discounts need Amount.
-                    if (model.Items.Where(d => d.Discount != null && d.Discount.Type == OkcDiscountTypes.Percentage && d.Discount.Percentage == 0).Count() > 0)
+                    if (model.Items.Where(d => d.Discount != null && d.Discount.Type == OkcDiscountTypes.PERCENT && d.Discount.Percentage == 0).Count() > 0)
                     {
                         throw new Exception("Yüzdesel satır indirimi varken indirim değeri 0 olamaz.");
                     }
@@ -442,7 +443,7 @@ namespace Telbetra.PosLibrary.Hugin
 
                 if (model.Items != null)
                 {
-                    if (model.Items.Where(d => d.Discount != null && d.Discount.Type == OkcDiscountTypes.Amount && d.Discount.Amount == 0).Count() > 0)
+                    if (model.Items.Where(d => d.Discount != null && d.Discount.Type == OkcDiscountTypes.VALUE && d.Discount.Amount == 0).Count() > 0)
                     {
                         throw new Exception("Tutarsal satır indirimi varken indirim değeri 0 olamaz.");
                     }
@@ -453,26 +454,26 @@ namespace Telbetra.PosLibrary.Hugin
                     throw new Exception("İndirim açıklaması desteklenmiyor.");
                 }
 
-                if (model.Discount != null && model.Discount.Type == OkcDiscountTypes.Percentage && model.Discount.Percentage == 0)
+                if (model.Discount != null && model.Discount.Type == OkcDiscountTypes.PERCENT && model.Discount.Percentage == 0)
                 {
                     throw new Exception("Yüzdesel dip indirimi varken indirim değeri 0 olamaz.");
                 }
 
-                if (model.Discount != null && model.Discount.Type == OkcDiscountTypes.Amount && model.Discount.Amount == 0)
+                if (model.Discount != null && model.Discount.Type == OkcDiscountTypes.VALUE && model.Discount.Amount == 0)
                 {
                     throw new Exception("Tutarsal dip indirimi varken indirim değeri 0 olamaz.");
                 }
 
                 // At most one credit card payment per document; several cash payments are allowed.
                 // Payments must not be null here.
-                if (model.Payments.Where(d => d.Type == PaymentTypes.CreditCard).Count() > 1)
+                if (model.Payments.Where(d => d.Type == PaymentTypes.CREDIT).Count() > 1)
                 {
                     throw new Exception("Birden fazla kredi kartı ile ödeme desteklenmiyor.");
                 }
 
                 if (model.HeaderMessages != null)
                 {
-                    if (model.HeaderMessages.Any(d => d.MsgType == MessageTypes.Bitmap || d.MsgType == MessageTypes.Line || d.MsgType == MessageTypes.Space))
+                    if (model.HeaderMessages.Any(d => d.MsgType == MessageTypes.BITMAP || d.MsgType == MessageTypes.LINE || d.MsgType == MessageTypes.SPACE))
                     {
                         throw new Exception("Kullanıcı mesajlarında bitmap, boşluk, çizgi seçenekleri kullanılamaz.");
                     }
@@ -480,7 +481,7 @@ namespace Telbetra.PosLibrary.Hugin
 
                 if (model.FooterMessages != null)
                 {
-                    if (model.FooterMessages.Any(d => d.MsgType == MessageTypes.Bitmap || d.MsgType == MessageTypes.Line || d.MsgType == MessageTypes.Space))
+                    if (model.FooterMessages.Any(d => d.MsgType == MessageTypes.BITMAP || d.MsgType == MessageTypes.LINE || d.MsgType == MessageTypes.SPACE))
                     {
                         throw new Exception("Kullanıcı mesajlarında bitmap, boşluk, çizgi seçenekleri kullanılamaz.");
                     }
@@ -490,11 +491,11 @@ namespace Telbetra.PosLibrary.Hugin
                 // first footer message.
                 if (model.FooterMessages != null && model.FooterMessages.Count > 0)
                 {
-                    var barkodCount = model.FooterMessages.Where(d => d.MsgType == MessageTypes.Code39 || d.MsgType == MessageTypes.MaxiCode).Count();
+                    var barkodCount = model.FooterMessages.Where(d => d.MsgType == MessageTypes.BARCODE || d.MsgType == MessageTypes.QRCODE).Count();
                     if (barkodCount > 0)
                     {
                         var firstBarkod = model.FooterMessages.First();
-                        if (firstBarkod.MsgType != MessageTypes.MaxiCode && firstBarkod.MsgType != MessageTypes.Code39)
+                        if (firstBarkod.MsgType != MessageTypes.QRCODE && firstBarkod.MsgType != MessageTypes.BARCODE)
                         {
                             throw new Exception("Barkod ilk kullanıcı mesajı olmalıdır.");
                         }
@@ -508,7 +509,7 @@ namespace Telbetra.PosLibrary.Hugin
                 // Barcodes are not allowed in the header at all, whatever the message text says.
                 if (model.HeaderMessages != null && model.HeaderMessages.Count > 0)
                 {
-                    if (model.HeaderMessages.Where(d => d.MsgType == MessageTypes.Code39 || d.MsgType == MessageTypes.MaxiCode).Count() > 0)
+                    if (model.HeaderMessages.Where(d => d.MsgType == MessageTypes.BARCODE || d.MsgType == MessageTypes.QRCODE).Count() > 0)
                     {
                         throw new Exception("Üst bölümde barkod mesajı olmalıdır.");
                     }
@@ -530,21 +531,21 @@ namespace Telbetra.PosLibrary.Hugin
             if (CheckStatus(false) == StatusCode.ST_IDLE)
             {
                 CPResponse startResp = null;
-                if (model.DocType == OkcDocumentTypes.EInvoice)
+                if (model.DocType == OkcDocumentTypes.EFATURA)
                 {
                     // Header type 2 is used for e-invoice and 3 for the e-sales document; the
                     // plain sales receipt uses the no-argument header.
                     startResp = new CPResponse(Printer.PrintDocumentHeader(2, model.OkcFatura.Vkn, model.OkcFatura.DocNo, model.OkcFatura.DocDate));
                 }
-                else if (model.DocType == OkcDocumentTypes.ESalesCSM)
+                else if (model.DocType == OkcDocumentTypes.EARSIV)
                 {
                     startResp = new CPResponse(Printer.PrintDocumentHeader(3, model.OkcFatura.Vkn, model.OkcFatura.DocNo, model.OkcFatura.DocDate));
                 }
-                else if (model.DocType == OkcDocumentTypes.SalesReceipt)
+                else if (model.DocType == OkcDocumentTypes.FIS)
                 {
                     startResp = new CPResponse(Printer.PrintDocumentHeader());
                 }
-                else if (model.DocType == OkcDocumentTypes.CurrentAccountCollection)
+                else if (model.DocType == OkcDocumentTypes.CARIHESAP_TAHSILAT)
                 {
                     // Personal ID number is preferred over the tax number when both are present;
                     // the collection amount is the sum of all payment amounts.
@@ -584,7 +585,7 @@ namespace Telbetra.PosLibrary.Hugin
             // and the document counts as complete straight away.
             if (saleStarted)
             {
-                if (model.DocType == OkcDocumentTypes.CurrentAccountCollection)
+                if (model.DocType == OkcDocumentTypes.CARIHESAP_TAHSILAT)
                 {
                     saleDocComplete = true;
                 }
@@ -594,23 +595,8 @@ namespace Telbetra.PosLibrary.Hugin
                     // rejects, which then voids the whole receipt below.
                     foreach (var item in model.Items)
                     {
-                        // SendProduct already prints the item's own discount, so the block that
-                        // follows sends the same adjustment a second time for discounted items;
-                        // its failure is only logged and does not stop the sale.
+                        // SendProduct prints the item together with its own discount.
                         saleDocComplete = SendProduct(item);
-                        if (item.Discount != null)
-                        {
-                            var _type = item.Discount.Type == OkcDiscountTypes.Percentage ? 3 : 2;
-                            var resp2 = new CPResponse(Printer.PrintAdjustment(_type, item.Discount.Amount, item.Discount.Percentage));
-                            if (resp2.ErrorCode == 0)
-                            {
-                                _logger.LogInfo("Satır indirim yazdırıldı.");
-                            }
-                            else
-                            {
-                                _logger.LogError(null, "Satır indirim hatası: " + resp2.ErrorCode + " " + resp2.ErrorMessage);
-                            }
-                        }
                         if (!saleDocComplete)
                             break;
                     }
@@ -627,7 +613,7 @@ namespace Telbetra.PosLibrary.Hugin
                         {
                             _logger.LogError(null, "Ara toplam hatası: " + resp3.ErrorCode + " " + resp3.ErrorMessage);
                         }
-                        var _type = model.Discount.Type == OkcDiscountTypes.Percentage ? 3 : 2;
+                        var _type = model.Discount.Type == OkcDiscountTypes.PERCENT ? 3 : 2;
                         var resp2 = new CPResponse(Printer.PrintAdjustment(_type, model.Discount.Amount, model.Discount.Percentage));
                         if (resp2.ErrorCode == 0)
                         {
@@ -658,7 +644,7 @@ namespace Telbetra.PosLibrary.Hugin
                 {
                     if (!docAccepted)
                         break;
-                    if (payment.Type == PaymentTypes.Cash)
+                    if (payment.Type == PaymentTypes.CASH)
                     {
                         if (PrintPayment(payment.Type, jn, payment.Amount))
                         {
@@ -945,7 +931,7 @@ namespace Telbetra.PosLibrary.Hugin
                     try
                     {
                         CPResponse resp = null;
-                        if (payment.Type == PaymentTypes.Cash)
+                        if (payment.Type == PaymentTypes.CASH)
                         {
                             resp = new CPResponse(Printer.VoidPayment(pIndex));
                         }

@@ -95,56 +95,56 @@ namespace Telbetra.PosLibrary.Ingenico
             // The command prefix and JSON payload go out as one line, and exactly one reply line
             // is read per request. Requests must never overlap, or replies get paired with the
             // wrong commands.
-            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.CreateDocument) + model.ToJson();
+            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.CDOCU) + model.ToJson();
             _writer.WriteLine(cmdw);
             var cmdR = _reader.ReadLine();
             _logger.LogInfo(cmdR);
             var command = _pipeUtil.ParseCommand(cmdR);
-            // Any reply other than Ingenico_Ok yields null, so callers must treat null as a failed
+            // Any reply other than OKAAY yields null, so callers must treat null as a failed
             // document.
-            if (command.Command == IngenicoCommands.Ingenico_Ok)
+            if (command.Command == IngenicoCommands.OKAAY)
             {
-                return command.Value.ParseJson<DocumentResponse>();
+                return command.Data.ParseJson<DocumentResponse>();
             }
             return null;
         }
         public BankList GetBankList()
         {
-            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.GetBankList);
+            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.GEBNK);
             _writer.WriteLine(cmdw);
             var cmdR = _reader.ReadLine();
             _logger.LogInfo(cmdR);
             var command = _pipeUtil.ParseCommand(cmdR);
-            if (command.Command == IngenicoCommands.Ingenico_Ok)
+            if (command.Command == IngenicoCommands.OKAAY)
             {
-                return command.Value.ParseJson<BankList>();
+                return command.Data.ParseJson<BankList>();
             }
             return null;
         }
         public OkcDepartmantList GetDepartments()
         {
-            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.GetAllDepartments);
+            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.GEDEP);
             _writer.WriteLine(cmdw);
             var cmdR = _reader.ReadLine();
             _logger.LogInfo(cmdR);
             var command = _pipeUtil.ParseCommand(cmdR);
-            if (command.Command == IngenicoCommands.Ingenico_Ok)
+            if (command.Command == IngenicoCommands.OKAAY)
             {
-                return command.Value.ParseJson<OkcDepartmantList>();
+                return command.Data.ParseJson<OkcDepartmantList>();
             }
             return null;
         }
 
         public OkcTaxList GetTaxes()
         {
-            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.GetAllTaxes);
+            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.GETAX);
             _writer.WriteLine(cmdw);
             var cmdR = _reader.ReadLine();
             _logger.LogInfo(cmdR);
             var command = _pipeUtil.ParseCommand(cmdR);
-            if (command.Command == IngenicoCommands.Ingenico_Ok)
+            if (command.Command == IngenicoCommands.OKAAY)
             {
-                return command.Value.ParseJson<OkcTaxList>();
+                return command.Data.ParseJson<OkcTaxList>();
             }
             return null;
         }
@@ -153,30 +153,30 @@ namespace Telbetra.PosLibrary.Ingenico
         /// </summary>
         public BankList GetYemekList()
         {
-            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.GetYemekPol);
+            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.GEYMK);
             _writer.WriteLine(cmdw);
             var cmdR = _reader.ReadLine();
             _logger.LogInfo(cmdR);
             var command = _pipeUtil.ParseCommand(cmdR);
-            if (command.Command == IngenicoCommands.Ingenico_Ok)
+            if (command.Command == IngenicoCommands.OKAAY)
             {
-                return command.Value.ParseJson<BankList>();
+                return command.Data.ParseJson<BankList>();
             }
             return null;
         }
 
         /// <summary>
-        /// Returns true only when the helper replies Ingenico_Ok, and false for any other reply.
+        /// Returns true only when the helper replies OKAAY, and false for any other reply.
         /// The other bool commands below follow the same rule.
         /// </summary>
         public bool LastCopy()
         {
-            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.GetLastCopy);
+            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.LSTCO);
             _writer.WriteLine(cmdw);
             var cmdR = _reader.ReadLine();
             _logger.LogInfo(cmdR);
             var command = _pipeUtil.ParseCommand(cmdR);
-            if (command.Command == IngenicoCommands.Ingenico_Ok)
+            if (command.Command == IngenicoCommands.OKAAY)
             {
                 return true;
             }
@@ -186,12 +186,12 @@ namespace Telbetra.PosLibrary.Ingenico
 
         public bool LastFisCopy(OkcZFisBilgi model)
         {
-            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.SendLastFisCopyRequest) + model.ToJson();
+            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.LSTFC) + model.ToJson();
             _writer.WriteLine(cmdw);
             var cmdR = _reader.ReadLine();
             _logger.LogInfo(cmdR);
             var command = _pipeUtil.ParseCommand(cmdR);
-            if (command.Command == IngenicoCommands.Ingenico_Ok)
+            if (command.Command == IngenicoCommands.OKAAY)
             {
                 return true;
             }
@@ -200,12 +200,12 @@ namespace Telbetra.PosLibrary.Ingenico
 
         public bool LoadParams()
         {
-            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.LoadParams);
+            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.LOADP);
             _writer.WriteLine(cmdw);
             var cmdR = _reader.ReadLine();
             _logger.LogInfo(cmdR);
             var command = _pipeUtil.ParseCommand(cmdR);
-            if (command.Command == IngenicoCommands.Ingenico_Ok)
+            if (command.Command == IngenicoCommands.OKAAY)
             {
                 return true;
             }
@@ -214,12 +214,12 @@ namespace Telbetra.PosLibrary.Ingenico
 
         public bool Ping()
         {
-            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.Ping);
+            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.PINGG);
             _writer.WriteLine(cmdw);
             var cmdR = _reader.ReadLine();
             _logger.LogInfo(cmdR);
             var command = _pipeUtil.ParseCommand(cmdR);
-            if (command.Command == IngenicoCommands.Ingenico_Ok)
+            if (command.Command == IngenicoCommands.OKAAY)
             {
                 return true;
             }
@@ -228,12 +228,12 @@ namespace Telbetra.PosLibrary.Ingenico
 
         public bool SendEkuReport(OkcZFisBilgi model)
         {
-            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.SendEkuRequest) + model.ToJson();
+            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.RPREK) + model.ToJson();
             _writer.WriteLine(cmdw);
             var cmdR = _reader.ReadLine();
             _logger.LogInfo(cmdR);
             var command = _pipeUtil.ParseCommand(cmdR);
-            if (command.Command == IngenicoCommands.Ingenico_Ok)
+            if (command.Command == IngenicoCommands.OKAAY)
             {
                 return true;
             }
@@ -242,12 +242,12 @@ namespace Telbetra.PosLibrary.Ingenico
 
         public bool SendEkuOzetReport(OkcZFisBilgi model)
         {
-            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.SendEkuOzetRequest) + model.ToJson();
+            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.RPREO) + model.ToJson();
             _writer.WriteLine(cmdw);
             var cmdR = _reader.ReadLine();
             _logger.LogInfo(cmdR);
             var command = _pipeUtil.ParseCommand(cmdR);
-            if (command.Command == IngenicoCommands.Ingenico_Ok)
+            if (command.Command == IngenicoCommands.OKAAY)
             {
                 return true;
             }
@@ -256,12 +256,12 @@ namespace Telbetra.PosLibrary.Ingenico
 
         public bool SendXReport(OkcZFisBilgi model)
         {
-            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.SendXRequest) + model.ToJson();
+            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.RPRTX) + model.ToJson();
             _writer.WriteLine(cmdw);
             var cmdR = _reader.ReadLine();
             _logger.LogInfo(cmdR);
             var command = _pipeUtil.ParseCommand(cmdR);
-            if (command.Command == IngenicoCommands.Ingenico_Ok)
+            if (command.Command == IngenicoCommands.OKAAY)
             {
                 return true;
             }
@@ -270,12 +270,12 @@ namespace Telbetra.PosLibrary.Ingenico
 
         public bool SendZReport(OkcZFisBilgi model)
         {
-            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.SendZRequest) + model.ToJson();
+            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.RPRTZ) + model.ToJson();
             _writer.WriteLine(cmdw);
             var cmdR = _reader.ReadLine();
             _logger.LogInfo(cmdR);
             var command = _pipeUtil.ParseCommand(cmdR);
-            if (command.Command == IngenicoCommands.Ingenico_Ok)
+            if (command.Command == IngenicoCommands.OKAAY)
             {
                 return true;
             }
@@ -284,12 +284,12 @@ namespace Telbetra.PosLibrary.Ingenico
 
         public bool SetDepartments(OkcDepartmantList model)
         {
-            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.SetAllDepartment) + model.ToJson();
+            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.SEDEP) + model.ToJson();
             _writer.WriteLine(cmdw);
             var cmdR = _reader.ReadLine();
             _logger.LogInfo(cmdR);
             var command = _pipeUtil.ParseCommand(cmdR);
-            if (command.Command == IngenicoCommands.Ingenico_Ok)
+            if (command.Command == IngenicoCommands.OKAAY)
             {
                 return true;
             }
@@ -303,12 +303,12 @@ namespace Telbetra.PosLibrary.Ingenico
 
         public bool StartPair_Ingenico()
         {
-            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.Pair);
+            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.START);
             _writer.WriteLine(cmdw);
             var cmdR = _reader.ReadLine();
             _logger.LogInfo(cmdR);
             var command = _pipeUtil.ParseCommand(cmdR);
-            if (command.Command == IngenicoCommands.Ingenico_Ok)
+            if (command.Command == IngenicoCommands.OKAAY)
             {
                 return true;
             }
@@ -333,12 +333,12 @@ namespace Telbetra.PosLibrary.Ingenico
                     FilePath = fileDialog.FileName,
                     FileName = Path.GetFileName(fileDialog.FileName)
                 };
-                var cmdw = _pipeUtil.GetCommand(IngenicoCommands.SendLogo) + model.ToJson();
+                var cmdw = _pipeUtil.GetCommand(IngenicoCommands.UPFLE) + model.ToJson();
                 _writer.WriteLine(cmdw);
                 var cmdR = _reader.ReadLine();
                 _logger.LogInfo(cmdR);
                 var command = _pipeUtil.ParseCommand(cmdR);
-                if (command.Command == IngenicoCommands.Ingenico_Ok)
+                if (command.Command == IngenicoCommands.OKAAY)
                 {
                     return true;
                 }
@@ -351,12 +351,12 @@ namespace Telbetra.PosLibrary.Ingenico
 
         public bool VoidDocument()
         {
-            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.RefundOrVoid);
+            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.VOIDA);
             _writer.WriteLine(cmdw);
             var cmdR = _reader.ReadLine();
             _logger.LogInfo(cmdR);
             var command = _pipeUtil.ParseCommand(cmdR);
-            if (command.Command == IngenicoCommands.Ingenico_Ok)
+            if (command.Command == IngenicoCommands.OKAAY)
             {
                 return true;
             }
@@ -383,12 +383,12 @@ namespace Telbetra.PosLibrary.Ingenico
 
         public bool OpenDrawer()
         {
-            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.OpenDrawer);
+            var cmdw = _pipeUtil.GetCommand(IngenicoCommands.ODRAW);
             _writer.WriteLine(cmdw);
             var cmdR = _reader.ReadLine();
             _logger.LogInfo(cmdR);
             var command = _pipeUtil.ParseCommand(cmdR);
-            if (command.Command == IngenicoCommands.Ingenico_Ok)
+            if (command.Command == IngenicoCommands.OKAAY)
             {
                 return true;
             }

@@ -1,3 +1,4 @@
+using Hugin.Common;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -258,43 +259,43 @@ namespace Telbetra.PosLibrary.Pavo
         private PavoTopPrintableItems PrintMessage(MessageItem msg)
         {
             var vr = new PavoTopPrintableItems();
-            if (msg.MsgType == MessageTypes.Text)
+            if (msg.MsgType == MessageTypes.TEXT)
             {
                 //TEXT BAS
                 vr.type = "dText";
                 vr.text = msg.Text;
-                if (msg.Alignment == FontAlignment.Center)
+                if (msg.Alignment == FontAlignment.CENTER)
                 {
                     vr.alignment = "center";
                 }
-                else if (msg.Alignment == FontAlignment.Right)
+                else if (msg.Alignment == FontAlignment.RIGHT)
                 {
                     vr.alignment = "right";
                 }
                 switch (msg.Size)
                 {
-                    case FontSizes.NORMAL:
+                    case FontSizes.SIZE_12:
                         vr.fontSize = 12;
                         break;
-                    case FontSizes.SIZE1:
+                    case FontSizes.SIZE_16:
                         vr.fontSize = 16;
                         break;
-                    case FontSizes.SIZE2:
+                    case FontSizes.SIZE_24:
                         vr.fontSize = 24;
                         break;
-                    case FontSizes.SIZE3:
+                    case FontSizes.SIZE_32:
                         vr.fontSize = 32;
                         break;
-                    case FontSizes.SIZE4:
+                    case FontSizes.SIZE_38:
                         vr.fontSize = 38;
                         break;
-                    case FontSizes.SIZE5:
+                    case FontSizes.SIZE_48:
                         vr.fontSize = 48;
                         break;
-                    case FontSizes.SIZE6:
+                    case FontSizes.SIZE_64:
                         vr.fontSize = 64;
                         break;
-                    case FontSizes.SIZE7:
+                    case FontSizes.SIZE_128:
                         vr.fontSize = 128;
                         break;
                 }
@@ -303,27 +304,27 @@ namespace Telbetra.PosLibrary.Pavo
                     vr.fontWeight = "bold";
                 }
             }
-            else if (msg.MsgType == MessageTypes.Cizgi)
+            else if (msg.MsgType == MessageTypes.LINE)
             {
                 vr.type = "dLine";
                 vr.dashWidth = msg.PavoLineWidth;
             }
-            else if (msg.MsgType == MessageTypes.BoslukBirak)
+            else if (msg.MsgType == MessageTypes.SPACE)
             {
                 vr.type = "dSpace";
                 vr.height = msg.PavoLineHeight;
             }
-            else if (msg.MsgType == MessageTypes.BarkodYazdir2)
+            else if (msg.MsgType == MessageTypes.QRCODE)
             {
                 /*Qr code*/
                 vr.type = "dQRCode";
                 vr.qrData = msg.Text;
                 vr.size = msg.PavoQrSize;
-                if (msg.Alignment == FontAlignment.Center)
+                if (msg.Alignment == FontAlignment.CENTER)
                 {
                     vr.alignment = "center";
                 }
-                else if (msg.Alignment == FontAlignment.Right)
+                else if (msg.Alignment == FontAlignment.RIGHT)
                 {
                     vr.alignment = "right";
                 }
@@ -399,7 +400,7 @@ namespace Telbetra.PosLibrary.Pavo
                 #region kontroller
                 try
                 {
-                    if (model.DocType == OkcDocumentTypes.GiderPusulasi)
+                    if (model.DocType == OkcDocumentTypes.GIDERPUSULASI)
                     {
                         if ((model.Items != null && model.Items.Any(d => d.Discount != null)) || model.Discount != null)
                         {
@@ -410,11 +411,11 @@ namespace Telbetra.PosLibrary.Pavo
                     {
                         throw new Exception("İndirim açıklaması desteklenmiyor.");
                     }
-                    if (model.Items != null && model.Items.Where(d => d.Discount != null && d.Discount.Type == OkcDiscountTypes.Yuzde && d.Discount.Percentage == 0).Count() > 0)
+                    if (model.Items != null && model.Items.Where(d => d.Discount != null && d.Discount.Type == OkcDiscountTypes.PERCENT && d.Discount.Percentage == 0).Count() > 0)
                     {
                         throw new Exception("Yüzdesel satır indirimi varken indirim değeri 0 olamaz.");
                     }
-                    if (model.Items != null && model.Items.Where(d => d.Discount != null && d.Discount.Type == OkcDiscountTypes.Tutar && d.Discount.Amount == 0).Count() > 0)
+                    if (model.Items != null && model.Items.Where(d => d.Discount != null && d.Discount.Type == OkcDiscountTypes.VALUE && d.Discount.Amount == 0).Count() > 0)
                     {
                         throw new Exception("Tutarsal satır indirimi varken indirim değeri 0 olamaz.");
                     }
@@ -422,24 +423,24 @@ namespace Telbetra.PosLibrary.Pavo
                     {
                         throw new Exception("İndirim açıklaması desteklenmiyor.");
                     }
-                    if (model.Discount != null && model.Discount.Type == OkcDiscountTypes.Yuzde && model.Discount.Percentage == 0)
+                    if (model.Discount != null && model.Discount.Type == OkcDiscountTypes.PERCENT && model.Discount.Percentage == 0)
                     {
                         throw new Exception("Yüzdesel dip indirimi varken indirim değeri 0 olamaz.");
                     }
-                    if (model.Discount != null && model.Discount.Type == OkcDiscountTypes.Tutar && model.Discount.Amount == 0)
+                    if (model.Discount != null && model.Discount.Type == OkcDiscountTypes.VALUE && model.Discount.Amount == 0)
                     {
                         throw new Exception("Tutarsal dip indirimi varken indirim değeri 0 olamaz.");
                     }
                     if (model.HeaderMessages != null)
                     {
-                        if (model.HeaderMessages.Any(d => d.MsgType == MessageTypes.EK_BARKOD || d.MsgType == MessageTypes.BMP))
+                        if (model.HeaderMessages.Any(d => d.MsgType == MessageTypes.BARCODE || d.MsgType == MessageTypes.BITMAP))
                         {
                             throw new Exception("Kullanıcı mesajlarında bitmap ve barkod seçenekleri kullanılamaz.");
                         }
                     }
                     if (model.FooterMessages != null)
                     {
-                        if (model.FooterMessages.Any(d => d.MsgType == MessageTypes.EK_BARKOD || d.MsgType == MessageTypes.BMP))
+                        if (model.FooterMessages.Any(d => d.MsgType == MessageTypes.BARCODE || d.MsgType == MessageTypes.BITMAP))
                         {
                             throw new Exception("Kullanıcı mesajlarında bitmap ve barkod seçenekleri kullanılamaz.");
                         }
@@ -460,7 +461,7 @@ namespace Telbetra.PosLibrary.Pavo
                     {
                         RefererApp = _appName,
                         RefererAppVersion = _appVersion,
-                        MainDocumentType = model.DocType == OkcDocumentTypes.NormalSatis || model.DocType == OkcDocumentTypes.EkuSatis ? 1 : model.DocType == OkcDocumentTypes.GiderPusulasi ? 9 : -1,
+                        MainDocumentType = model.DocType == OkcDocumentTypes.FIS || model.DocType == OkcDocumentTypes.EKUSATIS ? 1 : model.DocType == OkcDocumentTypes.GIDERPUSULASI ? 9 : -1,
                         SendEMailNotification = (model.PavoNotify != null && model.PavoNotify.SendEMailNotification == true) ? true : false,
                         SendPhoneNotification = (model.PavoNotify != null && model.PavoNotify.SendPhoneNotification == true) ? true : false,
                         NotificationEMail = (model.PavoNotify != null ? model.PavoNotify.NotificationEMail : ""),
@@ -519,11 +520,11 @@ namespace Telbetra.PosLibrary.Pavo
                             {
                                 Type = 1 // İndirim
                             };
-                            if (item.Discount.Type == OkcDiscountTypes.Yuzde)
+                            if (item.Discount.Type == OkcDiscountTypes.PERCENT)
                             {
                                 line.PriceEffect.Rate = item.Discount.Percentage;
                             }
-                            else if (item.Discount.Type == OkcDiscountTypes.Tutar)
+                            else if (item.Discount.Type == OkcDiscountTypes.VALUE)
                             {
                                 line.PriceEffect.Amount = item.Discount.Amount;
                             }
@@ -541,11 +542,11 @@ namespace Telbetra.PosLibrary.Pavo
                     {
                         Type = 2
                     };
-                    if (model.Discount.Type == OkcDiscountTypes.Yuzde)
+                    if (model.Discount.Type == OkcDiscountTypes.PERCENT)
                     {
                         request.Sale.PriceEffect.Rate = model.Discount.Percentage;
                     }
-                    else if (model.Discount.Type == OkcDiscountTypes.Tutar)
+                    else if (model.Discount.Type == OkcDiscountTypes.VALUE)
                     {
                         request.Sale.PriceEffect.Amount = model.Discount.Amount;
                     }
@@ -559,12 +560,12 @@ namespace Telbetra.PosLibrary.Pavo
                     {
                         Amount = x.Amount
                     };
-                    if (x.Type == PaymentTypes.Nakit)
+                    if (x.Type == PaymentTypes.CASH)
                     {
                         var mediator = _mediatorsList.Where(d => d.PaymentTypeId == PavoPaymentTypes.CASH).First();
                         payinfo.Mediator = mediator.Id;
                     }
-                    else if (x.Type == PaymentTypes.AcikHesap)
+                    else if (x.Type == PaymentTypes.ACIKHESAP)
                     {
                         var mediator = _mediatorsList.FirstOrDefault(d => d.PaymentTypeId == PavoPaymentTypes.ACIKHESAP && d.Name == "Açık Hesap");
                         if (mediator == null)
@@ -575,7 +576,7 @@ namespace Telbetra.PosLibrary.Pavo
                         }
                         payinfo.Mediator = mediator.Id;
                     }
-                    else if (x.Type == PaymentTypes.Havale)
+                    else if (x.Type == PaymentTypes.HAVALE)
                     {
                         var mediator = _mediatorsList.FirstOrDefault(d => d.PaymentTypeId == PavoPaymentTypes.ACIKHESAP && d.Name == "Havale/EFT");
                         if (mediator == null)
@@ -586,7 +587,7 @@ namespace Telbetra.PosLibrary.Pavo
                         }
                         payinfo.Mediator = mediator.Id;
                     }
-                    else if (x.Type == PaymentTypes.Kart)
+                    else if (x.Type == PaymentTypes.CREDIT)
                     {
                         var mediator = _mediatorsList.Where(d => d.PaymentTypeId == PavoPaymentTypes.CREDITCARD).First();
                         payinfo.Mediator = mediator.Id;
@@ -795,14 +796,14 @@ namespace Telbetra.PosLibrary.Pavo
                     }
                     if (model.HeaderMessages != null)
                     {
-                        if (model.HeaderMessages.Any(d => d.MsgType == MessageTypes.EK_BARKOD || d.MsgType == MessageTypes.BMP))
+                        if (model.HeaderMessages.Any(d => d.MsgType == MessageTypes.BARCODE || d.MsgType == MessageTypes.BITMAP))
                         {
                             throw new Exception("Kullanıcı mesajlarında bitmap ve barkod seçenekleri kullanılamaz.");
                         }
                     }
                     if (model.FooterMessages != null)
                     {
-                        if (model.FooterMessages.Any(d => d.MsgType == MessageTypes.EK_BARKOD || d.MsgType == MessageTypes.BMP))
+                        if (model.FooterMessages.Any(d => d.MsgType == MessageTypes.BARCODE || d.MsgType == MessageTypes.BITMAP))
                         {
                             throw new Exception("Kullanıcı mesajlarında bitmap ve barkod seçenekleri kullanılamaz.");
                         }
@@ -871,12 +872,12 @@ namespace Telbetra.PosLibrary.Pavo
                     {
                         Amount = x.Amount
                     };
-                    if (x.Type == PaymentTypes.Nakit)
+                    if (x.Type == PaymentTypes.CASH)
                     {
                         var mediator = _mediatorsList.Where(d => d.PaymentTypeId == PavoPaymentTypes.CASH).First();
                         payinfo.Mediator = mediator.Id;
                     }
-                    else if (x.Type == PaymentTypes.Kart)
+                    else if (x.Type == PaymentTypes.CREDIT)
                     {
                         var mediator = _mediatorsList.Where(d => d.PaymentTypeId == PavoPaymentTypes.CREDITCARD).First();
                         payinfo.Mediator = mediator.Id;
@@ -964,11 +965,11 @@ namespace Telbetra.PosLibrary.Pavo
         /// <returns></returns>
         public DocumentResponse CreateDocument(DocumentRequest model)
         {
-            if (model.DocType == OkcDocumentTypes.CariTahsilat)
+            if (model.DocType == OkcDocumentTypes.CARIHESAP_TAHSILAT)
             {
                 return CreateTahsilatDocument(model);
             }
-            else if (model.DocType == OkcDocumentTypes.IadeBel)
+            else if (model.DocType == OkcDocumentTypes.IADE_FISI)
             {
                 return CreateVoidDocument(model);
             }

@@ -14,4 +14,9 @@ namespace Telbetra.PosLibrary.Hugin.Models
         public String NoteLine2;
     }
 
+    public enum AdjustmentType
+    {
+        DISCOUNT
+    }
+
 }

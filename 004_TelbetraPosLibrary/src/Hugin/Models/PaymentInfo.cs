@@ -1,4 +1,5 @@
 using System;
+using Telbetra.Pos.BaseLibrary.Models;
 
 namespace Telbetra.PosLibrary.Hugin.Models
 {
@@ -7,7 +8,7 @@ namespace Telbetra.PosLibrary.Hugin.Models
     /// </summary>
     public class PaymentInfo
     {
-        public PaymentType Type;
+        public PaymentTypes Type;
         public int Index;
         public decimal PaidTotal = 0.00m; 
     }

@@ -528,6 +528,65 @@ namespace Telbetra.PosLibrary.Pavo.Models
         public decimal TotalAmount { get; set; }
     }
 
+    public enum PavoPaymentTypes
+    {
+        CASH = 1,
+        CREDITCARD = 2,
+        FOOD = 3,
+        ACIKHESAP = 4
+    }
+
+    public class PavoCustomerParty
+    {
+        public int CustomerType { get; set; }
+        public string FirstName { get; set; }
+        public string MiddleName { get; set; }
+        public string FamilyName { get; set; }
+        public string CompanyName { get; set; }
+        public string TaxNumber { get; set; }
+        public string TaxOfficeCode { get; set; }
+        public string TaxOfficeName { get; set; }
+        public string Address { get; set; }
+        public string Neighborhood { get; set; }
+        public string District { get; set; }
+        public string City { get; set; }
+        public string Country { get; set; }
+        public string Phone { get; set; }
+        public string EMail { get; set; }
+    }
+
+    public class PavoCustomerPartyResult : PavoCustomerParty
+    {
+    }
+
+    public class PavoAddedPriceEffect : PavoPriceEffect
+    {
+    }
+
+    /// <summary>
+    /// One printable line: "dText" uses text, alignment, fontSize and fontWeight; "dLine" uses
+    /// dashWidth; "dSpace" uses height; "dQRCode" uses qrData, size and alignment.
+    /// </summary>
+    public class PavoTopPrintableItems
+    {
+        public string type { get; set; }
+        public string text { get; set; }
+        public string alignment { get; set; }
+        public int fontSize { get; set; }
+        public string fontWeight { get; set; }
+        public int dashWidth { get; set; }
+        public int height { get; set; }
+        public string qrData { get; set; }
+        public int size { get; set; }
+    }
+
+    /// <summary>
+    /// The sale body the kiosk's PavoClient sends to InitiateSale and CompleteSale.
+    /// </summary>
+    public class PavoInitiateSaleRequest : PavoSaleRequestData
+    {
+    }
+
     public class PavoTransactionHandle
     {
         public string SerialNumber { get; set; }

@@ -1,4 +1,4 @@
-namespace Zensaro.Kiosk.ApiClients.PovaModels
+namespace Telbetra.PosLibrary.Pavo.Models
 {
 	public class PavoAddedSaleItem
 	{
@@ -9,6 +9,8 @@ namespace Zensaro.Kiosk.ApiClients.PovaModels
 		public string UnitCode { get; set; }
 
 		public string TaxGroupCode { get; set; }
+
+		public string Barcode { get; set; }
 
 		public int ItemQuantity { get; set; }
 

@@ -1,4 +1,4 @@
-namespace Zensaro.Kiosk.ApiClients.PovaModels
+namespace Telbetra.PosLibrary.Pavo.Models
 {
 	public class PavoPaymentInformation
 	{
