@@ -55,8 +55,10 @@ namespace Hugin.Common
         public void Open()
         {
             _client = new TcpClient();
-            if (!_client.ConnectAsync(_ip, _port).Wait(3000))
+            var pending = _client.BeginConnect(_ip, _port, null, null);
+            if (!pending.AsyncWaitHandle.WaitOne(10000))
                 throw new SocketException((int)SocketError.TimedOut);
+            _client.EndConnect(pending);
         }
 
         public void Close()
