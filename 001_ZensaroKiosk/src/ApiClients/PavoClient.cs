@@ -4,6 +4,7 @@ using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading.Tasks;
 using Zensaro.Kiosk.ApiClients.PovaModels;
+using Telbetra.PosLibrary.Pavo.Models;
 using Newtonsoft.Json;
 
 namespace Zensaro.Kiosk.ApiClients

@@ -9,10 +9,21 @@ namespace Zensaro.Kiosk.Config
 		[XmlAttribute]
 		public bool Prod { get; set; }
 
+		/// <summary>
+		/// When set (for example "http://127.0.0.1:5080"), it takes the place of the cloud's
+		/// addresses in Url, SocketUrl and KioskUrl.
+		/// </summary>
+		[XmlAttribute]
+		public string Host { get; set; }
+
 		public string Url
 		{
 			get
 			{
+				if (!string.IsNullOrEmpty(Host))
+				{
+					return Host;
+				}
 				if (!Prod)
 				{
 					return "https://stage-api.kioskcloud.example";
@@ -25,6 +36,10 @@ namespace Zensaro.Kiosk.Config
 		{
 			get
 			{
+				if (!string.IsNullOrEmpty(Host))
+				{
+					return Host;
+				}
 				if (!Prod)
 				{
 					return "https://stage-socket.kioskcloud.example";
@@ -37,6 +52,10 @@ namespace Zensaro.Kiosk.Config
 		{
 			get
 			{
+				if (!string.IsNullOrEmpty(Host))
+				{
+					return Host;
+				}
 				if (!Prod)
 				{
 					return "https://stage-app.kioskcloud.example";

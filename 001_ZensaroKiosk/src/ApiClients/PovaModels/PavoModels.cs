@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Telbetra.PosLibrary.Pavo.Models;
 
 namespace Zensaro.Kiosk.ApiClients.PovaModels
 {

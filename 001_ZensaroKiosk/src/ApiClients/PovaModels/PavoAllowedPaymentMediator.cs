@@ -1,7 +1,0 @@
-namespace Zensaro.Kiosk.ApiClients.PovaModels
-{
-	public class PavoAllowedPaymentMediator
-	{
-		public int Mediator { get; set; }
-	}
-}
