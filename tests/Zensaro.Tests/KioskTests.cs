@@ -1,0 +1,109 @@
+using System;
+using System.Diagnostics;
+using System.Net.Http;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using Zensaro.Kiosk;
+using Zensaro.Kiosk.ApiClients.ZensaroModels;
+using Zensaro.Kiosk.Config;
+using Zensaro.Kiosk.Utils;
+
+namespace Zensaro.Tests
+{
+    public class CloudFixture : IDisposable
+    {
+        public readonly int Port = StandIns.FreePort();
+        private readonly Process _cloud;
+
+        public CloudFixture()
+        {
+            _cloud = StandIns.StartDotnet("Cloud", Port, $"--urls http://127.0.0.1:{Port} --users demo:secret --tokenSeconds 2");
+        }
+
+        public string Url => "http://127.0.0.1:" + Port;
+
+        public void Dispose() => StandIns.Stop(_cloud);
+    }
+
+    /// <summary>
+    /// The kiosk's login, token and terminal selection through its real forms and API client,
+    /// against the cloud stand-in.
+    /// </summary>
+    [Collection("Kiosk")]
+    public class KioskTests : IClassFixture<CloudFixture>
+    {
+        private readonly CloudFixture _cloud;
+
+        public KioskTests(CloudFixture cloud)
+        {
+            _cloud = cloud;
+            // The forms' awaits continue on the thread pool, as no message loop runs here.
+            WindowsFormsSynchronizationContext.AutoInstall = false;
+            GlobalSettings.Config = new HbConfig();
+            GlobalSettings.Config.Api.Host = cloud.Url;
+            GlobalSettings.SetToken(null);
+        }
+
+        [Fact]
+        public async Task RefusedLoginKeepsTheDialogOpenAndTheRightOneKeepsTheClient()
+        {
+            using (var login = new LoginForm())
+            {
+                await login.Login("demo", "wrong");
+                Assert.NotEqual(DialogResult.Yes, login.DialogResult);
+                Assert.Contains("Token alınamadı", login.Message);
+
+                await login.Login("demo", "");
+                Assert.Equal("Kullanıcı adı ve parola giriniz.", login.Message);
+
+                await login.Login("demo", "secret");
+                Assert.Equal(DialogResult.Yes, login.DialogResult);
+            }
+            Assert.Equal(7, GlobalSettings.Config.Api.ClientId);
+            Assert.Equal("Demo Market", GlobalSettings.Config.Api.ClientName);
+            Assert.Equal("secret", GlobalSettings.Config.Api.Password);
+        }
+
+        [Fact]
+        public async Task TokenIsKeptUntilItExpiresThenRenewedWithTheSavedCredentials()
+        {
+            GlobalSettings.Config.Api.UserName = "demo";
+            GlobalSettings.Config.Api.Password = "secret";
+
+            var first = await GlobalSettings.GetTokenAsync();
+            Assert.Equal(first, await GlobalSettings.GetTokenAsync());
+
+            await Task.Delay(2500);
+            Assert.NotEqual(first, await GlobalSettings.GetTokenAsync());
+        }
+
+        [Fact]
+        public async Task ChosenTerminalIsStoredWithAnInstanceIdAndReachesTheCloud()
+        {
+            GlobalSettings.Config.Api.UserName = "demo";
+            GlobalSettings.Config.Api.Password = "secret";
+            using (var selection = new TerminalSelectionForm())
+            {
+                await selection.LoadTerminals();
+                Assert.Equal(2, selection.Terminals.Count);
+
+                selection.Select((ZensaroTerminalData)selection.Terminals[0]);
+                Assert.Equal(DialogResult.OK, selection.DialogResult);
+            }
+            Assert.Equal("1", GlobalSettings.Config.Terminal.Id);
+            Assert.Equal("Kasa 1", GlobalSettings.Config.Terminal.Name);
+            Assert.True(Guid.TryParse(GlobalSettings.Config.Terminal.AppInstanceId, out _));
+
+            var client = new Zensaro.Kiosk.ApiClients.ZensaroClient(GlobalSettings.Config.Api.Url);
+            await client.UpdateTerminalSettings("1", new ZensaroTerminalUpdate { AppInstanceId = GlobalSettings.Config.Terminal.AppInstanceId, OkcType = OkcType.HUGIN, HasScale = true });
+            var stored = JObject.Parse(await new HttpClient().GetStringAsync(_cloud.Url + "/test/terminals/1"));
+            Assert.Equal(GlobalSettings.Config.Terminal.AppInstanceId, (string)stored["Settings"]["AppInstanceId"]);
+            Assert.Equal((int)OkcType.HUGIN, (int)stored["Settings"]["OkcType"]);
+
+            var unknown = await Assert.ThrowsAsync<Exception>(() => client.UpdateTerminalSettings("99", new ZensaroTerminalUpdate()));
+            Assert.StartsWith("Terminal API Hatası", unknown.Message);
+        }
+    }
+}
