@@ -47,11 +47,11 @@ namespace Telbetra.Pos.BaseLibrary.Models
     /// </summary>
     public enum PaymentTypes
     {
-        INVALID = 0, CASH = 1, CREDIT = 2, YEMEKCEKI = 3, ACIKHESAP = 4, HAVALE = 5
+        INVALID = 0, CASH = 1, CREDIT = 2, YEMEKCEKI = 3, ACIKHESAP = 4, HAVALE = 5, CEK = 6
     }
     public enum MessageTypes
     {
-        TEXT, BARCODE, QRCODE, BITMAP, LINE, SPACE
+        TEXT, BARCODE, QRCODE, BITMAP, LINE, SPACE, KUCUK_FONT, ALT_CIZGI
     }
     public enum OkcDocumentTypes
     {

@@ -549,16 +549,16 @@ namespace Telbetra.Pos.Ingenico
 
             var requestPayment = new GmpSampleSim.ST_PAYMENT_REQUEST();
 
-            if (docype == OkcDocumentTypes.GIDER_PUSULASI || docype == OkcDocumentTypes.REFUND)
+            if (docype == OkcDocumentTypes.GIDERPUSULASI || docype == OkcDocumentTypes.IADE_FISI)
             {
                 // Refund and expense-slip payments carry this flag bit and use their own payment
                 // type codes, separate from the sale codes in the else branch.
                 requestPayment.transactionFlag |= 0x10000000;
-                if (paymentInfo.Type == PaymentTypes.NAKIT)
+                if (paymentInfo.Type == PaymentTypes.CASH)
                     requestPayment.typeOfPayment = 0x100000;
-                else if (paymentInfo.Type == PaymentTypes.KREDI_KARTI)
+                else if (paymentInfo.Type == PaymentTypes.CREDIT)
                 {
-                    if (docype == OkcDocumentTypes.GIDER_PUSULASI)
+                    if (docype == OkcDocumentTypes.GIDERPUSULASI)
                     {
                         if (isIptal)
                             requestPayment.typeOfPayment = 0x200000;
@@ -575,9 +575,9 @@ namespace Telbetra.Pos.Ingenico
                         requestPayment.subtypeOfPayment = 7;
                     }
                 }
-                else if (paymentInfo.Type == PaymentTypes.YEMEK_CEKI)
+                else if (paymentInfo.Type == PaymentTypes.YEMEKCEKI)
                     requestPayment.typeOfPayment = 0x800000;
-                else if (paymentInfo.Type == PaymentTypes.EFT)
+                else if (paymentInfo.Type == PaymentTypes.HAVALE)
                     requestPayment.typeOfPayment = 0x8000000;
                 else if (paymentInfo.Type == PaymentTypes.CEK)
                     requestPayment.typeOfPayment = 0x40000000;
@@ -621,9 +621,9 @@ namespace Telbetra.Pos.Ingenico
             }
             else
             {
-                if (paymentInfo.Type == PaymentTypes.NAKIT)
+                if (paymentInfo.Type == PaymentTypes.CASH)
                     requestPayment.typeOfPayment = 0x1;
-                else if (paymentInfo.Type == PaymentTypes.KREDI_KARTI)
+                else if (paymentInfo.Type == PaymentTypes.CREDIT)
                 {
                     requestPayment.typeOfPayment = 0x4;
                     // Sale card payments use subtype 2 with the count for installments. Otherwise
@@ -639,9 +639,9 @@ namespace Telbetra.Pos.Ingenico
                         requestPayment.numberOfinstallments = 0;
                     }
                 }
-                else if (paymentInfo.Type == PaymentTypes.YEMEK_CEKI)
+                else if (paymentInfo.Type == PaymentTypes.YEMEKCEKI)
                     requestPayment.typeOfPayment = 0x8;
-                else if (paymentInfo.Type == PaymentTypes.EFT)
+                else if (paymentInfo.Type == PaymentTypes.HAVALE)
                     requestPayment.typeOfPayment = 0x2000;
                 else if (paymentInfo.Type == PaymentTypes.CEK)
                     requestPayment.typeOfPayment = 0x800;
@@ -665,14 +665,14 @@ namespace Telbetra.Pos.Ingenico
                 uint result = 0;
                 // Refunds run as a standalone banking call with no transaction handle. The other
                 // paths add the payment to the open transaction.
-                if (docype == OkcDocumentTypes.REFUND)
+                if (docype == OkcDocumentTypes.IADE_FISI)
                 {
                     var responsePayment = new GmpSampleSim.ST_PAYMENT_RESPONSE();
                     result = GmpSampleSim.Json_GMPSmartDLL.FP3_FunctionBankingRefundExt(CurrentInterface, ref requestPayment, ref responsePayment, 120000);
                     _logger.LogInfo("FP3_FunctionBankingRefundExt", result);
                     paymentResponse = UtilityTools.ToOkcPaymentResponse(responsePayment);
                 }
-                else if (docype == OkcDocumentTypes.GIDER_PUSULASI)
+                else if (docype == OkcDocumentTypes.GIDERPUSULASI)
                 {
                     result = GmpSampleSim.Json_GMPSmartDLL.FP3_ReversePayment(CurrentInterface, GetTransactionHandle(),
                         ref requestPayment, 1, ref response, 90000);
@@ -1151,7 +1151,7 @@ namespace Telbetra.Pos.Ingenico
                         case MessageTypes.KUCUK_FONT:
                             printFlag |= 0x100;
                             break;
-                        case MessageTypes.NORMAL:
+                        case MessageTypes.TEXT:
                             printFlag |= 0x800;
                             break;
                         case MessageTypes.ALT_CIZGI:
@@ -1175,21 +1175,21 @@ namespace Telbetra.Pos.Ingenico
 
                     switch (item.Size)
                     {
-                        case FontSizes.NORMAL_GENISLIK_NORMAL_YUKSEKLIK:
+                        case FontSizes.SIZE_12:
                             printFlag |= 0x1;
                             break;
-                        case FontSizes.NORMAL_GENISLIK_ILIK_YUKSEKLIK:
+                        case FontSizes.SIZE_16:
                             printFlag |= 0x1000;
                             break;
-                        case FontSizes.NORMAL_GENISLIK_IKIKAT_YUKSEKLIK:
+                        case FontSizes.SIZE_24:
                             break;
-                        case FontSizes.IKIKAT_GENISLIK_NORMAL_YUKSEKLIK:
+                        case FontSizes.SIZE_32:
                             printFlag |= 0x2;
                             break;
-                        case FontSizes.IKIKAT_GENISLIK_ILIK_YUKSEKLIK:
+                        case FontSizes.SIZE_38:
                             printFlag |= 0x2000;
                             break;
-                        case FontSizes.IKIKAT_GENISLIK_IKIKAT_YUKSEKLIK:
+                        case FontSizes.SIZE_48:
                             printFlag |= 0x4;
                             break;
                     }
@@ -1241,7 +1241,7 @@ namespace Telbetra.Pos.Ingenico
                 case MessageTypes.KUCUK_FONT:
                     printFlag |= 0x100;
                     break;
-                case MessageTypes.NORMAL:
+                case MessageTypes.TEXT:
                     printFlag |= 0x800;
                     break;
                 case MessageTypes.ALT_CIZGI:
@@ -1264,21 +1264,21 @@ namespace Telbetra.Pos.Ingenico
 
             switch (msg.Size)
             {
-                case FontSizes.NORMAL_GENISLIK_NORMAL_YUKSEKLIK:
+                case FontSizes.SIZE_12:
                     printFlag |= 0x1;
                     break;
-                case FontSizes.NORMAL_GENISLIK_ILIK_YUKSEKLIK:
+                case FontSizes.SIZE_16:
                     printFlag |= 0x1000;
                     break;
-                case FontSizes.NORMAL_GENISLIK_IKIKAT_YUKSEKLIK:
+                case FontSizes.SIZE_24:
                     break;
-                case FontSizes.IKIKAT_GENISLIK_NORMAL_YUKSEKLIK:
+                case FontSizes.SIZE_32:
                     printFlag |= 0x2;
                     break;
-                case FontSizes.IKIKAT_GENISLIK_ILIK_YUKSEKLIK:
+                case FontSizes.SIZE_38:
                     printFlag |= 0x2000;
                     break;
-                case FontSizes.IKIKAT_GENISLIK_IKIKAT_YUKSEKLIK:
+                case FontSizes.SIZE_48:
                     printFlag |= 0x4;
                     break;
             }
@@ -1287,7 +1287,7 @@ namespace Telbetra.Pos.Ingenico
             int commandBufferLen = 0;
             byte[] commandBuffer = new byte[1024];
 
-            if (msg.MsgType == MessageTypes.BARKOD)
+            if (msg.MsgType == MessageTypes.BARCODE)
             {
                 Array.Clear(commandBuffer, 0, commandBuffer.Length);
                 commandBufferLen = GmpSampleSim.Json_GMPSmartDLL.prepare_PrintUserMessage_Ex(commandBuffer,
@@ -1322,32 +1322,32 @@ namespace Telbetra.Pos.Ingenico
                 if (model.Items != null)
                 {
                     if (model.Items.Where(d => d.Discount != null &&
-                    d.Discount.Type == OkcDiscountTypes.YUZDE &&
+                    d.Discount.Type == OkcDiscountTypes.PERCENT &&
                     !JsonStringExtender.IsEmpty(d.Discount.Description)).Count() > 0)
                         throw new Exception("Yüzdesel satır indirimi varken indirim açıklaması girilemez.");
                 }
                 if (model.Items != null)
                 {
-                    if (model.Items.Where(d => d.Discount != null && d.Discount.Type == OkcDiscountTypes.YUZDE && d.Discount.Percentage == 0).Count() > 0)
+                    if (model.Items.Where(d => d.Discount != null && d.Discount.Type == OkcDiscountTypes.PERCENT && d.Discount.Percentage == 0).Count() > 0)
                         throw new Exception("Yüzdesel satır indirimi varken indirim değeri 0 olamaz.");
                 }
                 if (model.Items != null)
                 {
-                    if (model.Items.Where(d => d.Discount != null && d.Discount.Type == OkcDiscountTypes.TUTAR && d.Discount.Amount == 0).Count() > 0)
+                    if (model.Items.Where(d => d.Discount != null && d.Discount.Type == OkcDiscountTypes.VALUE && d.Discount.Amount == 0).Count() > 0)
                         throw new Exception("Tutarsal satır indirimi varken indirim değeri 0 olamaz.");
                 }
-                if (model.Discount != null && model.Discount.Type == OkcDiscountTypes.YUZDE && !JsonStringExtender.IsEmpty(model.Discount.Description))
+                if (model.Discount != null && model.Discount.Type == OkcDiscountTypes.PERCENT && !JsonStringExtender.IsEmpty(model.Discount.Description))
                     throw new Exception("Yüzdesel dip indirimi varken indirim açıklaması girilemez.");
 
-                if (model.Discount != null && model.Discount.Type == OkcDiscountTypes.YUZDE && model.Discount.Percentage == 0)
+                if (model.Discount != null && model.Discount.Type == OkcDiscountTypes.PERCENT && model.Discount.Percentage == 0)
                     throw new Exception("Yüzdesel dip indirimi varken indirim değeri 0 olamaz.");
 
-                if (model.Discount != null && model.Discount.Type == OkcDiscountTypes.TUTAR && model.Discount.Amount == 0)
+                if (model.Discount != null && model.Discount.Type == OkcDiscountTypes.VALUE && model.Discount.Amount == 0)
                     throw new Exception("Tutarsal dip indirimi varken indirim değeri 0 olamaz.");
 
                 // Reads model.Items without a null check, so an expense slip must carry an item
                 // list.
-                if (model.DocType == OkcDocumentTypes.GIDER_PUSULASI)
+                if (model.DocType == OkcDocumentTypes.GIDERPUSULASI)
                 {
                     if (model.Items.Where(d => d.Discount != null).Any() || model.Discount != null)
                         throw new Exception("Gider pusulasında indirim olamaz.");
@@ -1356,12 +1356,12 @@ namespace Telbetra.Pos.Ingenico
                 {
                     // Blank-line and rule message types are rejected for both header and footer
                     // messages.
-                    if (model.HeaderMessages.Where(d => d.MsgType == MessageTypes.BOSLUK || d.MsgType == MessageTypes.CIZGI).Any())
+                    if (model.HeaderMessages.Where(d => d.MsgType == MessageTypes.SPACE || d.MsgType == MessageTypes.LINE).Any())
                         throw new Exception("Kullanıcı mesajlarında boşluk, çizgi seçenekleri kullanılamaz.");
                 }
                 if (model.FooterMessages != null)
                 {
-                    if (model.FooterMessages.Where(d => d.MsgType == MessageTypes.BOSLUK || d.MsgType == MessageTypes.CIZGI).Any())
+                    if (model.FooterMessages.Where(d => d.MsgType == MessageTypes.SPACE || d.MsgType == MessageTypes.LINE).Any())
                         throw new Exception("Kullanıcı mesajlarında boşluk, çizgi seçenekleri kullanılamaz.");
                 }
             }
@@ -1381,7 +1381,7 @@ namespace Telbetra.Pos.Ingenico
 
             // Refunds skip the whole batch: no start, items or ticket. response stays the empty
             // object from above, and the refund is done only through ProcessPayment.
-            if (model.DocType != OkcDocumentTypes.REFUND)
+            if (model.DocType != OkcDocumentTypes.IADE_FISI)
             {
                 commandBufferLen = GmpSampleSim.GMPSmartDLL.prepare_Start(commandBuffer, commandBuffer.Length, bArray,
                                               24, null, 0, null, 0);
@@ -1400,24 +1400,24 @@ namespace Telbetra.Pos.Ingenico
                 GmpSampleSim.TTicketType ticketType = GmpSampleSim.TTicketType.TZReport;
                 switch (model.DocType)
                 {
-                    case OkcDocumentTypes.SATIS_FISI:
+                    case OkcDocumentTypes.FIS:
                         ticketType =
                             GmpSampleSim.TTicketType.TProcessSale;
                         break;
-                    case OkcDocumentTypes.FATURA:
-                    case OkcDocumentTypes.E_FATURA:
+                    case OkcDocumentTypes.EARSIV:
+                    case OkcDocumentTypes.EFATURA:
                         ticketType = GmpSampleSim.TTicketType.TInvoice;
                         break;
-                    case OkcDocumentTypes.YEMEK_CEKI:
+                    case OkcDocumentTypes.YEMEKCEKI:
                         ticketType = GmpSampleSim.TTicketType.TYemekceki;
                         break;
-                    case OkcDocumentTypes.GIDER_PUSULASI:
+                    case OkcDocumentTypes.GIDERPUSULASI:
                         ticketType = GmpSampleSim.TTicketType.TGiderPusulasi;
                         break;
-                    case OkcDocumentTypes.CARI_TAHSILAT:
+                    case OkcDocumentTypes.CARIHESAP_TAHSILAT:
                         ticketType = GmpSampleSim.TTicketType.TCariHesap;
                         break;
-                    case OkcDocumentTypes.REFUND:
+                    case OkcDocumentTypes.IADE_FISI:
                         ticketType = GmpSampleSim.TTicketType.TRefund;
                         break;
                 }
@@ -1432,7 +1432,7 @@ namespace Telbetra.Pos.Ingenico
                     }
                 }
 
-                if (model.DocType == OkcDocumentTypes.E_FATURA || model.DocType == OkcDocumentTypes.FATURA)
+                if (model.DocType == OkcDocumentTypes.EFATURA || model.DocType == OkcDocumentTypes.EARSIV)
                 {
                     var responseData = new GmpSampleSim.ST_TICKET();
                     GmpSampleSim.ST_INVIOCE_INFO stInvoice = new GmpSampleSim.ST_INVIOCE_INFO();
@@ -1461,7 +1461,7 @@ namespace Telbetra.Pos.Ingenico
                     AddIntoCommandBatch(MULTIPLE_COMMAND_TAG, commandBuffer, commandBufferLen);
                     _logger.LogInfo("prepare_SetInvoice");
                 }
-                else if (model.DocType == OkcDocumentTypes.GIDER_PUSULASI)
+                else if (model.DocType == OkcDocumentTypes.GIDERPUSULASI)
                 {
                     var responseData = new GmpSampleSim.ST_TICKET();
                     GmpSampleSim.ST_GIDER_PUSULASI sendData = new GmpSampleSim.ST_GIDER_PUSULASI
@@ -1531,7 +1531,7 @@ namespace Telbetra.Pos.Ingenico
                         if (item.Discount != null)
                         {
 
-                            if (item.Discount.Type == OkcDiscountTypes.TUTAR)
+                            if (item.Discount.Type == OkcDiscountTypes.VALUE)
                             {
                                 // Discount amounts are in hundredths like prices. Example: 2.50
                                 // becomes 250.
@@ -1548,7 +1548,7 @@ namespace Telbetra.Pos.Ingenico
                                                     commandBuffer, commandBufferLen);
                                 _logger.LogInfo("prepare_Minus_Ex");
                             }
-                            else if (item.Discount.Type == OkcDiscountTypes.YUZDE)
+                            else if (item.Discount.Type == OkcDiscountTypes.PERCENT)
                             {
                                 // The percentage is cast to a byte, so fractions are dropped and
                                 // values are expected from 1 to 100.
@@ -1573,7 +1573,7 @@ namespace Telbetra.Pos.Ingenico
                         // The document discount goes last and targets the footer index, so it
                         // applies to the total after all line discounts.
                         int totalIndex = SUB_DOC_FOOTER;
-                        if (model.Discount.Type == OkcDiscountTypes.TUTAR)
+                        if (model.Discount.Type == OkcDiscountTypes.VALUE)
                         {
                             uint priceDiscount = (uint)(model.Discount.Amount * 100);
                             byte[] msg = GmpSampleSim.GMP_Tools.GetBytesFromString(model.Discount.Description ?? "");
@@ -1589,7 +1589,7 @@ namespace Telbetra.Pos.Ingenico
                                                 commandBuffer, commandBufferLen);
                             _logger.LogInfo("prepare_Minus_Ex");
                         }
-                        else if (model.Discount.Type == OkcDiscountTypes.YUZDE)
+                        else if (model.Discount.Type == OkcDiscountTypes.PERCENT)
                         {
                             byte percentageDiscount = (byte)model.Discount.Percentage;
                             Array.Clear(commandBuffer, 0, commandBuffer.Length);
@@ -1621,7 +1621,7 @@ namespace Telbetra.Pos.Ingenico
             #region CARİ TAHSİLAT
             // Account collection is sent after the batch, with the total of all payments in
             // hundredths. Example: 100.00 + 50.50 gives 15050.
-            if (model.DocType == OkcDocumentTypes.CARI_TAHSILAT)
+            if (model.DocType == OkcDocumentTypes.CARIHESAP_TAHSILAT)
             {
                 var ret = FP3_ERR_FAILED;
                 var responseData = new GmpSampleSim.ST_TICKET();
@@ -1756,21 +1756,21 @@ namespace Telbetra.Pos.Ingenico
             GmpSampleSim.FunctionFlags sendFunction = GmpSampleSim.FunctionFlags.GMP_EXT_DEVICE_FUNC_BIT_Z_RAPOR;
             switch (report)
             {
-                case OkcReportTypes.Z_RAPORU:
+                case OkcReportTypes.Z_REPORT:
                     sendFunction = GmpSampleSim.FunctionFlags.GMP_EXT_DEVICE_FUNC_BIT_Z_RAPOR;
                     functionParameters.Password.supervisor = model.Password;
                     break;
-                case OkcReportTypes.X_RAPORU:
+                case OkcReportTypes.X_REPORT:
                     sendFunction = GmpSampleSim.FunctionFlags.GMP_EXT_DEVICE_FUNC_BIT_X_RAPOR;
                     functionParameters.Password.supervisor = model.Password;
                     break;
-                case OkcReportTypes.PARAM_YUKLE:
+                case OkcReportTypes.LOAD_PARAMETERS:
                     sendFunction = GmpSampleSim.FunctionFlags.GMP_EXT_DEVICE_FUNC_BIT_PARAM_YUKLE;
                     break;
-                case OkcReportTypes.SON_Z_FIS_DETAY:
+                case OkcReportTypes.LAST_COPY:
                     sendFunction = GmpSampleSim.FunctionFlags.GMP_EXT_DEVICE_FUNC_EKU_RAPOR_SON_KOPYA;
                     break;
-                case OkcReportTypes.Z_RAPORU_BY_PASSWORD:
+                case OkcReportTypes.LAST_FIS_COPY:
                     sendFunction = GmpSampleSim.FunctionFlags.GMP_EXT_DEVICE_FUNC_EKU_RAPOR_SON_FIS_KOPYA;
                     functionParameters.Password.supervisor = model.Password;
                     functionParameters.start.ZNo = (uint)model.ZNo;
@@ -1778,7 +1778,7 @@ namespace Telbetra.Pos.Ingenico
                     functionParameters.start.FNo = (uint)model.FisNo;
                     functionParameters.finish.FNo = (uint)model.FisNo;
                     break;
-                case OkcReportTypes.EKU_DETAYLI:
+                case OkcReportTypes.EKU:
                     sendFunction = GmpSampleSim.FunctionFlags.GMP_EXT_DEVICE_FUNC_EKU_RAPOR_DETAIL;
                     break;
                 case OkcReportTypes.EKU_OZET:

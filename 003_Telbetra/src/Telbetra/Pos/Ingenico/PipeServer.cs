@@ -49,7 +49,7 @@ namespace Telbetra.Pos.Ingenico
                 d = data.ToJson();
             }
 
-            _writer.WriteLine(_pipeUtil.GetCommand(IngenicoCommands.SUCCESS) + d);
+            _writer.WriteLine(_pipeUtil.GetCommand(IngenicoCommands.OKAAY) + d);
         }
 
         /// <summary>
@@ -72,9 +72,8 @@ namespace Telbetra.Pos.Ingenico
             while (!stoppingToken.IsCancellationRequested)
             {
                 msg = _reader.ReadLine();
-                // A null read carries no command, so nothing is parsed or answered and the loop
-                // reads again.
-                if (msg == null) continue;
+                // A null read means the client has gone, so the server stops.
+                if (msg == null) break;
                 // The whole raw line is logged, including any JSON payload after the command.
                 _logger.LogInfo("COMMAND: " + msg);
                 var command = _pipeUtil.ParseCommand(msg);
@@ -82,7 +81,7 @@ namespace Telbetra.Pos.Ingenico
                 {
                     // List queries treat a null result from the connector as failure. Any non-null
                     // result, even an empty list, is sent back as JSON.
-                    case IngenicoCommands.GET_BANKS:
+                    case IngenicoCommands.GEBNK:
                                 var banks = _connector.GetBankList();
                                 if (banks != null)
                                 {
@@ -93,7 +92,7 @@ namespace Telbetra.Pos.Ingenico
                                 SendErrorMsg();
                             break;
 
-                            case IngenicoCommands.LIST_DEPARTMENTS:
+                            case IngenicoCommands.GEDEP:
                                 var dep = _connector.GetDepartments();
                                 if (dep != null)
                                 {
@@ -104,7 +103,7 @@ namespace Telbetra.Pos.Ingenico
                                 SendErrorMsg();
                             break;
 
-                            case IngenicoCommands.LIST_TAXES:
+                            case IngenicoCommands.GETAX:
                                 var taxes = _connector.GetTaxes();
                                 if (taxes != null)
                                 {
@@ -115,7 +114,7 @@ namespace Telbetra.Pos.Ingenico
                                 SendErrorMsg();
                             break;
 
-                            case IngenicoCommands.GET_YEMEK:
+                            case IngenicoCommands.GEYMK:
                                 var yemek = _connector.GetYemekList();
                                 if (yemek != null)
                                 {
@@ -126,10 +125,8 @@ namespace Telbetra.Pos.Ingenico
                                 SendErrorMsg();
                             break;
 
-                    // Printer status has no dedicated call. It is inferred from whether running
-                    // the employee EKU summary report succeeds.
-                    case IngenicoCommands.PRINTER_STATUS:
-                        if (_connector.SendFunction(OkcReportTypes.EMPLOYEE_EKU_SUMMARY_REPORT))
+                    case IngenicoCommands.LOADP:
+                        if (_connector.SendFunction(OkcReportTypes.LOAD_PARAMETERS))
                         {
                             SendSuccess();
                             break;
@@ -144,11 +141,11 @@ namespace Telbetra.Pos.Ingenico
                     // Commands that carry data reject an empty payload with the invalid-model
                     // message before any JSON parsing. Only a non-empty payload reaches the
                     // connector.
-                    case IngenicoCommands.EMPLOYEE_REPORT:
+                    case IngenicoCommands.RPREK:
                         if (!command.Data.IsEmpty())
                         {
                             var req = command.Data.ParseJson<OkcZFisBilgi>();
-                            if (_connector.SendFunction(OkcReportTypes.EMPLOYEE_EKU_X_DAILY_REPORT, req))
+                            if (_connector.SendFunction(OkcReportTypes.EKU, req))
                             {
                                 SendSuccess();
                                 break;
@@ -165,8 +162,8 @@ namespace Telbetra.Pos.Ingenico
 
                         break;
 
-                    case IngenicoCommands.EMPLOYEE_SUMMARY_REPORT:
-                        if (_connector.SendFunction(OkcReportTypes.EMPLOYEE_SUMMARY_REPORT))
+                    case IngenicoCommands.LSTCO:
+                        if (_connector.SendFunction(OkcReportTypes.LAST_COPY))
                         {
                             SendSuccess();
                             break;
@@ -179,7 +176,7 @@ namespace Telbetra.Pos.Ingenico
                         break;
 
                     // Ping sends no data back. The client only learns whether the device answered.
-                    case IngenicoCommands.PING:
+                    case IngenicoCommands.PINGG:
                         if (_connector.Ping())
                         {
                             SendSuccess();
@@ -192,11 +189,11 @@ namespace Telbetra.Pos.Ingenico
 
                         break;
 
-                    case IngenicoCommands.CASHIER_REPORT:
+                    case IngenicoCommands.LSTFC:
                         if (!command.Data.IsEmpty())
                         {
                             var req = command.Data.ParseJson<OkcZFisBilgi>();
-                            if (_connector.SendFunction(OkcReportTypes.CASHIER_REPORT, req))
+                            if (_connector.SendFunction(OkcReportTypes.LAST_FIS_COPY, req))
                             {
                                 SendSuccess();
                                 break;
@@ -213,11 +210,11 @@ namespace Telbetra.Pos.Ingenico
 
                         break;
 
-                    case IngenicoCommands.PERIODIC_REPORT:
+                    case IngenicoCommands.RPREO:
                         if (!command.Data.IsEmpty())
                         {
                             var req = command.Data.ParseJson<OkcZFisBilgi>();
-                            if (_connector.SendFunction(OkcReportTypes.PERIODIC_REPORT, req))
+                            if (_connector.SendFunction(OkcReportTypes.EKU_OZET, req))
                             {
                                 SendSuccess();
                                 break;
@@ -234,11 +231,11 @@ namespace Telbetra.Pos.Ingenico
 
                         break;
 
-                    case IngenicoCommands.Z_X_REPORT:
+                    case IngenicoCommands.RPRTX:
                         if (!command.Data.IsEmpty())
                         {
                             var req = command.Data.ParseJson<OkcZFisBilgi>();
-                            if (_connector.SendFunction(OkcReportTypes.Z_X_REPORT, req))
+                            if (_connector.SendFunction(OkcReportTypes.X_REPORT, req))
                             {
                                 SendSuccess();
                                 break;
@@ -254,7 +251,7 @@ namespace Telbetra.Pos.Ingenico
                         }
                         break;
 
-                    case IngenicoCommands.Z_REPORT:
+                    case IngenicoCommands.RPRTZ:
                         if (!command.Data.IsEmpty())
                         {
                             var req = command.Data.ParseJson<OkcZFisBilgi>();
@@ -277,7 +274,7 @@ namespace Telbetra.Pos.Ingenico
 
                                         // The payload here is parsed as OkcDepartmantList, not
                                         // OkcZFisBilgi as in the report commands.
-                                        case IngenicoCommands.DEPARTMENT_SETTINGS:
+                                        case IngenicoCommands.SEDEP:
                         if (!command.Data.IsEmpty())
                         {
                             var deps = command.Data.ParseJson<OkcDepartmantList>();
@@ -298,7 +295,7 @@ namespace Telbetra.Pos.Ingenico
 
                         break;
 
-                    case IngenicoCommands.PAIR:
+                    case IngenicoCommands.START:
                         if (_connector.StartPair())
                         {
                             SendSuccess();
@@ -313,7 +310,7 @@ namespace Telbetra.Pos.Ingenico
 
                     // The logo payload is parsed as OkcFileUpload. Both an empty payload and a
                     // failed upload produce an error reply.
-                    case IngenicoCommands.UPLOAD_LOGO:
+                    case IngenicoCommands.UPFLE:
                         if (!command.Data.IsEmpty())
                         {
                             var req = command.Data.ParseJson<OkcFileUpload>();
@@ -334,9 +331,9 @@ namespace Telbetra.Pos.Ingenico
 
                         break;
 
-                    // Z_TRANSMIT is served by VoidAll with a null argument rather than through
+                    // VOIDA is served by VoidAll with a null argument rather than through
                     // SendFunction.
-                    case IngenicoCommands.Z_TRANSMIT:
+                    case IngenicoCommands.VOIDA:
                         if (_connector.VoidAll(null))
                         {
                             SendSuccess();
@@ -349,7 +346,7 @@ namespace Telbetra.Pos.Ingenico
 
                         break;
 
-                    case IngenicoCommands.OPEN_CASH:
+                    case IngenicoCommands.ODRAW:
                         if (_connector.OpenDrawer())
                         {
                             SendSuccess();
@@ -364,7 +361,7 @@ namespace Telbetra.Pos.Ingenico
                         // Apart from the list queries, this is the only command whose success
                         // reply carries a body. A null result from CreateDocumentBulk is reported
                         // as the generic error.
-                        case IngenicoCommands.CREATE_INVOICE_BULK:
+                        case IngenicoCommands.CDOCU:
                             if (!command.Data.IsEmpty())
                             {
                                 var req = command.Data.ParseJson<DocumentRequest>();

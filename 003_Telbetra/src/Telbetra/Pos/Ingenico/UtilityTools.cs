@@ -114,7 +114,7 @@ namespace Telbetra.Pos.Ingenico
                 Batch = stPayment.stBankPayment != null ? Convert.ToInt32(stPayment.stBankPayment.batchNo) : -1,
                 Installment = stPayment.stBankPayment != null ? stPayment.stBankPayment.numberOfInstallments : 0,
                 MerchantId = stPayment.stBankPayment != null ? stPayment.stBankPayment.merchantId : "",
-                PaidTotal = Convert.ToDecimal(stPayment.payAmount / 100),
+                PaidTotal = Convert.ToDecimal(stPayment.payAmount / 100m),
                 Rrn = stPayment.stBankPayment != null ? stPayment.stBankPayment.rrn : "",
                 Stan = stPayment.stBankPayment != null ? Convert.ToInt32(stPayment.stBankPayment.stan) : 0,
                 TerminalId = stPayment.stBankPayment != null ? stPayment.stBankPayment.terminalId : "",
@@ -153,37 +153,37 @@ namespace Telbetra.Pos.Ingenico
             {
                 case GmpSampleSim.EPaymentSubtypes.PAYMENT_SUBTYPE_SALE:
                 case GmpSampleSim.EPaymentSubtypes.PAYMENT_SUBTYPE_INSTALMENT_SALE:
-                    row.SubType = PaymentSubTypes.PAYMENT_SUBTYPE_SALE;
+                    row.SubType = PaymentSubTypes.SALE;
                     break;
                 case GmpSampleSim.EPaymentSubtypes.PAYMENT_SUBTYPE_PROCESS_ON_POS:
-                    row.SubType = PaymentSubTypes.PAYMENT_SUBTYPE_PROCESS_ON_POS;
+                    row.SubType = PaymentSubTypes.ONPOS;
                     break;
                 case GmpSampleSim.EPaymentSubtypes.PAYMENT_SUBTYPE_ADVANCE_REFUND:
                 case GmpSampleSim.EPaymentSubtypes.PAYMENT_SUBTYPE_INSTALLMENT_REFUND:
                 case GmpSampleSim.EPaymentSubtypes.PAYMENT_SUBTYPE_REFERENCED_REFUND:
                 case GmpSampleSim.EPaymentSubtypes.PAYMENT_SUBTYPE_REFERENCED_REFUND_WITH_CARD:
                 case GmpSampleSim.EPaymentSubtypes.PAYMENT_SUBTYPE_REFERENCED_REFUND_WITHOUT_CARD:
-                    row.SubType = PaymentSubTypes.PAYMENT_SUBTYPE_REFUND;
+                    row.SubType = PaymentSubTypes.REFUND;
                     break;
                 default:
-                    row.SubType = PaymentSubTypes.PAYMENT_SUBTYPE_NONE;
+                    row.SubType = PaymentSubTypes.INVALID;
                     break;
             }
 
-            // Only codes 1, 4 and 8 are recognised. Every other value becomes NONE.
+            // Only codes 1, 4 and 8 are recognised. Every other value becomes INVALID.
             switch (stPayment.typeOfPayment)
             {
                 case 1:
-                    row.Type = PaymentTypes.BANK_CARD;
+                    row.Type = PaymentTypes.CASH;
                     break;
                 case 4:
-                    row.Type = PaymentTypes.MILE;
+                    row.Type = PaymentTypes.CREDIT;
                     break;
                 case 8:
-                    row.Type = PaymentTypes.WALLET;
+                    row.Type = PaymentTypes.YEMEKCEKI;
                     break;
                 default:
-                    row.Type = PaymentTypes.NONE;
+                    row.Type = PaymentTypes.INVALID;
                     break;
             }
 
@@ -203,7 +203,7 @@ namespace Telbetra.Pos.Ingenico
                 Batch = stPayment.stBankPayment != null ? Convert.ToInt32(stPayment.stBankPayment.batchNo) : -1,
                 Installment = stPayment.stBankPayment != null ? stPayment.stBankPayment.numberOfInstallments : 0,
                 MerchantId = stPayment.stBankPayment != null ? stPayment.stBankPayment.merchantId : "",
-                PaidTotal = Convert.ToDecimal(stPayment.payAmount / 100),
+                PaidTotal = Convert.ToDecimal(stPayment.payAmount / 100m),
                 Rrn = stPayment.stBankPayment != null ? stPayment.stBankPayment.rrn : "",
                 Stan = stPayment.stBankPayment != null ? Convert.ToInt32(stPayment.stBankPayment.stan) : 0,
                 TerminalId = stPayment.stBankPayment != null ? stPayment.stBankPayment.terminalId : "",
@@ -237,20 +237,20 @@ namespace Telbetra.Pos.Ingenico
             {
                 case GmpSampleSim.EPaymentSubtypes.PAYMENT_SUBTYPE_SALE:
                 case GmpSampleSim.EPaymentSubtypes.PAYMENT_SUBTYPE_INSTALMENT_SALE:
-                    row.SubType = PaymentSubTypes.PAYMENT_SUBTYPE_SALE;
+                    row.SubType = PaymentSubTypes.SALE;
                     break;
                 case GmpSampleSim.EPaymentSubtypes.PAYMENT_SUBTYPE_PROCESS_ON_POS:
-                    row.SubType = PaymentSubTypes.PAYMENT_SUBTYPE_PROCESS_ON_POS;
+                    row.SubType = PaymentSubTypes.ONPOS;
                     break;
                 case GmpSampleSim.EPaymentSubtypes.PAYMENT_SUBTYPE_ADVANCE_REFUND:
                 case GmpSampleSim.EPaymentSubtypes.PAYMENT_SUBTYPE_INSTALLMENT_REFUND:
                 case GmpSampleSim.EPaymentSubtypes.PAYMENT_SUBTYPE_REFERENCED_REFUND:
                 case GmpSampleSim.EPaymentSubtypes.PAYMENT_SUBTYPE_REFERENCED_REFUND_WITH_CARD:
                 case GmpSampleSim.EPaymentSubtypes.PAYMENT_SUBTYPE_REFERENCED_REFUND_WITHOUT_CARD:
-                    row.SubType = PaymentSubTypes.PAYMENT_SUBTYPE_REFUND;
+                    row.SubType = PaymentSubTypes.REFUND;
                     break;
                 default:
-                    row.SubType = PaymentSubTypes.PAYMENT_SUBTYPE_NONE;
+                    row.SubType = PaymentSubTypes.INVALID;
                     break;
             }
 
@@ -258,16 +258,16 @@ namespace Telbetra.Pos.Ingenico
             switch (stPayment.typeOfPayment)
             {
                 case 1:
-                    row.Type = PaymentTypes.BANK_CARD;
+                    row.Type = PaymentTypes.CASH;
                     break;
                 case 4:
-                    row.Type = PaymentTypes.MILE;
+                    row.Type = PaymentTypes.CREDIT;
                     break;
                 case 8:
-                    row.Type = PaymentTypes.WALLET;
+                    row.Type = PaymentTypes.YEMEKCEKI;
                     break;
                 default:
-                    row.Type = PaymentTypes.NONE;
+                    row.Type = PaymentTypes.INVALID;
                     break;
             }
 
