@@ -145,4 +145,45 @@ namespace Zensaro.Tests
             Assert.True(_pos.Reboot());
         }
     }
+    /// <summary>
+    /// The kiosk's own PavoClient against the same device stand-in.
+    /// </summary>
+    public class KioskPavoClientTests : IClassFixture<PavoDeviceFixture>
+    {
+        private readonly PavoDeviceFixture _device;
+
+        public KioskPavoClientTests(PavoDeviceFixture device) => _device = device;
+
+        [Fact]
+        public async System.Threading.Tasks.Task PairsSellsFindsTheSaleAndReports()
+        {
+            Assert.True((await new Zensaro.Kiosk.ApiClients.PavoClient("127.0.0.1", _device.Port.ToString(), "PAV000000000").Pairing()).HasError);
+            var client = new Zensaro.Kiosk.ApiClients.PavoClient("127.0.0.1", _device.Port.ToString(), PavoDeviceFixture.Serial);
+            Assert.False((await client.Pairing()).HasError);
+
+            var sale = new Telbetra.PosLibrary.Pavo.Models.PavoInitiateSaleRequest
+            {
+                OrderNo = "K-1",
+                AddedSaleItems = new List<Telbetra.PosLibrary.Pavo.Models.PavoAddedSaleItem>
+                {
+                    new Telbetra.PosLibrary.Pavo.Models.PavoAddedSaleItem { Name = "çay", ItemQuantity = 2, UnitPriceAmount = 10m }
+                },
+                PaymentInformations = new List<Telbetra.PosLibrary.Pavo.Models.PavoPaymentInformation>
+                {
+                    new Telbetra.PosLibrary.Pavo.Models.PavoPaymentInformation { Mediator = 1, Amount = 20m }
+                }
+            };
+            var initiated = await client.StartSale(sale, true);
+            Assert.False(initiated.HasError, initiated.Message);
+            Assert.Equal(20m, initiated.Data.TotalPrice);
+            var completed = await client.StartSale(sale, false);
+            Assert.NotEqual(initiated.Data.SaleNumber, completed.Data.SaleNumber);
+
+            var found = await client.GetSaleResult(new Zensaro.Kiosk.ApiClients.PovaModels.PavoGetSaleResultRequest { SaleNumber = completed.Data.SaleNumber });
+            Assert.Equal(completed.Data.Id, found.Data.Id);
+            Assert.True((await client.GetSaleResult(new Zensaro.Kiosk.ApiClients.PovaModels.PavoGetSaleResultRequest { SaleNumber = "YOK" })).HasError);
+
+            Assert.StartsWith("X RAPORU", (await client.CreateReport("XReport")).Data.ReportResult);
+        }
+    }
 }
