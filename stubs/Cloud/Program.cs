@@ -24,14 +24,13 @@ app.MapPost("/api/token", async (HttpRequest r) =>
     var password = Encoding.UTF8.GetString(Convert.FromBase64String(body?["password"]?.GetValue<string>() ?? ""));
     if (!state.Users.TryGetValue(user, out var expected) || expected != password)
         return Results.Unauthorized();
-    var token = Guid.NewGuid().ToString("N");
     var expires = DateTime.Now.AddSeconds(state.TokenSeconds);
-    state.Tokens[token] = expires;
+    var token = state.Sign($"{user}.{expires.Ticks}");
     state.TokensIssued++;
     return Results.Json(new { Token = token, ClientId = 7, ClientName = "Demo Market", Expires = expires, IsUser = true });
 });
 
-bool Authorized(HttpRequest r) => Bearer(r) is string t && state.Tokens.TryGetValue(t, out var exp) && exp > DateTime.Now;
+bool Authorized(HttpRequest r) => state.Valid(Bearer(r));
 
 app.MapPost("/api/client/terminals/selectlist-exe", (HttpRequest r) =>
     Authorized(r) ? Results.Json(new { Items = state.Terminals.Values.Select(t => new { Id = t["Id"]!.GetValue<int>(), Name = t["Name"]!.GetValue<string>(), AppInstanceId = t["AppInstanceId"]?.GetValue<string>() }) })
@@ -81,12 +80,20 @@ app.Run();
 public class CloudState
 {
     public readonly Dictionary<string, string> Users = new();
-    public readonly ConcurrentDictionary<string, DateTime> Tokens = new();
     public readonly ConcurrentDictionary<int, JsonObject> Terminals = new();
     public readonly ConcurrentDictionary<string, ConcurrentQueue<JsonObject>> Replies = new();
     public readonly int TokenSeconds;
     public readonly string LatestVersion;
     public int TokensIssued;
+
+    // A token is "user.expiryTicks.signature", so it stays valid across a restart of the stand-in.
+    private static readonly byte[] Key = Encoding.UTF8.GetBytes("cloud stand-in token key");
+
+    public string Sign(string payload) => payload + "." + Convert.ToHexString(System.Security.Cryptography.HMACSHA256.HashData(Key, Encoding.UTF8.GetBytes(payload)));
+
+    public bool Valid(string? token) =>
+        token?.Split('.') is [var user, var ticks, _] && Sign($"{user}.{ticks}") == token
+        && long.TryParse(ticks, out var t) && new DateTime(t) > DateTime.Now;
 
     public CloudState(IConfiguration config)
     {
@@ -106,7 +113,7 @@ public class RetailPosHub(CloudState state) : Hub
         var http = Context.GetHttpContext()!;
         var auth = http.Request.Headers.Authorization.ToString();
         var token = auth.StartsWith("Bearer ") ? auth[7..] : http.Request.Query["access_token"].ToString();
-        if (!state.Tokens.TryGetValue(token, out var exp) || exp <= DateTime.Now)
+        if (!state.Valid(token))
         {
             Context.Abort();
             return;

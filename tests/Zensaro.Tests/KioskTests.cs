@@ -9,6 +9,9 @@ using Zensaro.Kiosk;
 using Zensaro.Kiosk.ApiClients.ZensaroModels;
 using Zensaro.Kiosk.Config;
 using Zensaro.Kiosk.Utils;
+using Zensaro.Kiosk.Socket;
+using Telbetra.Pos.BaseLibrary;
+using Microsoft.AspNetCore.SignalR.Client;
 
 namespace Zensaro.Tests
 {
@@ -104,6 +107,53 @@ namespace Zensaro.Tests
 
             var unknown = await Assert.ThrowsAsync<Exception>(() => client.UpdateTerminalSettings("99", new ZensaroTerminalUpdate()));
             Assert.StartsWith("Terminal API Hatası", unknown.Message);
+        }
+
+        private static T Field<T>(object form, string name) =>
+            (T)form.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
+
+        private static void Click(object form, string handler) =>
+            form.GetType().GetMethod(handler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
+
+        [Fact]
+        public async Task SettingsPairsTheChosenDeviceAndTheTerminalSettingsReachTheCloud()
+        {
+            GlobalSettings.Config.Api.UserName = "demo";
+            GlobalSettings.Config.Api.Password = "secret";
+            GlobalSettings.Config.Api.ClientId = 7;
+            GlobalSettings.Config.Terminal.Id = "2";
+            var port = StandIns.FreePort();
+            var device = StandIns.StartDotnet("InposDevice", port, $"{port} T60008697969");
+            try
+            {
+                using (var settings = new SettingsForm(new HspLogger(null), null, new RetailPosSocket(new HspLogger(null))))
+                {
+                    Field<ComboBox>(settings, "workTypeComboBox").SelectedValue = "5";
+                    Field<TextBox>(settings, "inposIpAddress").Text = "127.0.0.1";
+                    Field<TextBox>(settings, "inposPortTxt").Text = port.ToString();
+                    Click(settings, "matchBtn_Click");
+                    Assert.True(GlobalSettings.Config.InPos.Enabled);
+                    Assert.True(ConnectorStore.InposConnector.Ping());
+
+                    Click(settings, "settingsSaveBtn_Click");
+                    Assert.Equal(DialogResult.Yes, settings.DialogResult);
+                }
+                Assert.Equal("5", GlobalSettings.Config.Terminal.WorkId);
+                JToken stored = null;
+                for (int i = 0; i < 50 && (int?)stored?["Settings"]?["OkcType"] != (int)OkcType.INPOS; i++)
+                {
+                    await Task.Delay(100);
+                    stored = JObject.Parse(await new HttpClient().GetStringAsync(_cloud.Url + "/test/terminals/2"));
+                }
+                Assert.Equal((int)OkcType.INPOS, (int)stored["Settings"]["OkcType"]);
+                Assert.Equal(HubConnectionState.Connected, SocketStore.RetailPos.State);
+            }
+            finally
+            {
+                SocketStore.RetailPos?.StopAsync().Wait();
+                ConnectorStore.InposConnector = null;
+                StandIns.Stop(device);
+            }
         }
     }
 }
