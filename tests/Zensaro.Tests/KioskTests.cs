@@ -150,7 +150,8 @@ namespace Zensaro.Tests
             }
             finally
             {
-                SocketStore.RetailPos?.StopAsync().Wait();
+                if (SocketStore.RetailPos != null)
+                    await SocketStore.RetailPos.StopAsync();
                 ConnectorStore.InposConnector = null;
                 StandIns.Stop(device);
             }
