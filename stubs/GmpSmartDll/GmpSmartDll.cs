@@ -108,7 +108,7 @@ namespace GmpSampleSim
 
     public class ST_TICKET
     {
-        public uint TransactionFlags, ZNo, FNo, TotalReceiptAmount, TotalReceiptPayment;
+        public uint TransactionFlags, ZNo, FNo;
         public string szTicketDate, szTicketTime;
         public ST_PAYMENT[] stPayment = new ST_PAYMENT[0];
     }
@@ -201,7 +201,6 @@ namespace GmpSampleSim
             return new ST_TICKET
             {
                 ZNo = ZNo, FNo = ticket?.FNo ?? LastFNo, TransactionFlags = ticket?.Flags ?? 0,
-                TotalReceiptAmount = (uint)(ticket?.Total ?? 0), TotalReceiptPayment = (uint)(ticket?.Paid ?? 0),
                 szTicketDate = now.ToString("yyMMdd"), szTicketTime = now.ToString("HHmmss"),
                 stPayment = ticket?.Payments.ToArray() ?? new ST_PAYMENT[0]
             };
