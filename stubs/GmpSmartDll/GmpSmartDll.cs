@@ -404,10 +404,13 @@ namespace GmpSampleSim
                 if (ret != GMPSmartDLL.OK) return ret;
                 read = Math.Min(max, GMPSmartDLL.Departments.Length - start);
                 for (var i = start; i < start + read; i++)
-                    departments[i] = JsonConvert.DeserializeObject<ST_DEPARTMENT>(JsonConvert.SerializeObject(GMPSmartDLL.Departments[i]));
+                    departments[i] = Copy(GMPSmartDLL.Departments[i]);
                 return ret;
             }
         }
+
+        /// <summary>The device keeps its own copy of a department, apart from the caller's.</summary>
+        static ST_DEPARTMENT Copy(ST_DEPARTMENT department) => JsonConvert.DeserializeObject<ST_DEPARTMENT>(JsonConvert.SerializeObject(department));
 
         public static uint FP3_SetDepartments(uint iface, ref ST_DEPARTMENT[] departments, int count, string password)
         {
@@ -417,7 +420,7 @@ namespace GmpSampleSim
                 if (ret != GMPSmartDLL.OK) return ret;
                 if (departments.Take(count).Any(d => d.u8TaxIndex >= GMPSmartDLL.Taxes.Length)) return GMPSmartDLL.ERR_DEPARTMENT;
                 for (var i = 0; i < count && i < GMPSmartDLL.Departments.Length; i++)
-                    GMPSmartDLL.Departments[i] = JsonConvert.DeserializeObject<ST_DEPARTMENT>(JsonConvert.SerializeObject(departments[i]));
+                    GMPSmartDLL.Departments[i] = Copy(departments[i]);
                 return ret;
             }
         }

@@ -91,10 +91,7 @@ namespace Zensaro.Tests
         public ScaleConnectorTests()
         {
             _portSide = _scaleSide + "-port";
-            _socat = Process.Start(new ProcessStartInfo("socat",
-                $"pty,raw,echo=0,link={_portSide} pty,raw,echo=0,link={_scaleSide}") { UseShellExecute = false });
-            for (int i = 0; i < 50 && !(File.Exists(_portSide) && File.Exists(_scaleSide)); i++)
-                Thread.Sleep(100);
+            _socat = StandIns.StartScalePty(_scaleSide);
         }
 
         public void Dispose() => StandIns.Stop(_socat);

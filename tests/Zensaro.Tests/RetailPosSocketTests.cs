@@ -166,11 +166,9 @@ namespace Zensaro.Tests
         public void ScaleWeightsStreamBetweenStartAndCloseScaleSending()
         {
             var scaleSide = Path.Combine(Path.GetTempPath(), "scale-" + Guid.NewGuid().ToString("N"));
-            var socat = Process.Start(new ProcessStartInfo("socat", $"pty,raw,echo=0,link={scaleSide}-port pty,raw,echo=0,link={scaleSide}") { UseShellExecute = false });
+            var socat = StandIns.StartScalePty(scaleSide);
             try
             {
-                for (int i = 0; i < 50 && !File.Exists(scaleSide); i++)
-                    Thread.Sleep(100);
                 ConnectorStore.ScaleConnector = new ScaleConnector(null);
                 Assert.True(ConnectorStore.ScaleConnector.Connect(scaleSide + "-port", false));
                 Connect();

@@ -66,6 +66,19 @@ namespace Zensaro.Tests
             throw new TimeoutException("Stand-in on port " + port + " did not start");
         }
 
+        /// <summary>
+        /// A serial scale: a socat pty pair, the scale writing at scaleSide and the port to open at
+        /// scaleSide + "-port".
+        /// </summary>
+        public static Process StartScalePty(string scaleSide)
+        {
+            var socat = Process.Start(new ProcessStartInfo("socat",
+                $"pty,raw,echo=0,link={scaleSide}-port pty,raw,echo=0,link={scaleSide}") { UseShellExecute = false });
+            for (int i = 0; i < 50 && !(File.Exists(scaleSide + "-port") && File.Exists(scaleSide)); i++)
+                Thread.Sleep(100);
+            return socat;
+        }
+
         public static void Stop(Process proc)
         {
             try { if (!proc.HasExited) proc.Kill(); } catch (InvalidOperationException) { }
