@@ -2,7 +2,7 @@
 // makes, the update feed, a plain kiosk page, and the SignalR hub "retail-pos-hub" that
 // RetailPosSocket joins. A tester sends the hub's calls to a terminal and reads its replies through
 // /test/... . Bound to 127.0.0.1.
-// Start: dotnet Cloud.dll --urls http://127.0.0.1:5080 --users demo:secret [--tokenSeconds 3600] [--version 9.9.9.9]
+// Start: dotnet Cloud.dll --urls http://127.0.0.1:5080 --users demo:secret [--version 9.9.9.9]
 using System.Collections.Concurrent;
 using System.Text;
 using System.Text.Json.Nodes;
@@ -24,9 +24,8 @@ app.MapPost("/api/token", async (HttpRequest r) =>
     var password = Encoding.UTF8.GetString(Convert.FromBase64String(body?["password"]?.GetValue<string>() ?? ""));
     if (!state.Users.TryGetValue(user, out var expected) || expected != password)
         return Results.Unauthorized();
-    var expires = DateTime.Now.AddSeconds(state.TokenSeconds);
+    var expires = DateTime.Now.AddHours(1);
     var token = state.Sign($"{user}.{expires.Ticks}");
-    state.TokensIssued++;
     return Results.Json(new { Token = token, ClientId = 7, ClientName = "Demo Market", Expires = expires, IsUser = true });
 });
 
@@ -49,7 +48,6 @@ app.MapPost("/api/client/terminals/edit-settings/{id}", async (string id, HttpRe
 });
 
 app.MapGet("/test/terminals/{id:int}", (int id) => Results.Json(state.Terminals[id]));
-app.MapGet("/test/tokens", () => Results.Json(new { Issued = state.TokensIssued }));
 
 app.MapGet("/update/kiosk.xml", () => Results.Text(
     $"<?xml version=\"1.0\"?><item><version>{state.LatestVersion}</version><url>http://127.0.0.1/download/Zensaro.Kiosk-{state.LatestVersion}.zip</url></item>", "text/xml"));
@@ -82,9 +80,7 @@ public class CloudState
     public readonly Dictionary<string, string> Users = new();
     public readonly ConcurrentDictionary<int, JsonObject> Terminals = new();
     public readonly ConcurrentDictionary<string, ConcurrentQueue<JsonObject>> Replies = new();
-    public readonly int TokenSeconds;
     public readonly string LatestVersion;
-    public int TokensIssued;
 
     // A token is "user.expiryTicks.signature", so it stays valid across a restart of the stand-in.
     private static readonly byte[] Key = Encoding.UTF8.GetBytes("cloud stand-in token key");
@@ -99,7 +95,6 @@ public class CloudState
     {
         foreach (var pair in (config["users"] ?? "demo:secret").Split(','))
             Users[pair.Split(':')[0]] = pair.Split(':')[1];
-        TokenSeconds = int.Parse(config["tokenSeconds"] ?? "3600");
         LatestVersion = config["version"] ?? "1.0.0.0";
         Terminals[1] = new JsonObject { ["Id"] = 1, ["Name"] = "Kasa 1" };
         Terminals[2] = new JsonObject { ["Id"] = 2, ["Name"] = "Kasa 2", ["AppInstanceId"] = "kasa-2-instance" };

@@ -22,7 +22,7 @@ namespace Zensaro.Tests
 
         public CloudFixture()
         {
-            _cloud = StandIns.StartDotnet("Cloud", Port, $"--urls http://127.0.0.1:{Port} --users demo:secret --tokenSeconds 2");
+            _cloud = StandIns.StartDotnet("Cloud", Port, $"--urls http://127.0.0.1:{Port} --users demo:secret");
         }
 
         public string Url => "http://127.0.0.1:" + Port;
@@ -78,7 +78,7 @@ namespace Zensaro.Tests
             var first = await GlobalSettings.GetTokenAsync();
             Assert.Equal(first, await GlobalSettings.GetTokenAsync());
 
-            await Task.Delay(2500);
+            GlobalSettings.SetToken(new ZensaroTokenModel { Token = first, Expires = DateTime.Now });
             Assert.NotEqual(first, await GlobalSettings.GetTokenAsync());
         }
 
@@ -115,6 +115,17 @@ namespace Zensaro.Tests
         private static void Click(object form, string handler) =>
             form.GetType().GetMethod(handler, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(form, new object[] { null, EventArgs.Empty });
 
+        private async Task StoredOkcType(OkcType expected)
+        {
+            JToken stored = null;
+            for (int i = 0; i < 50 && (int?)stored?["Settings"]?["OkcType"] != (int)expected; i++)
+            {
+                await Task.Delay(100);
+                stored = JObject.Parse(await new HttpClient().GetStringAsync(_cloud.Url + "/test/terminals/2"));
+            }
+            Assert.Equal((int)expected, (int)stored["Settings"]["OkcType"]);
+        }
+
         [Fact]
         public async Task SettingsPairsTheChosenDeviceAndTheTerminalSettingsReachTheCloud()
         {
@@ -134,18 +145,15 @@ namespace Zensaro.Tests
                     Click(settings, "matchBtn_Click");
                     Assert.True(GlobalSettings.Config.InPos.Enabled);
                     Assert.True(ConnectorStore.InposConnector.Ping());
+                    // Pairing reports the terminal too, before a work type is saved; a user saves
+                    // after that report has gone.
+                    await StoredOkcType(OkcType.NONE);
 
                     Click(settings, "settingsSaveBtn_Click");
                     Assert.Equal(DialogResult.Yes, settings.DialogResult);
                 }
                 Assert.Equal("5", GlobalSettings.Config.Terminal.WorkId);
-                JToken stored = null;
-                for (int i = 0; i < 50 && (int?)stored?["Settings"]?["OkcType"] != (int)OkcType.INPOS; i++)
-                {
-                    await Task.Delay(100);
-                    stored = JObject.Parse(await new HttpClient().GetStringAsync(_cloud.Url + "/test/terminals/2"));
-                }
-                Assert.Equal((int)OkcType.INPOS, (int)stored["Settings"]["OkcType"]);
+                await StoredOkcType(OkcType.INPOS);
                 Assert.Equal(HubConnectionState.Connected, SocketStore.RetailPos.State);
             }
             finally

@@ -67,7 +67,7 @@ namespace Zensaro.Tests
 
         private string Url => "http://127.0.0.1:" + _cloudPort;
 
-        private Process StartCloud() => StandIns.StartDotnet("Cloud", _cloudPort, $"--urls {Url} --users demo:secret --tokenSeconds 2");
+        private Process StartCloud() => StandIns.StartDotnet("Cloud", _cloudPort, $"--urls {Url} --users demo:secret");
 
         private RetailPosSocket Connect()
         {
