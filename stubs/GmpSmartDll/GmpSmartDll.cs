@@ -1,7 +1,7 @@
 // Stand-in for the Ingenico GMP driver (GMPSmartDLL) and the fiscal device behind it, which are a
 // native vendor library and a device that can't be had here. Compiled into the helper beside its
 // own GmpSampleSim files, with only the members IngenicoClient and UtilityTools call.
-// The device address is read from GMP.XML (//INTERFACE/IP and Port) in the working directory; the
+// The device address is read from gmp.xml (//INTERFACE/IP and Port) in the working directory; the
 // interface list and the echo open a real TCP connection to it, so a wrong address fails pairing.
 // The device (tax rates, departments, bank and meal-card applications, the open transaction with
 // its items, discounts and payments, receipt and Z numbers, date and time) is kept in memory.
@@ -168,13 +168,13 @@ namespace GmpSampleSim
             public long Paid => Payments.Sum(p => (long)p.payAmount);
         }
 
-        /// <summary>Opens and closes a TCP connection to the address in GMP.XML.</summary>
+        /// <summary>Opens and closes a TCP connection to the address in gmp.xml.</summary>
         internal static bool Reach()
         {
             try
             {
                 var doc = new XmlDocument();
-                doc.Load("GMP.XML");
+                doc.Load("gmp.xml");
                 using (var client = new TcpClient())
                 {
                     var connect = client.ConnectAsync(doc.SelectSingleNode("//INTERFACE/IP").InnerText, int.Parse(doc.SelectSingleNode("//INTERFACE/Port").InnerText));

@@ -1,8 +1,8 @@
 // Stand-in for the inPos fiscal device, which can't be had here. It listens on 127.0.0.1 and
 // answers InposConnector's command lines ("CMD:payload", reply "OKAAY:..." or "ERROR:..."):
 // pairing only for its own serial number, departments kept in memory, and a DocumentResponse
-// computed from each document request (receipt number that advances, Z number, time, one payment
-// response per request payment).
+// computed from each document request (total less its line and document discounts, receipt
+// number that advances, Z number, time, one payment response per request payment).
 // Start: dotnet InposDevice.dll <port> <serial>
 using System.Net;
 using System.Net.Sockets;
@@ -73,7 +73,10 @@ string Document(JsonNode request)
     var items = request["Items"]?.AsArray() ?? new JsonArray();
     var payments = request["Payments"]?.AsArray() ?? new JsonArray();
     decimal Dec(JsonNode? n) => n?.GetValue<decimal>() ?? 0;
-    var total = items.Sum(i => Math.Round(Dec(i!["Quantity"]) * Dec(i["Price"]), 2));
+    // A discount (DocumentItemDiscount) of Type PERCENT (0) takes Percentage percent, VALUE (1) its Amount.
+    decimal Less(decimal amount, JsonNode? discount) => discount == null ? amount
+        : amount - (Dec(discount["Type"]) == 0 ? Math.Round(amount * Dec(discount["Percentage"]) / 100m, 2) : Dec(discount["Amount"]));
+    var total = Less(items.Sum(i => Less(Math.Round(Dec(i!["Quantity"]) * Dec(i["Price"]), 2), i["Discount"])), request["Discount"]);
     var paid = payments.Sum(p => Dec(p!["Amount"]));
     if (items.Count == 0 || paid < total)
         return $"ERROR:Ödeme eksik: {paid} / {total}";

@@ -14,7 +14,7 @@ using Xunit;
 namespace Zensaro.Tests
 {
     /// <summary>
-    /// Starts the Ingenico helper from the build output, as the kiosk does, with GMP.XML pointing
+    /// Starts the Ingenico helper from the build output, as the kiosk does, with gmp.xml pointing
     /// at a TCP listener that stands for the device's address.
     /// </summary>
     public class IngenicoFixture : IDisposable
@@ -27,7 +27,7 @@ namespace Zensaro.Tests
             Device.Start();
             Task.Run(async () => { while (true) (await Device.AcceptTcpClientAsync()).Close(); });
             Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
-            File.Copy("gmp_example.xml", "GMP.XML", true);
+            File.Copy("gmp_example.xml", "gmp.xml", true);
             Connector.StartIngenicoServer("127.0.0.1", Port.ToString());
             for (var i = 0; ; i++)
             {
@@ -83,9 +83,9 @@ namespace Zensaro.Tests
         private static void SetGmpPort(int port)
         {
             var doc = new XmlDocument();
-            doc.Load("GMP.XML");
+            doc.Load("gmp.xml");
             doc.SelectSingleNode("//INTERFACE/Port").InnerText = port.ToString();
-            doc.Save("GMP.XML");
+            doc.Save("gmp.xml");
         }
 
         [Fact]

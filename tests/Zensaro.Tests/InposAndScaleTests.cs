@@ -54,11 +54,14 @@ namespace Zensaro.Tests
             {
                 DocType = OkcDocumentTypes.FIS,
                 DocumentId = 11,
-                Items = new List<DocumentItem> { new DocumentItem { Name = "çay", Quantity = 3, Price = 10m } },
+                // 3 x 10 less 2.00 on the line, then 10 % off the document: 25.20.
+                Items = new List<DocumentItem> { new DocumentItem { Name = "çay", Quantity = 3, Price = 10m,
+                    Discount = new DocumentItemDiscount { Type = OkcDiscountTypes.VALUE, Amount = 2m } } },
+                Discount = new DocumentItemDiscount { Type = OkcDiscountTypes.PERCENT, Percentage = 10 },
                 Payments = new List<PaymentItem>
                 {
                     new PaymentItem { DocumentPaymentId = 1, Type = PaymentTypes.CASH, Amount = 10m },
-                    new PaymentItem { DocumentPaymentId = 2, Type = PaymentTypes.CREDIT, Amount = 20m }
+                    new PaymentItem { DocumentPaymentId = 2, Type = PaymentTypes.CREDIT, Amount = 15.20m }
                 }
             };
             var first = pos.CreateDocument(request);
@@ -67,7 +70,7 @@ namespace Zensaro.Tests
             Assert.True(first.Success, first.ErrorMsg);
             Assert.Equal(11, first.DocumentId);
             Assert.Equal(int.Parse(first.FisNo) + 1, int.Parse(second.FisNo));
-            Assert.Equal(new decimal[] { 10m, 20m }, first.Payments.ConvertAll(p => p.PaidTotal));
+            Assert.Equal(new decimal[] { 10m, 15.20m }, first.Payments.ConvertAll(p => p.PaidTotal));
             Assert.Equal(PaymentTypes.CREDIT, first.Payments[1].Type);
 
             Assert.True(pos.SendXReport(null));
@@ -75,7 +78,7 @@ namespace Zensaro.Tests
             var afterZ = pos.CreateDocument(request);
             Assert.Equal(int.Parse(first.Zno) + 1, int.Parse(afterZ.Zno));
 
-            request.Payments.RemoveAt(1);
+            request.Payments[1].Amount = 15.19m;
             var refused = pos.CreateDocument(request);
             Assert.False(refused.Success);
             Assert.StartsWith("Ödeme eksik", refused.ErrorMsg);

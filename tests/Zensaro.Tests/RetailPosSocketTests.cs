@@ -152,7 +152,7 @@ namespace Zensaro.Tests
             Connect();
 
             Send("SendPrinter", new { TraceId = "j1", Data = Convert.ToBase64String(Encoding.ASCII.GetBytes("FIS\n")) });
-            Assert.Equal("Yazıcı aktif değil!", (string)Reply("ResultPrinter", null)["errorMessage"]);
+            Assert.Equal("Yazıcı aktif değil!", (string)Reply("ResultPrinter", "j1")["errorMessage"]);
 
             GlobalSettings.Config.Printer.Enabled = true;
             GlobalSettings.Config.Printer.PrinterName = "kasa-yazici";

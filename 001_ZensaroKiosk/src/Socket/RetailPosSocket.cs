@@ -240,6 +240,7 @@ namespace Zensaro.Kiosk.Socket
 
                     var resp = new RetailPosResponse();
                     resp.ReportType = mesaj.ReportType;
+                    resp.TraceId = mesaj.TraceId;
                     try
                     {
                         if (!GlobalSettings.Config.Printer.Enabled)
@@ -254,7 +255,6 @@ namespace Zensaro.Kiosk.Socket
                         var stream = new MemoryStream(Convert.FromBase64String(mesaj.Data));
                         printer.PrintRawStream(GlobalSettings.Config.Printer.PrinterName, stream, "Telbetra CloudPrint");
                         resp.Status = true;
-                        resp.TraceId = mesaj.TraceId;
                     }
                     catch (Exception ex)
                     {

@@ -45,7 +45,7 @@ namespace Telbetra.PosLibrary.Ingenico
             _writer = new StreamWriter(_client) { AutoFlush = true };
         }
         /// <summary>
-        /// Writes the device address into GMP.XML before launching the helper, so the helper starts
+        /// Writes the device address into gmp.xml before launching the helper, so the helper starts
         /// with it. This returns without waiting for the helper to open its pipe.
         /// </summary>
         public void StartIngenicoServer(string ip = null, string port = null)
@@ -55,7 +55,7 @@ namespace Telbetra.PosLibrary.Ingenico
             Process proc = new Process();
             proc.StartInfo.CreateNoWindow = false;
             proc.StartInfo.UseShellExecute = false;
-            // This is a relative name, resolved against the working directory, and so is GMP.XML.
+            // This is a relative name, resolved against the working directory, and so is gmp.xml.
             proc.StartInfo.FileName = @"Telbetra.Pos.Ingenico.exe";
             proc.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
             proc.Start();
@@ -66,7 +66,7 @@ namespace Telbetra.PosLibrary.Ingenico
             // as it is.
             if (ip != null && port != null)
             {
-                string xmlpath = "GMP.XML";
+                string xmlpath = "gmp.xml";
                 if (File.Exists(xmlpath))
                 {
                     var doc = new XmlDocument();
