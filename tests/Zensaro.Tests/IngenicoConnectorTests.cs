@@ -28,19 +28,9 @@ namespace Zensaro.Tests
             Task.Run(async () => { while (true) (await Device.AcceptTcpClientAsync()).Close(); });
             Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
             File.Copy("gmp_example.xml", "gmp.xml", true);
+            // Init connects while the helper is still starting.
             Connector.StartIngenicoServer("127.0.0.1", Port.ToString());
-            for (var i = 0; ; i++)
-            {
-                try
-                {
-                    Connector.Init(new HspLogger(null));
-                    break;
-                }
-                catch (TimeoutException) when (i < 100)
-                {
-                    Thread.Sleep(100);
-                }
-            }
+            Connector.Init(new HspLogger(null));
         }
 
         public int Port => ((IPEndPoint)Device.LocalEndpoint).Port;

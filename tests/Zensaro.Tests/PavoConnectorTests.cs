@@ -71,6 +71,15 @@ namespace Zensaro.Tests
             Assert.Equal(3, result.DocumentId);
             Assert.False(string.IsNullOrEmpty(result.SaleNumber));
             Assert.False(string.IsNullOrEmpty(result.FaturaNo));
+
+            // 1.5 kg at 10 is 15, so 14 is short.
+            var weighed = _pos.CreateDocument(new DocumentRequest
+            {
+                DocType = OkcDocumentTypes.FIS,
+                Items = new List<DocumentItem> { new DocumentItem { Name = "peynir", Quantity = 1.5m, Price = 10m } },
+                Payments = new List<PaymentItem> { new PaymentItem { Type = PaymentTypes.CASH, Amount = 14m } }
+            });
+            Assert.StartsWith("Ödeme eksik", weighed.ErrorMsg);
         }
 
         [Fact]

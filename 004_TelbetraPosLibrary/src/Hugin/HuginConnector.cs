@@ -55,12 +55,12 @@ namespace Telbetra.PosLibrary.Hugin
             catch (Exception ex)
             {
                 // On a dropped connection the device is paired again once using the last stored
-                // address; the recursive flag stops a second reconnect attempt. The result of the
-                // retried check is discarded and ST_IN_SERVICE is still returned.
+                // address and the retried check's result is returned; the recursive flag, which
+                // StartPair's own checks pass too, stops a second reconnect attempt.
                 if (!recursive && IsAnyConnectionEx(ex.Message))
                 {
                     if (StartPair(_ip, _port, _serial))
-                        CheckStatus(true);
+                        return CheckStatus(true);
                 }
 
                 _logger.LogError(ex, "Check sırasında hata oluştu.");
@@ -184,11 +184,11 @@ namespace Telbetra.PosLibrary.Hugin
                     // A receipt left open or in the middle of a sale from an earlier session is
                     // voided so the next document starts from idle. Each comparison reads the
                     // status again.
-                    if (CheckStatus() == StatusCode.ST_OPEN_SALE)
+                    if (CheckStatus(true) == StatusCode.ST_OPEN_SALE)
                     {
                         VoidDocument();
                     }
-                    else if (CheckStatus() == StatusCode.ST_SELLING)
+                    else if (CheckStatus(true) == StatusCode.ST_SELLING)
                     {
                         VoidDocument();
                     }
@@ -202,6 +202,7 @@ namespace Telbetra.PosLibrary.Hugin
             }
             catch (Exception ex)
             {
+                Connection?.Close();
                 Connection = null;
                 Printer = null;
                 _logger.LogInfo("StartHugin " + ex.Message);
@@ -360,8 +361,8 @@ namespace Telbetra.PosLibrary.Hugin
 
         /// <summary>
         /// Recognises lost-connection exceptions by their message text, including the localised
-        /// Turkish text, and clears Connection and Printer as a side effect so the next pairing
-        /// starts fresh.
+        /// Turkish text, and closes and clears Connection and Printer as a side effect so the next
+        /// pairing starts fresh.
         /// </summary>
         private bool IsAnyConnectionEx(string error)
         {
@@ -369,6 +370,7 @@ namespace Telbetra.PosLibrary.Hugin
                 || error.Contains("An existing connection was forcibly closed by the remote host")
                 || error.Contains("Varolan bir bağlantı uzaktaki bir ana bilgisayar tarafından zorla kapatıldı"))
             {
+                Connection?.Close();
                 Connection = null;
                 Printer = null;
                 return true;
@@ -592,8 +594,9 @@ namespace Telbetra.PosLibrary.Hugin
                 else
                 {
                     // Items are sent in order and the loop stops at the first item the printer
-                    // rejects, which then voids the whole receipt below.
-                    foreach (var item in model.Items)
+                    // rejects, which then voids the whole receipt below; with no items nothing is
+                    // sent and the receipt is voided too.
+                    foreach (var item in model.Items ?? new List<DocumentItem>())
                     {
                         // SendProduct prints the item together with its own discount.
                         saleDocComplete = SendProduct(item);
@@ -709,10 +712,10 @@ namespace Telbetra.PosLibrary.Hugin
                 }
 
                 // The receipt is closed before the drawer is opened, so the drawer only opens for
-                // an accepted and closed document.
-                Close();
+                // an accepted and closed document; a receipt the printer won't close fails it.
+                result.Success = Close();
 
-                if (model.OkcOpenDrawer)
+                if (result.Success && model.OkcOpenDrawer)
                 {
                     OpenDrawer();
                 }
@@ -869,13 +872,19 @@ namespace Telbetra.PosLibrary.Hugin
             var i = 1;
 
             var taxes = GetTaxes();
+            // A rate that is not among the printer's VAT rates fails the list before any slot is
+            // written.
+            if (model.Items.Any(d => !taxes.Items.Any(x => x.Rate == d.TaxRate)))
+            {
+                _logger.LogError(null, "Dep hatası: yazıcıda olmayan KDV oranı");
+                return false;
+            }
 
             foreach (var department in model.Items)
             {
                 var tax = taxes.Items.FirstOrDefault(x => x.Rate == department.TaxRate);
                 // Departments are written to slots 1, 2, 3… in list order. The tax is found by
-                // matching rate against the printer's current VAT list, and a rate that is not
-                // there makes tax null and throws.
+                // matching rate against the printer's current VAT list.
                 var resp = new CPResponse(Printer.SetDepartment(i, department.Name, tax.Index + 1, new decimal(999999), 0));
                 if (resp.ErrorCode == 0)
                 {

@@ -31,13 +31,15 @@ namespace Telbetra.PosLibrary.Ingenico
         {
             _logger = logger;
             // An existing connected client is kept. A new pipe is opened only when there is none
-            // or the old one has dropped, for example after the helper was restarted.
+            // or the old one has dropped, for example after the helper was restarted; the dropped
+            // one is disposed first.
             if (_client == null || !_client.IsConnected)
             {
+                _client?.Dispose();
                 _client = new NamedPipeClientStream(".", "Telbetra-Ingenico", PipeDirection.InOut);
-                // The timeout is in milliseconds, so this waits only 3 ms and throws
-                // TimeoutException if the helper is not yet listening.
-                _client.Connect(3);
+                // Waits up to 3 seconds for the helper to open its pipe, then throws
+                // TimeoutException.
+                _client.Connect(3000);
             }
             _reader = new StreamReader(_client);
             // AutoFlush makes each WriteLine reach the helper before ReadLine blocks. Without it
@@ -366,15 +368,19 @@ namespace Telbetra.PosLibrary.Ingenico
         public bool Close()
         {
             bool isCloseIngenicoServe = false;
+            _client?.Dispose();
             // ProcessName omits the ".exe" extension, and only the first matching process is
             // killed.
             foreach (var item in Process.GetProcesses())
             {
-                if (item.ProcessName == "Telbetra.Pos.Ingenico")
+                using (item)
                 {
-                    isCloseIngenicoServe = true;
-                    item.Kill();
-                    break;
+                    if (item.ProcessName == "Telbetra.Pos.Ingenico")
+                    {
+                        isCloseIngenicoServe = true;
+                        item.Kill();
+                        break;
+                    }
                 }
             }
             // Returns true even when no helper was running.

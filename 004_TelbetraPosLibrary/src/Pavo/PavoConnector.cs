@@ -509,7 +509,7 @@ namespace Telbetra.PosLibrary.Pavo
                             UnitCode = "C62",
                             TaxGroupCode = GetTaxCode(item.TaxRate, item.Konaklama),
                             Barcode = item.Barcode,
-                            ItemQuantity = (int)item.Quantity,
+                            ItemQuantity = item.Quantity,
                             UnitPriceAmount = item.Price,
                             GrossPriceAmount = item.Quantity * item.Price,
                             TotalPriceAmount = item.Quantity * item.Price,
@@ -656,6 +656,7 @@ namespace Telbetra.PosLibrary.Pavo
                         this._logger.LogInfo(result.ToJson());
                         return result;
                     }
+                    result.ErrorMsg = resp.ErrorMsg;
                 }
                 catch (Exception ex)
                 {
@@ -739,7 +740,7 @@ namespace Telbetra.PosLibrary.Pavo
                         result.Time = response.Data.SaleDate;
                         result.SaleNumber = response.Data.SaleNumber;
                         result.FaturaUrl = response.Data.SaleInquieryLink;
-                        var fatdoc = response.Data.FinancialDocuments.FirstOrDefault();
+                        var fatdoc = response.Data.FinancialDocuments?.FirstOrDefault();
                         if (fatdoc != null)
                         {
                             result.FaturaNo = fatdoc.InvoiceNo;
@@ -763,6 +764,7 @@ namespace Telbetra.PosLibrary.Pavo
                     this._logger.LogInfo(result.ToJson());
                     return result;
                 }
+                result.ErrorMsg = resp.ErrorMsg;
             }
             catch (Exception ex)
             {
@@ -921,7 +923,7 @@ namespace Telbetra.PosLibrary.Pavo
                             result.Time = response.Data.SaleDate;
                             result.SaleNumber = response.Data.SaleNumber;
                             result.FaturaUrl = response.Data.SaleInquieryLink;
-                            var fatdoc = response.Data.FinancialDocuments.FirstOrDefault();
+                            var fatdoc = response.Data.FinancialDocuments?.FirstOrDefault();
                             if (fatdoc != null)
                             {
                                 result.FaturaNo = fatdoc.InvoiceNo;
@@ -939,6 +941,7 @@ namespace Telbetra.PosLibrary.Pavo
                         this._logger.LogInfo(result.ToJson());
                         return result;
                     }
+                    result.ErrorMsg = resp.ErrorMsg;
                 }
                 catch (Exception ex)
                 {

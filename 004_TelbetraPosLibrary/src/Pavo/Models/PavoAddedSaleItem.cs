@@ -12,7 +12,7 @@ namespace Telbetra.PosLibrary.Pavo.Models
 
 		public string Barcode { get; set; }
 
-		public int ItemQuantity { get; set; }
+		public decimal ItemQuantity { get; set; }
 
 		public decimal UnitPriceAmount { get; set; }
 
