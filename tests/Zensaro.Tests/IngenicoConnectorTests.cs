@@ -87,6 +87,7 @@ namespace Zensaro.Tests
             {
                 Assert.False(_ingenico.StartPair_Ingenico());
                 Assert.False(_ingenico.Ping());
+                Assert.Null(_ingenico.GetDepartments());
             }
             finally
             {
@@ -106,6 +107,10 @@ namespace Zensaro.Tests
             Assert.True(_ingenico.SetDepartments(new OkcDepartmantList
             {
                 Items = new List<OkcDepartmantItem> { new OkcDepartmantItem { Name = "GIDA", TaxRate = 10 }, new OkcDepartmantItem { Name = "TEKEL", TaxRate = 20, YemekCeki = true } }
+            }));
+            Assert.False(_ingenico.SetDepartments(new OkcDepartmantList
+            {
+                Items = new List<OkcDepartmantItem> { new OkcDepartmantItem { Name = "KDV18", TaxRate = 18 } }
             }));
             var departments = _ingenico.GetDepartments().Items;
             Assert.Equal(12, departments.Count);
@@ -145,7 +150,12 @@ namespace Zensaro.Tests
         [Fact]
         public void CardOverpaymentIsRefusedAndTheReceiptVoided()
         {
-            var response = _ingenico.CreateDocument(Sale(new PaymentItem { Type = PaymentTypes.CREDIT, Amount = 40m }));
+            // With no retries the refused card is tried once.
+            var request = Sale(new PaymentItem { Type = PaymentTypes.CREDIT, Amount = 40m });
+            request.PaymentRetryCounter = 0;
+            var refused = Task.Run(() => _ingenico.CreateDocument(request));
+            Assert.True(refused.Wait(TimeSpan.FromSeconds(30)));
+            var response = refused.Result;
             Assert.False(response.Success);
             Assert.Empty(response.Payments);
             Assert.True(_ingenico.CreateDocument(Sale(new PaymentItem { Type = PaymentTypes.CASH, Amount = 30m })).Success);
@@ -156,6 +166,7 @@ namespace Zensaro.Tests
         {
             var response = _ingenico.CreateDocument(Sale(new PaymentItem { Type = PaymentTypes.CASH, Amount = 5m }));
             Assert.False(response.Success);
+            Assert.False(_ingenico.SendXReport(new OkcZFisBilgi { Password = "0000" }));
             Assert.True(_ingenico.VoidDocument());
             Assert.True(_ingenico.CreateDocument(Sale(new PaymentItem { Type = PaymentTypes.CASH, Amount = 30m })).Success);
         }

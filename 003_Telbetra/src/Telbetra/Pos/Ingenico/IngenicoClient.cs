@@ -176,6 +176,8 @@ namespace Telbetra.Pos.Ingenico
                 depts[i] = new GmpSampleSim.ST_DEPARTMENT();
             }
             var taxList = GetTaxes();
+            if (taxList == null)
+                return null;
             do
             {
                 ret = GmpSampleSim.Json_GMPSmartDLL.FP3_GetDepartments_Ex(CurrentInterface, startIdx, ref returnResponse, ref readCnt, ref depts, 12 - startIdx);
@@ -207,17 +209,19 @@ namespace Telbetra.Pos.Ingenico
         /// <summary>
         /// Writes up to 12 departments. Each tax index is found by an exact rate match against the
         /// device's current tax table. Slots beyond the list are sent empty, which overwrites any
-        /// existing departments there.
+        /// existing departments there. A failed tax read, or a rate the table lacks, writes nothing
+        /// and returns false, and so does a write the device refuses.
         /// </summary>
         public bool SetDepartments(OkcDepartmantList departmentList)
         {
             var taxList = GetTaxes();
+            if (taxList == null || departmentList.Items.Any(d => !taxList.Items.Any(x => x.Rate == d.TaxRate)))
+                return false;
             List<GmpSampleSim.ST_DEPARTMENT> listT = new List<GmpSampleSim.ST_DEPARTMENT>();
 
             foreach (var department in departmentList.Items)
             {
-                // The rate must equal a device rate exactly, so 18 does not match 18.5. tax.Index
-                // is then read with no null check.
+                // The rate must equal a device rate exactly, so 18 does not match 18.5.
                 var tax = taxList.Items.FirstOrDefault(x => x.Rate == department.TaxRate);
                 listT.Add(new GmpSampleSim.ST_DEPARTMENT()
                 {
@@ -246,12 +250,11 @@ namespace Telbetra.Pos.Ingenico
             }
 
             var ret = FP3_ERR_FAILED;
-            // The result goes to HandleErrorCode and the log. The method still returns true in
-            // every case that gets this far.
+            // The result goes to HandleErrorCode and the log, and decides the return value.
             ret = GmpSampleSim.Json_GMPSmartDLL.FP3_SetDepartments(CurrentInterface, ref depts, 12, departmentList.Password);
             _logger.LogInfo("FP3_SetDepartments", ret);
             HandleErrorCode(ret);
-            return true;
+            return ret == FP3_RET_SUCCESS;
         }
 
         /// <summary>
@@ -485,6 +488,11 @@ namespace Telbetra.Pos.Ingenico
 
                 ret = GmpSampleSim.Json_GMPSmartDLL.FP3_GetTicket(CurrentInterface, GetTransactionHandle(), ref responseData, 10000);
                 _logger.LogInfo("FP3_GetTicket", ret);
+                if (ret != FP3_RET_SUCCESS)
+                {
+                    HandleErrorCode("FP3_GetTicket", ret);
+                    return false;
+                }
 
                 paymentList = new List<OkcPaymentResponse>();
                 // Null slots in the ticket's payment array are skipped, so only recorded payments
@@ -724,6 +732,7 @@ namespace Telbetra.Pos.Ingenico
             }
             catch (Exception ex)
             {
+                paymentResponse.Error = ex.Message;
                 System.Windows.Forms.MessageBox.Show(ex.Message);
             }
 
@@ -967,7 +976,7 @@ namespace Telbetra.Pos.Ingenico
                     sb.AppendLine(GmpSampleSim.GMP_Tools.SetEncoding(byteArray));
                     // A sub-command that needs the device to go online closes the transaction.
                     // That close voids it, and the whole batch is then reported as failed.
-                    if (responseCodes[k].retcode == FP3_SUB_NEED_TO_GO_ONLINE)
+                    if (responseCodes[k]?.retcode == FP3_SUB_NEED_TO_GO_ONLINE)
                     {
                         if (!Close2())
                         {
@@ -1049,7 +1058,8 @@ namespace Telbetra.Pos.Ingenico
             if (ret == FP3_MF_MESSAGE_FETCH)
             {
                 var ticket = GetLastTicket();
-                // A null ticket from GetLastTicket is dereferenced here.
+                if (ticket == null)
+                    return false;
                 if ((ticket.TransactionFlags & (uint)GmpSampleSim.TransactionFlags.FE_PRINTED) != 0)
                     return true;
 
@@ -1066,8 +1076,8 @@ namespace Telbetra.Pos.Ingenico
         }
 
         /// <summary>
-        /// Same retry pattern for the before-fiscal-memory stage. It stops when the flags differ
-        /// from the expected value and repeats only on an exact match.
+        /// Same retry pattern for the before-fiscal-memory stage, stopping once its printed flag is
+        /// set.
         /// </summary>
         bool PrintBeforeMF()
         {
@@ -1079,7 +1089,9 @@ namespace Telbetra.Pos.Ingenico
             if (ret == FP3_MF_MESSAGE_FETCH)
             {
                 var ticket = GetLastTicket();
-                if (ticket.TransactionFlags != (uint)GmpSampleSim.TransactionFlags.FE_PRINTED_BMF)
+                if (ticket == null)
+                    return false;
+                if ((ticket.TransactionFlags & (uint)GmpSampleSim.TransactionFlags.FE_PRINTED_BMF) != 0)
                     return true;
                 return PrintBeforeMF();
             }
@@ -1094,7 +1106,7 @@ namespace Telbetra.Pos.Ingenico
         }
 
         /// <summary>
-        /// Same retry pattern for the fiscal-memory print stage, with the same exact-match test.
+        /// Same retry pattern for the fiscal-memory print stage, with the same printed-flag test.
         /// </summary>
         bool PrintMF()
         {
@@ -1106,7 +1118,9 @@ namespace Telbetra.Pos.Ingenico
             if (ret == FP3_MF_MESSAGE_FETCH)
             {
                 var ticket = GetLastTicket();
-                if (ticket.TransactionFlags != (uint)GmpSampleSim.TransactionFlags.FE_PRINTED_POST_FP3PRINT)
+                if (ticket == null)
+                    return false;
+                if ((ticket.TransactionFlags & (uint)GmpSampleSim.TransactionFlags.FE_PRINTED_POST_FP3PRINT) != 0)
                     return true;
                 return PrintMF();
             }
@@ -1609,6 +1623,8 @@ namespace Telbetra.Pos.Ingenico
                 response = ProcessBatchCommand();
                 if (response == null)
                 {
+                    // A transaction the batch's start opened is voided and closed.
+                    VoidAll(null);
                     return new DocumentResponse()
                     {
                         Success = false,
@@ -1616,6 +1632,9 @@ namespace Telbetra.Pos.Ingenico
                     };
                 }
                 response.DocumentId = model.DocumentId;
+                // A sub-command that needed the device online has had the transaction voided.
+                if (!response.Success)
+                    return response;
             }
 
             #region CARİ TAHSİLAT
@@ -1666,7 +1685,7 @@ namespace Telbetra.Pos.Ingenico
                         break;
 
                     retryCounter++;
-                } while (retryCounter != model.PaymentRetryCounter);
+                } while (retryCounter < model.PaymentRetryCounter);
 
                 if (!paymentResponse.Success)
                 {
@@ -1746,7 +1765,7 @@ namespace Telbetra.Pos.Ingenico
 
         /// <summary>
         /// Runs a device report or function. Password, Z and receipt-number cases read model, so it
-        /// must be non-null for them. The device result is only logged and the method returns true.
+        /// must be non-null for them. The device result is logged and decides the return value.
         /// </summary>
         public bool SendFunction(OkcReportTypes report, OkcZFisBilgi model = null)
         {
@@ -1788,7 +1807,7 @@ namespace Telbetra.Pos.Ingenico
             ret = GmpSampleSim.Json_GMPSmartDLL.FP3_FunctionReports(CurrentInterface, (int)sendFunction, ref functionParameters, 120000);
             _logger.LogInfo("FP3_FunctionReports " + sendFunction.ToString(), ret);
             HandleErrorCode(ret);
-            return true;
+            return ret == FP3_RET_SUCCESS;
         }
 
         /// <summary>
@@ -1815,8 +1834,8 @@ namespace Telbetra.Pos.Ingenico
                     // the last carries exactly 1024 bytes.
                     if (j == 1024)
                     {
-                        // A busy device is retried every second with no limit. Any other result
-                        // moves on to the next chunk, even a failure.
+                        // A busy device is retried every second with no limit. Any other failure
+                        // stops the upload.
                         do
                         {
                             ret = GmpSampleSim.GMPSmartDLL.FP3_FileSystem_FileWrite(CurrentInterface, file1, i, 0, fileBuffer, j);
@@ -1825,6 +1844,11 @@ namespace Telbetra.Pos.Ingenico
                                 System.Threading.Thread.Sleep(1000);
                             }
                         } while (ret == FP3_BUSY);
+                        if (ret != FP3_RET_SUCCESS)
+                        {
+                            HandleErrorCode(ret);
+                            return false;
+                        }
                         i += j;
                         j = 0;
                     }
@@ -1848,7 +1872,7 @@ namespace Telbetra.Pos.Ingenico
 
             HandleErrorCode(ret);
 
-            return true;
+            return ret == FP3_RET_SUCCESS;
         }
     }
 }

@@ -384,6 +384,7 @@ namespace Telbetra.Pos.Ingenico
                             break;
                 }
             }
+            _server.Dispose();
         }
     }
 }

@@ -84,18 +84,17 @@ namespace Telbetra.Pos.Ingenico
               });
 
             //create some image attributes
-            System.Drawing.Imaging.ImageAttributes attributes = new System.Drawing.Imaging.ImageAttributes();
+            using (System.Drawing.Imaging.ImageAttributes attributes = new System.Drawing.Imaging.ImageAttributes())
+            using (g)
+            {
+                //set the color matrix attribute
+                attributes.SetColorMatrix(colorMatrix);
 
-            //set the color matrix attribute
-            attributes.SetColorMatrix(colorMatrix);
-
-            //draw the original image on the new image
-            //using the grayscale color matrix
-            g.DrawImage(original, new Rectangle(0, 0, original.Width, original.Height),
-               0, 0, original.Width, original.Height, GraphicsUnit.Pixel, attributes);
-
-            //dispose the Graphics object
-            g.Dispose();
+                //draw the original image on the new image
+                //using the grayscale color matrix
+                g.DrawImage(original, new Rectangle(0, 0, original.Width, original.Height),
+                   0, 0, original.Width, original.Height, GraphicsUnit.Pixel, attributes);
+            }
             return newBitmap;
         }
 
@@ -118,7 +117,7 @@ namespace Telbetra.Pos.Ingenico
                 Rrn = stPayment.stBankPayment != null ? stPayment.stBankPayment.rrn : "",
                 Stan = stPayment.stBankPayment != null ? Convert.ToInt32(stPayment.stBankPayment.stan) : 0,
                 TerminalId = stPayment.stBankPayment != null ? stPayment.stBankPayment.terminalId : "",
-                LoyaltyAmount = stPayment.stBankPayment != null && stPayment.stBankPayment.stBankSubPaymentInfo != null ? Convert.ToInt64(stPayment.stBankPayment.stBankSubPaymentInfo.Sum(d => d.amount)) / 100 : 0,
+                LoyaltyAmount = stPayment.stBankPayment != null && stPayment.stBankPayment.stBankSubPaymentInfo != null ? Convert.ToInt64(stPayment.stBankPayment.stBankSubPaymentInfo.Sum(d => d.amount)) / 100m : 0,
             };
 
             // Error text is built only when both ErrorCode and AppErrorCode are set. Otherwise
