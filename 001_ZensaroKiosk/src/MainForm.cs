@@ -583,9 +583,8 @@ namespace Zensaro.Kiosk
 
         private void settingsBtn_Click(object sender, EventArgs e)
         {
-            var settingsForm = new SettingsForm(_hspLogger, trayIcon, _connection);
-            if (settingsForm.ShowDialog() == DialogResult.No)
-                settingsForm.Dispose();
+            using (var settingsForm = new SettingsForm(_hspLogger, trayIcon, _connection))
+                settingsForm.ShowDialog();
         }
 
         private void MainForm_FormClosing(object sender, FormClosingEventArgs e)
@@ -949,7 +948,9 @@ namespace Zensaro.Kiosk
         private void btnKiosk_Click(object sender, EventArgs e)
         {
             // This uses the reset and full-screen choices from the checkboxes instead of the saved
-            // config.
+            // config, and replaces a kiosk window that is still open.
+            if (GlobalSettings.KioskForm != null && !GlobalSettings.KioskForm.IsDisposed)
+                GlobalSettings.KioskForm.Close();
             GlobalSettings.KioskForm = new frmKiosk(_hspLogger, chkKioskReset.Checked, chkKioskFull.Checked);
             GlobalSettings.KioskForm.Show();
         }

@@ -164,21 +164,23 @@ namespace Zensaro.Kiosk
                 GlobalSettings.Config.Pavo.SerialNo = pavoSerialNumberTextBox.Text;
                 GlobalSettings.Config.Pavo.IpAdress = pavoIpAddressTextBox.Text;
                 // int.Parse throws on a non-numeric port. The catch below then logs the error, the
-                // save and API update are skipped, and the dialog still returns Yes.
+                // save and API update are skipped, and the dialog stays open.
                 GlobalSettings.Config.Pavo.Port = int.Parse(pavoPortTextbox.Text);
 
                 GlobalSettings.Config.Hugin.IpAdress = huginIpAddressTextBox.Text;
                 GlobalSettings.Config.Hugin.Port = int.Parse(huginPortTextBox.Text);
                 GlobalSettings.Config.Hugin.SerialNo = huginSicilNoTextBox.Text;
 
-                // Choosing no register turns off every vendor and drops the stored connectors so
-                // no stale pairing stays in use. InPos.Enabled and InposConnector are not touched
-                // here.
+                // Choosing no register turns off every vendor and closes and drops the stored
+                // connectors so no stale pairing stays in use. InPos.Enabled and InposConnector
+                // are not touched here.
                 if (GlobalSettings.Config.Terminal.WorkId.IsEmpty())
                 {
                     GlobalSettings.Config.Pavo.Enabled = false;
                     GlobalSettings.Config.Hugin.Enabled = false;
                     GlobalSettings.Config.Ingenico.Enabled = false;
+                    ConnectorStore.HuginConnector?.Connection?.Close();
+                    ConnectorStore.IngenicoConnector?.Close();
                     ConnectorStore.PavoConnector = null;
                     ConnectorStore.HuginConnector = null;
                     ConnectorStore.IngenicoConnector = null;
@@ -200,9 +202,10 @@ namespace Zensaro.Kiosk
             catch (Exception exc)
             {
                 _hspLogger.LogError(exc, "Ayar kaydetme hatası");
+                return;
             }
 
-            // This is set outside the try, so the dialog closes with Yes even when saving failed.
+            // A failed save has returned above, so only a saved dialog closes with Yes.
             DialogResult = DialogResult.Yes;
         }
 
@@ -478,6 +481,7 @@ namespace Zensaro.Kiosk
                 // while a failed or closed pairing leaves them as they were.
                 GlobalSettings.Config.Pavo.Enabled = paired ? false : GlobalSettings.Config.Pavo.Enabled;
                 GlobalSettings.Config.Ingenico.Enabled = paired ? false : GlobalSettings.Config.Ingenico.Enabled;
+                GlobalSettings.Config.InPos.Enabled = paired ? false : GlobalSettings.Config.InPos.Enabled;
 
                 ConfigProvider.Save();
 
@@ -574,8 +578,7 @@ namespace Zensaro.Kiosk
                 GlobalSettings.Config.InPos.Enabled = paired;
                 GlobalSettings.Config.Pavo.Enabled = paired ? false : GlobalSettings.Config.Pavo.Enabled;
                 GlobalSettings.Config.Ingenico.Enabled = paired ? false : GlobalSettings.Config.Ingenico.Enabled;
-                // Unlike HuginMatch, this also turns off Hugin, so inPos leaves every other vendor
-                // off.
+                // This also turns off Hugin, so inPos leaves every other vendor off.
                 GlobalSettings.Config.Hugin.Enabled = paired ? false : GlobalSettings.Config.Hugin.Enabled;
 
                 ConfigProvider.Save();
@@ -622,11 +625,6 @@ namespace Zensaro.Kiosk
                         if (!result)
                         {
                             MessageBox.Show("Ingenico bağlantısı/eşleştirme yapılamadı!", "HATA", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                            // This return still runs the finally block, but skips the label
-                            // update, save and API call after it. Pavo and Hugin end up disabled
-                            // while the old Ingenico flag and the "bağlanıyor" label stay
-                            // unchanged.
-                            return;
                         }
 
                         // Departman ekle
@@ -643,8 +641,8 @@ namespace Zensaro.Kiosk
                               }, Password = ingenicoOkcPasswordTextBox.Text
                         });
 
-                        // result is always true at this point, because the false case has already
-                        // returned.
+                        // A failed pairing disables Ingenico; the label, save, API report and
+                        // helper shutdown below then run for it too.
                         if (result)
                         {
                             GlobalSettings.Config.Ingenico.IpAdress = ingenicoIpTextBox.Text;
@@ -679,9 +677,10 @@ namespace Zensaro.Kiosk
             {
 
                 // This runs on every outcome, including failure, so any Ingenico attempt switches
-                // off Pavo and Hugin. InPos.Enabled is left as it is.
+                // off Pavo and Hugin; a paired Ingenico switches off inPos too.
                 GlobalSettings.Config.Pavo.Enabled = false;
                 GlobalSettings.Config.Hugin.Enabled = false;
+                GlobalSettings.Config.InPos.Enabled = GlobalSettings.Config.Ingenico.Enabled ? false : GlobalSettings.Config.InPos.Enabled;
             }
 
             if (GlobalSettings.Config.Ingenico.Enabled)
@@ -764,11 +763,12 @@ namespace Zensaro.Kiosk
             }
             finally
             {
-                // Pavo being chosen turns off Hugin and Ingenico even when pairing fails; InPos is
-                // not touched. The save and API report happen in finally so they run after an
-                // exception too.
+                // Pavo being chosen turns off Hugin and Ingenico even when pairing fails, and a
+                // paired Pavo turns off inPos. The save and API report happen in finally so they
+                // run after an exception too.
                 GlobalSettings.Config.Hugin.Enabled = false;
                 GlobalSettings.Config.Ingenico.Enabled = false;
+                GlobalSettings.Config.InPos.Enabled = GlobalSettings.Config.Pavo.Enabled ? false : GlobalSettings.Config.InPos.Enabled;
                 if (GlobalSettings.Config.Pavo.Enabled)
                 {
                     matchLabel.Text = "eşleşti";

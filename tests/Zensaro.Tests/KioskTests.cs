@@ -149,6 +149,14 @@ namespace Zensaro.Tests
                     // after that report has gone.
                     await StoredOkcType(OkcType.NONE);
 
+                    // A port that is not a number is not saved and keeps the dialog open.
+                    var huginPort = Field<TextBox>(settings, "huginPortTextBox");
+                    var port0 = huginPort.Text;
+                    huginPort.Text = "x";
+                    Click(settings, "settingsSaveBtn_Click");
+                    Assert.NotEqual(DialogResult.Yes, settings.DialogResult);
+                    huginPort.Text = port0;
+
                     Click(settings, "settingsSaveBtn_Click");
                     Assert.Equal(DialogResult.Yes, settings.DialogResult);
                 }

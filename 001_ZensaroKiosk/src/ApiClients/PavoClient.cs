@@ -11,15 +11,15 @@ namespace Zensaro.Kiosk.ApiClients
 {
 	public class PavoClient
 	{
-		private static string _ip;
+		private string _ip;
 
-		private static string _port;
+		private string _port;
 
-		private static string _url;
+		private string _url;
 
-		private static string _serialNumber;
+		private string _serialNumber;
 
-		private static PavoTransactionHandle _transactionHandle;
+		private PavoTransactionHandle _transactionHandle;
 
 		public PavoClient(string ip, string port, string serialNumber)
 		{

@@ -241,10 +241,9 @@ namespace Zensaro.Kiosk.Config
 			if (File.Exists(FilePath))
 			{
 				XmlSerializer xmlSerializer = new XmlSerializer(typeof(HbConfig));
-				StreamReader streamReader = new StreamReader(FilePath);
-				HbConfig config = (HbConfig)xmlSerializer.Deserialize(streamReader);
-				streamReader.Close();
-				streamReader.Dispose();
+				HbConfig config;
+				using (StreamReader streamReader = new StreamReader(FilePath))
+					config = (HbConfig)xmlSerializer.Deserialize(streamReader);
 				GlobalSettings.Config = config;
 			}
 			else

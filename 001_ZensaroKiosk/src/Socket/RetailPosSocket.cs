@@ -272,7 +272,7 @@ namespace Zensaro.Kiosk.Socket
                     MessageBox.Show("Güncelleme aktif, uygulama kapatılacak! Lütfen uygulamayı tekrar açınız.");
                     // The form is disposed through Invoke because this handler runs off the UI
                     // thread.
-                    var mainForm = Application.OpenForms[0];
+                    var mainForm = Application.OpenForms.Count > 0 ? Application.OpenForms[0] : null;
                     if (mainForm != null)
                     {
                         mainForm.Invoke(new MethodInvoker(() =>
@@ -289,9 +289,10 @@ namespace Zensaro.Kiosk.Socket
                     // The flag is set before the first send, so weight updates that arrive during
                     // that send are also forwarded.
                     _shouldSendWeight = true;
-                    // The current weight is sent right away, so the hub does not have to wait for
-                    // the scale to change.
-                    await SendWeightToSocket(ConnectorStore.ScaleConnector.CurrentWeight);
+                    // The current weight of a connected scale is sent right away, so the hub does
+                    // not have to wait for the scale to change.
+                    if (ConnectorStore.ScaleConnector != null)
+                        await SendWeightToSocket(ConnectorStore.ScaleConnector.CurrentWeight);
                 });
 
                 SocketStore.RetailPos.On("CloseScaleSending", () =>
@@ -435,8 +436,10 @@ namespace Zensaro.Kiosk.Socket
                 EnsurePendingDirectoryExists();
                 // The file is named after the TraceId, so saving a second result with the same
                 // TraceId overwrites the earlier file. A result without a TraceId gets a random
-                // name.
-                var fileName = $"{resp.TraceId ?? Guid.NewGuid().ToString()}.json";
+                // one, so the resend finds its file by the same name.
+                if (resp.TraceId == null)
+                    resp.TraceId = Guid.NewGuid().ToString();
+                var fileName = $"{resp.TraceId}.json";
                 var filePath = GetPendingFilePath(fileName);
                 var json = JsonConvert.SerializeObject(resp);
                 // Errors here are logged only. The caller is not told whether the save succeeded.
