@@ -98,6 +98,13 @@ namespace Zensaro.Tests
             Assert.NotEqual(DateTime.MinValue, result.Time);
             Assert.Equal(new decimal[] { 20m, 10m }, result.Payments.ConvertAll(p => p.PaidTotal));
             Assert.True(_pos.Ping());
+
+            // Each discount is taken once, so 29.99 is short and the printer keeps the receipt
+            // open until the rest is paid.
+            Assert.False(_pos.CreateDocument(Sale(new PaymentItem { Type = PaymentTypes.CASH, Amount = 29.99m })).Success);
+            _hugin.Printer.PrintPayment((int)PaymentTypes.CASH, 0, 0.01m);
+            Assert.True(_pos.VoidDocument());
+            Assert.True(_pos.Ping());
         }
 
         [Fact]
