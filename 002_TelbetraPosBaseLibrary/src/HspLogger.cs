@@ -5,7 +5,7 @@ namespace Telbetra.Pos.BaseLibrary
 {
     public class HspLogger
     {
-        private TextBox _txtLog;
+        private readonly TextBox _txtLog;
         /// <summary>
         /// A null text box makes every log call a no-op.
         /// </summary>
@@ -28,14 +28,14 @@ namespace Telbetra.Pos.BaseLibrary
                     return;
                 }
                 _txtLog.AppendText(text + Environment.NewLine);
-                var mcount = _txtLog.Lines.Length;
+                var lineCount = _txtLog.Lines.Length;
                 // Keeps the box at about 1000 lines by cutting the oldest ones from the top in one
                 // selection edit.
-                if (mcount > 1000)
+                if (lineCount > 1000)
                 {
                     _txtLog.SelectionStart = 0;
                     var charCount = 0;
-                    var clearCount = mcount - 1000;
+                    var clearCount = lineCount - 1000;
                     for (int i = 0; i < clearCount; i++)
                     {
                         charCount += _txtLog.Lines[i].Length + Environment.NewLine.Length;

@@ -11,7 +11,7 @@ namespace Telbetra.Pos.BaseLibrary
     {
         public string GetCommand(IngenicoCommands cmd)
         {
-            return cmd.ToString().ToUpper() + ":";
+            return cmd + ":";
         }
         public (IngenicoCommands Command, string Data) ParseCommand(string line)
         {
@@ -22,15 +22,15 @@ namespace Telbetra.Pos.BaseLibrary
                     cmd = line.Substring(0, 5);
             }
 
-            IngenicoCommands.TryParse(cmd, out IngenicoCommands command);
+            Enum.TryParse(cmd, out IngenicoCommands command);
 
-            var command_text = string.Empty;
+            var commandText = string.Empty;
             if (line.Length > 6)
             {
                 // Only the leading prefix is cut, so a payload that repeats it keeps those copies.
-                command_text = cmd.Length > 0 ? line.Substring(6) : line;
+                commandText = cmd.Length > 0 ? line.Substring(6) : line;
             }
-            return (command, command_text);
+            return (command, commandText);
         }
     }
 

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+
 namespace Telbetra.Pos.BaseLibrary.Models
 {
     public class OkcFileUpload
@@ -8,7 +11,7 @@ namespace Telbetra.Pos.BaseLibrary.Models
 
     public class BankList
     {
-        public System.Collections.Generic.List<BankItem> Items { get; set; }
+        public List<BankItem> Items { get; set; }
     }
 
     public class BankItem
@@ -39,11 +42,11 @@ namespace Telbetra.Pos.BaseLibrary.Models
         public DocumentGiderPusulasi OkcGiderPusulasi { get; set; }
 
         public DocumentItemDiscount Discount { get; set; }
-        public System.Collections.Generic.List<DocumentItem> Items { get; set; }
+        public List<DocumentItem> Items { get; set; }
 
-        public System.Collections.Generic.List<PaymentItem> Payments { get; set; }
-        public System.Collections.Generic.List<MessageItem> HeaderMessages { get; set; }
-        public System.Collections.Generic.List<MessageItem> FooterMessages { get; set; }
+        public List<PaymentItem> Payments { get; set; }
+        public List<MessageItem> HeaderMessages { get; set; }
+        public List<MessageItem> FooterMessages { get; set; }
         /// <summary>
         /// Defaults to 3 when the request leaves it unset.
         /// </summary>
@@ -119,7 +122,7 @@ namespace Telbetra.Pos.BaseLibrary.Models
         /// <summary>
         /// Nullable, so an unset payment date stays distinct from a real one.
         /// </summary>
-        public System.DateTime? DateOfPayment { get; set; }
+        public DateTime? DateOfPayment { get; set; }
         public decimal RefundLoyaltyAmount { get; set; }
         public string TerminalId { get; set; }
         public string MerchantId { get; set; }
@@ -147,7 +150,7 @@ namespace Telbetra.Pos.BaseLibrary.Models
     {
         public string DocNo { get; set; }
         public string Vkn { get; set; }
-        public System.DateTime DocDate { get; set; }
+        public DateTime DocDate { get; set; }
     }
 
     public class DocumentGiderPusulasi
@@ -159,7 +162,7 @@ namespace Telbetra.Pos.BaseLibrary.Models
 
         public string FaturaSeri { get; set; }
         public int FaturaSira { get; set; }
-        public System.DateTime FaturaTarihi { get; set; }
+        public DateTime FaturaTarihi { get; set; }
         public bool Iptal { get; set; }
 
     }
@@ -176,21 +179,21 @@ namespace Telbetra.Pos.BaseLibrary.Models
         public string Vkn { get; set; }
         public string Tc { get; set; }
         public string FaturaDocNo { get; set; }
-        public System.DateTime FaturaTarihi { get; set; }
+        public DateTime FaturaTarihi { get; set; }
     }
 
     public class DocumentPavoCariTahsilat
     {
         public string Description { get; set; }
         public string FaturaNo { get; set; }
-        public System.DateTime FaturaTarihi { get; set; }
+        public DateTime FaturaTarihi { get; set; }
     }
     /// <summary>
     /// Department list to read or write; Password travels with it on write.
     /// </summary>
     public class OkcDepartmantList
     {
-        public System.Collections.Generic.List<OkcDepartmantItem> Items { get; set; }
+        public List<OkcDepartmantItem> Items { get; set; }
         public string Password { get; set; }
     }
     public class OkcDepartmantItem
@@ -220,7 +223,7 @@ namespace Telbetra.Pos.BaseLibrary.Models
         /// <summary>
         /// Not nullable, so a failed response still holds DateTime.MinValue here.
         /// </summary>
-        public System.DateTime Time { get; set; }
+        public DateTime Time { get; set; }
         public string SaleNumber { get; set; }
 
         public string FaturaNo { get; set; }
@@ -230,7 +233,7 @@ namespace Telbetra.Pos.BaseLibrary.Models
         /// <summary>
         /// One entry per request payment, matched by DocumentPaymentId.
         /// </summary>
-        public System.Collections.Generic.List<OkcPaymentResponse> Payments { get; set; }
+        public List<OkcPaymentResponse> Payments { get; set; }
     }
 
     public class OkcPaymentResponse
@@ -261,7 +264,7 @@ namespace Telbetra.Pos.BaseLibrary.Models
     /// </summary>
     public class OkcTaxList
     {
-        public System.Collections.Generic.List<OkcTaxItem> Items { get; set; }
+        public List<OkcTaxItem> Items { get; set; }
     }
     public class OkcTaxItem
     {

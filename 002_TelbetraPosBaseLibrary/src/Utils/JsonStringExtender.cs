@@ -11,7 +11,7 @@ namespace Telbetra.Pos.BaseLibrary.Utils
     {
         public static bool IsEmpty(this string text)
         {
-            return (String.IsNullOrWhiteSpace(text));
+            return String.IsNullOrWhiteSpace(text);
         }
 
         public static string ToJson<T>(this T json) where T : class, new()
@@ -23,10 +23,9 @@ namespace Telbetra.Pos.BaseLibrary.Utils
         {
             // Parsing into a JObject first makes input that is not a single JSON object throw
             // before deserializing.
-            var jobj = JObject.Parse(json).ToString();
+            var objectJson = JObject.Parse(json).ToString();
 
-            var obj = JsonConvert.DeserializeObject<T>(jobj);
-            return obj;
+            return JsonConvert.DeserializeObject<T>(objectJson);
 
         }
 
@@ -39,14 +38,14 @@ namespace Telbetra.Pos.BaseLibrary.Utils
             var curCulture = Thread.CurrentThread.CurrentCulture;
             var ci = new CultureInfo("tr-TR");
             Thread.CurrentThread.CurrentCulture = ci;
-            string buy = text.ToUpper();
+            string upper = text.ToUpper();
             Thread.CurrentThread.CurrentCulture = curCulture;
-            return buy;
+            return upper;
         }
 
     }
 
-    public static class Logger
+    public static class ExceptionExtender
     {
         public static string GetErrorMessage(this Exception ex, bool trace = false)
         {
