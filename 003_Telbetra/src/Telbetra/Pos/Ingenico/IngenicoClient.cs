@@ -8,6 +8,8 @@ using System.Windows.Forms;
 using Telbetra.Pos.BaseLibrary.Utils;
 using Newtonsoft.Json;
 using System.Text;
+using System.IO;
+using System.Threading;
 
 namespace Telbetra.Pos.Ingenico
 {
@@ -102,7 +104,7 @@ namespace Telbetra.Pos.Ingenico
         /// </summary>
         void HandleErrorCode(string function, uint errorCode)
         {
-            var activeTransaction = (ulong)0;
+            ulong activeTransaction = 0;
             var message = UtilityTools.DisplayErrorMessage(function, errorCode);
             if (!string.IsNullOrEmpty(message))
             {
@@ -112,7 +114,7 @@ namespace Telbetra.Pos.Ingenico
             {
                 // The new handle is stored even if this start fails, and the start result is only
                 // logged.
-                var startErrorCode = GmpSampleSim.GMPSmartDLL.FP3_Start(CurrentInterface, ref activeTransaction, 0, new byte[] { 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255 }, 24, TsmSign, (TsmSign == null) ? 0 : TsmSign.Length, null, 0, 10000);
+                var startErrorCode = GMPSmartDLL.FP3_Start(CurrentInterface, ref activeTransaction, 0, new byte[] { 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255 }, 24, TsmSign, (TsmSign == null) ? 0 : TsmSign.Length, null, 0, 10000);
                 _logger.LogInfo("FP3_Start", startErrorCode);
                 AddTrxHandles(activeTransaction);
                 _logger.LogError(UtilityTools.DisplayErrorMessage("FP3_Start", startErrorCode));
@@ -130,21 +132,21 @@ namespace Telbetra.Pos.Ingenico
             uint ret = 0;
             byte startIdx = 0;
             int readCnt = 0;
-            int tayInternalIndex = 0;
-            var taxRate = new GmpSampleSim.ST_TAX_RATE[8];
+            int taxInternalIndex = 0;
+            var taxRate = new ST_TAX_RATE[8];
             do
             {
                 // Asks only for the slots not yet read. Example: a first round returning 5 makes
                 // the next request start at 5 for 3 slots.
-                ret = GmpSampleSim.Json_GMPSmartDLL.FP3_GetTaxRates_Ex(CurrentInterface, startIdx, ref tayInternalIndex, ref readCnt, ref taxRate, 8 - startIdx);
+                ret = Json_GMPSmartDLL.FP3_GetTaxRates_Ex(CurrentInterface, startIdx, ref taxInternalIndex, ref readCnt, ref taxRate, 8 - startIdx);
                 _logger.LogInfo("FP3_GetTaxRates_Ex", ret);
-                if (ret != 0L)
+                if (ret != FP3_RET_SUCCESS)
                     return null;
                 // A round returning 0 with success would repeat forever, since the exit test needs
                 // the total to reach exactly 8.
                 startIdx += (byte)readCnt;
             }
-            while (((int)8 - startIdx) != 0);
+            while (8 - startIdx != 0);
             int idx = 0;
             foreach (ST_TAX_RATE item in taxRate)
             {
@@ -168,27 +170,27 @@ namespace Telbetra.Pos.Ingenico
             byte startIdx = 0;
             int readCnt = 0;
             int returnResponse = 0;
-            var depts = new GmpSampleSim.ST_DEPARTMENT[12];
+            var depts = new ST_DEPARTMENT[12];
             for (int i = 0; i < depts.Length; i++)
             {
                 // Slots are pre-created so the marshalled array has no null elements before the
                 // read.
-                depts[i] = new GmpSampleSim.ST_DEPARTMENT();
+                depts[i] = new ST_DEPARTMENT();
             }
             var taxList = GetTaxes();
             if (taxList == null)
                 return null;
             do
             {
-                ret = GmpSampleSim.Json_GMPSmartDLL.FP3_GetDepartments_Ex(CurrentInterface, startIdx, ref returnResponse, ref readCnt, ref depts, 12 - startIdx);
+                ret = Json_GMPSmartDLL.FP3_GetDepartments_Ex(CurrentInterface, startIdx, ref returnResponse, ref readCnt, ref depts, 12 - startIdx);
                 _logger.LogInfo("FP3_GetDepartments_Ex", ret);
-                if (ret != 0L)
+                if (ret != FP3_RET_SUCCESS)
                     return null;
                 startIdx += (byte)readCnt;
             }
-            while (((int)12 - startIdx) != 0);
+            while (12 - startIdx != 0);
             int index = 0;
-            foreach (GmpSampleSim.ST_DEPARTMENT item in depts)
+            foreach (ST_DEPARTMENT item in depts)
             {
                 // Expects every department tax index to exist among the 8 tax slots, because
                 // tax.Rate is read directly.
@@ -199,7 +201,7 @@ namespace Telbetra.Pos.Ingenico
                     Name = depts[index].szDeptName,
                     TaxIndex = item.u8TaxIndex,
                     TaxRate = tax.Rate,
-                    YemekCeki = (depts[index].bLuchVoucher == 0) ? false : true
+                    YemekCeki = depts[index].bLuchVoucher != 0
                 });
                 index += 1;
             }
@@ -217,17 +219,17 @@ namespace Telbetra.Pos.Ingenico
             var taxList = GetTaxes();
             if (taxList == null || departmentList.Items.Any(d => !taxList.Items.Any(x => x.Rate == d.TaxRate)))
                 return false;
-            List<GmpSampleSim.ST_DEPARTMENT> listT = new List<GmpSampleSim.ST_DEPARTMENT>();
+            List<ST_DEPARTMENT> newDepts = new List<ST_DEPARTMENT>();
 
             foreach (var department in departmentList.Items)
             {
                 // The rate must equal a device rate exactly, so 18 does not match 18.5.
                 var tax = taxList.Items.FirstOrDefault(x => x.Rate == department.TaxRate);
-                listT.Add(new GmpSampleSim.ST_DEPARTMENT()
+                newDepts.Add(new ST_DEPARTMENT()
                 {
                     bLuchVoucher = (byte)(department.YemekCeki ? 1 : 0),
-                    iCurrencyType = GmpSampleSim.ECurrency.CURRENCY_TL,
-                    iUnitType = GmpSampleSim.EItemUnitTypes.ITEM_NONE,
+                    iCurrencyType = ECurrency.CURRENCY_TL,
+                    iUnitType = EItemUnitTypes.ITEM_NONE,
                     u64Limit = 999999,
                     u64Price = 0,
                     u8TaxIndex = (byte)tax.Index,
@@ -235,23 +237,22 @@ namespace Telbetra.Pos.Ingenico
                 });
             }
 
-            GmpSampleSim.ST_DEPARTMENT[] depts = new GmpSampleSim.ST_DEPARTMENT[12];
+            ST_DEPARTMENT[] depts = new ST_DEPARTMENT[12];
             for (int i = 0; i < depts.Length; i++)
             {
-                if (i < listT.Count)
+                if (i < newDepts.Count)
                 {
-                    depts[i] = listT[i];
+                    depts[i] = newDepts[i];
                 }
                 else
                 {
-                    depts[i] = new GmpSampleSim.ST_DEPARTMENT();
+                    depts[i] = new ST_DEPARTMENT();
 
                 }
             }
 
-            var ret = FP3_ERR_FAILED;
             // The result goes to HandleErrorCode and the log, and decides the return value.
-            ret = GmpSampleSim.Json_GMPSmartDLL.FP3_SetDepartments(CurrentInterface, ref depts, 12, departmentList.Password);
+            var ret = Json_GMPSmartDLL.FP3_SetDepartments(CurrentInterface, ref depts, 12, departmentList.Password);
             _logger.LogInfo("FP3_SetDepartments", ret);
             HandleErrorCode(ret);
             return ret == FP3_RET_SUCCESS;
@@ -267,12 +268,12 @@ namespace Telbetra.Pos.Ingenico
             bankList.Items = new List<BankItem>();
             byte numApp = 0x00,
                 numRespAppl = 0x00;
-            GmpSampleSim.ST_PAYMENT_APPLICATION_INFO[] applicationResponse = new GmpSampleSim.ST_PAYMENT_APPLICATION_INFO[24];
-            var ret = GmpSampleSim.Json_GMPSmartDLL.FP3_GetPaymentApplicationInfo(CurrentInterface, ref numApp, ref numRespAppl, ref applicationResponse, 24);
+            ST_PAYMENT_APPLICATION_INFO[] applicationResponse = new ST_PAYMENT_APPLICATION_INFO[24];
+            var ret = Json_GMPSmartDLL.FP3_GetPaymentApplicationInfo(CurrentInterface, ref numApp, ref numRespAppl, ref applicationResponse, 24);
             _logger.LogInfo("FP3_GetPaymentApplicationInfo", ret);
             for (int i = 0; i < numRespAppl; i++)
             {
-                bankList.Items.Add(new BankItem() { IngenicoAppId = applicationResponse[i].u16AppId, BankaId = applicationResponse[i].u16BKMId, Name = GmpSampleSim.GMP_Tools.GetStringFromBytes(applicationResponse[i].name) });
+                bankList.Items.Add(new BankItem() { IngenicoAppId = applicationResponse[i].u16AppId, BankaId = applicationResponse[i].u16BKMId, Name = GMP_Tools.GetStringFromBytes(applicationResponse[i].name) });
             }
             return bankList;
         }
@@ -286,16 +287,16 @@ namespace Telbetra.Pos.Ingenico
             var bankList = new BankList();
             bankList.Items = new List<BankItem>();
 
-            GmpSampleSim.ST_PAYMENT_APPLICATION_INFO[] applicationResponse = new GmpSampleSim.ST_PAYMENT_APPLICATION_INFO[24];
+            ST_PAYMENT_APPLICATION_INFO[] applicationResponse = new ST_PAYMENT_APPLICATION_INFO[24];
 
             byte numReqAppl = 24, numRespAppl = 0x00;
 
-            uint ret = GmpSampleSim.Json_GMPSmartDLL.FP3_GetVasApplicationInfo(CurrentInterface, ref numReqAppl, ref numRespAppl, ref applicationResponse, 8);
+            uint ret = Json_GMPSmartDLL.FP3_GetVasApplicationInfo(CurrentInterface, ref numReqAppl, ref numRespAppl, ref applicationResponse, 8);
             _logger.LogInfo("FP3_GetVasApplicationInfo", ret);
 
             for (int i = 0; i < numRespAppl; i++)
             {
-                bankList.Items.Add(new BankItem() { IngenicoAppId = applicationResponse[i].u16AppId, BankaId = applicationResponse[i].u16BKMId, Name = GmpSampleSim.GMP_Tools.GetStringFromBytes(applicationResponse[i].name) });
+                bankList.Items.Add(new BankItem() { IngenicoAppId = applicationResponse[i].u16AppId, BankaId = applicationResponse[i].u16BKMId, Name = GMP_Tools.GetStringFromBytes(applicationResponse[i].name) });
             }
             return bankList;
         }
@@ -307,22 +308,22 @@ namespace Telbetra.Pos.Ingenico
         public bool StartPair()
         {
             _logger.LogInfo("START PAIRING");
-            var num = new uint[20];
-            var numReq = GmpSampleSim.GMPSmartDLL.FP3_GetInterfaceHandleList(num, (uint)num.Length);
+            var handles = new uint[20];
+            var handleCount = GMPSmartDLL.FP3_GetInterfaceHandleList(handles, (uint)handles.Length);
 
-            // The loop exits after its first pass, so only num[0] is ever used. With zero
+            // The loop exits after its first pass, so only handles[0] is ever used. With zero
             // interfaces CurrentInterface keeps its old value.
-            for (uint j = 0; j < numReq; j++)
+            for (uint j = 0; j < handleCount; j++)
             {
                 var idBytes = new byte[64];
-                var ret = GmpSampleSim.GMPSmartDLL.FP3_GetInterfaceID(num[j], idBytes, (uint)idBytes.Length);
-                CurrentInterface = num[j];
+                var ret = GMPSmartDLL.FP3_GetInterfaceID(handles[j], idBytes, (uint)idBytes.Length);
+                CurrentInterface = handles[j];
                 break;
             }
             _logger.LogInfo("INTERFACE", CurrentInterface);
             
-            var echoData = new GmpSampleSim.ST_ECHO();
-            var err = GmpSampleSim.Json_GMPSmartDLL.FP3_Echo(CurrentInterface, ref echoData, 10000);
+            var echoData = new ST_ECHO();
+            var err = Json_GMPSmartDLL.FP3_Echo(CurrentInterface, ref echoData, 10000);
             _logger.LogInfo("FP3_Echo", err);
             if (err != FP3_RET_SUCCESS)
             {
@@ -332,7 +333,7 @@ namespace Telbetra.Pos.Ingenico
 
             // These pairing identity strings are sent as literals. Date and time are the local
             // clock in ddMMyy and HHmmss.
-            var gmpPair = new GmpSampleSim.ST_GMP_PAIR
+            var gmpPair = new ST_GMP_PAIR
             {
                 szExternalDeviceBrand = "WORLDLINE",
                 szExternalDeviceModel = "IWE280",
@@ -343,18 +344,18 @@ namespace Telbetra.Pos.Ingenico
                 szProcTime = DateTime.Now.ToString("HHmmss")
             };
 
-            var responsePair = new GmpSampleSim.ST_GMP_PAIR_RESP();
-            err = GmpSampleSim.Json_GMPSmartDLL.FP3_StartPairingInit(CurrentInterface, ref gmpPair, ref responsePair, 10000);
+            var responsePair = new ST_GMP_PAIR_RESP();
+            err = Json_GMPSmartDLL.FP3_StartPairingInit(CurrentInterface, ref gmpPair, ref responsePair, 10000);
             _logger.LogInfo("FP3_StartPairingInit", err);
             if (err != FP3_RET_SUCCESS)
             {
                 HandleErrorCode(err);
                 return false;
             }
-            var bzs = new byte[] { 255, 255, 255, 255, 255, 255, 255, 255, 255,
+            var uniqueId = new byte[] { 255, 255, 255, 255, 255, 255, 255, 255, 255,
                 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255 };
             ulong activeTransaction = 0;
-            err = GmpSampleSim.GMPSmartDLL.FP3_Start(CurrentInterface, ref activeTransaction, 0, bzs, bzs.Length, null, 0, null, 0, 10000);
+            err = GMPSmartDLL.FP3_Start(CurrentInterface, ref activeTransaction, 0, uniqueId, uniqueId.Length, null, 0, null, 0, 10000);
             _logger.LogInfo("FP3_Start", err);
             AddTrxHandles(activeTransaction);
             // A pending sequence on the device is cleared by voiding it. VoidAll also closes the
@@ -370,7 +371,7 @@ namespace Telbetra.Pos.Ingenico
             // void failed.
             if (trxHandle != 0)
             {
-                err = GmpSampleSim.GMPSmartDLL.FP3_Close(CurrentInterface, trxHandle, 10000);
+                err = GMPSmartDLL.FP3_Close(CurrentInterface, trxHandle, 10000);
                 _logger.LogInfo("FP3_Close", err);
                 if (err == FP3_RET_SUCCESS)
                 {
@@ -390,7 +391,7 @@ namespace Telbetra.Pos.Ingenico
         public bool Ping()
         {
             ulong activeTransaction = 0;
-            var err = GmpSampleSim.GMPSmartDLL.FP3_Start(CurrentInterface, ref activeTransaction, 0, new byte[] { 255, 255, 255, 255, 255, 255, 255, 255, 255,
+            var err = GMPSmartDLL.FP3_Start(CurrentInterface, ref activeTransaction, 0, new byte[] { 255, 255, 255, 255, 255, 255, 255, 255, 255,
                 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255 }, 24, TsmSign, (TsmSign == null) ? 0 : TsmSign.Length, null, 0, 10000);
             _logger.LogInfo("FP3_Start (Ping)", err);
             AddTrxHandles(activeTransaction);
@@ -409,7 +410,7 @@ namespace Telbetra.Pos.Ingenico
                     var trxHandle = GetTransactionHandle();
                     if (trxHandle != 0)
                     {
-                        err = GmpSampleSim.GMPSmartDLL.FP3_Close(CurrentInterface, trxHandle, 10000);
+                        err = GMPSmartDLL.FP3_Close(CurrentInterface, trxHandle, 10000);
                         _logger.LogInfo("FP3_Close", err);
                         if (err == FP3_RET_SUCCESS)
                         {
@@ -437,7 +438,7 @@ namespace Telbetra.Pos.Ingenico
         /// </summary>
         private bool Close()
         {
-            var err = GmpSampleSim.GMPSmartDLL.FP3_Close(CurrentInterface, GetTransactionHandle(), 10000);
+            var err = GMPSmartDLL.FP3_Close(CurrentInterface, GetTransactionHandle(), 10000);
             _logger.LogInfo("FP3_Close", err);
             if (err == FP3_CLOSE_NEED_TO_GO_ONLINE)
                 return VoidAll(null);
@@ -449,9 +450,9 @@ namespace Telbetra.Pos.Ingenico
         /// Same as Close, but the go-online case always reports false even if the void works.
         /// ProcessBatchCommand relies on this to mark the batch as failed.
         /// </summary>
-        private bool Close2()
+        private bool CloseForBatch()
         {
-            var err = GmpSampleSim.GMPSmartDLL.FP3_Close(CurrentInterface, GetTransactionHandle(), 10000);
+            var err = GMPSmartDLL.FP3_Close(CurrentInterface, GetTransactionHandle(), 10000);
             _logger.LogInfo("FP3_Close", err);
             if (err == FP3_CLOSE_NEED_TO_GO_ONLINE)
             {
@@ -470,7 +471,7 @@ namespace Telbetra.Pos.Ingenico
         public bool VoidAll(List<OkcPaymentResponse> paymentList)
         {
             uint ret = 0;
-            var responseData = new GmpSampleSim.ST_TICKET();
+            var responseData = new ST_TICKET();
             if (paymentList == null)
             {
                 ulong TransactionFlags = 0;
@@ -478,7 +479,7 @@ namespace Telbetra.Pos.Ingenico
                 int mask = 7;
                 // Mask 7 with sub-command 0 is sent before reading the ticket, as GetLastTicket
                 // also does.
-                ret = GmpSampleSim.GMPSmartDLL.FP3_OptionFlags(CurrentInterface, GetTransactionHandle(), ref TransactionFlags, (uint)mask, (uint)subCommand, 10000);
+                ret = GMPSmartDLL.FP3_OptionFlags(CurrentInterface, GetTransactionHandle(), ref TransactionFlags, (uint)mask, (uint)subCommand, 10000);
                 _logger.LogInfo("FP3_OptionFlags", ret);
                 if (ret != FP3_RET_SUCCESS)
                 {
@@ -486,7 +487,7 @@ namespace Telbetra.Pos.Ingenico
                     return false;
                 }
 
-                ret = GmpSampleSim.Json_GMPSmartDLL.FP3_GetTicket(CurrentInterface, GetTransactionHandle(), ref responseData, 10000);
+                ret = Json_GMPSmartDLL.FP3_GetTicket(CurrentInterface, GetTransactionHandle(), ref responseData, 10000);
                 _logger.LogInfo("FP3_GetTicket", ret);
                 if (ret != FP3_RET_SUCCESS)
                 {
@@ -511,28 +512,28 @@ namespace Telbetra.Pos.Ingenico
             {
                 // Payments are voided newest first. Example: with 3 payments the indices sent are
                 // 2, 1, 0. The list items themselves are not used, only their count.
-                var votedIndex = paymentList.Count;
+                var voidedIndex = paymentList.Count;
                 foreach (var payment in paymentList)
                 {
-                    ret = GmpSampleSim.Json_GMPSmartDLL.FP3_VoidPayment(CurrentInterface, GetTransactionHandle(), (ushort)(votedIndex - 1), ref responseData, 100000);
+                    ret = Json_GMPSmartDLL.FP3_VoidPayment(CurrentInterface, GetTransactionHandle(), (ushort)(voidedIndex - 1), ref responseData, 100000);
                     _logger.LogInfo("FP3_VoidPayment", ret);
                     // An index beyond the device's range is shown to the user and the loop keeps
                     // going.
                     if (ret == FP3_ERR_OUTOFINDEX)
                         MessageBox.Show("Out of Payment Index range...");
 
-                    votedIndex--;
+                    voidedIndex--;
                 }
             }
 
-            ret = GmpSampleSim.Json_GMPSmartDLL.FP3_VoidAll(CurrentInterface, GetTransactionHandle(), ref responseData, 100000);
+            ret = Json_GMPSmartDLL.FP3_VoidAll(CurrentInterface, GetTransactionHandle(), ref responseData, 100000);
             _logger.LogInfo("FP3_VoidAll", ret);
             if (ret != FP3_RET_SUCCESS)
             {
                 HandleErrorCode("FP3_VoidAll", ret);
                 return false;
             }
-            ret = GmpSampleSim.GMPSmartDLL.FP3_Close(CurrentInterface, GetTransactionHandle(), 10000);
+            ret = GMPSmartDLL.FP3_Close(CurrentInterface, GetTransactionHandle(), 10000);
             _logger.LogInfo("FP3_Close", ret);
             if (ret != FP3_RET_SUCCESS)
             {
@@ -547,17 +548,17 @@ namespace Telbetra.Pos.Ingenico
         }
 
         /// <summary>
-        /// Sends one payment and maps the device reply. docype picks the sale, refund or
+        /// Sends one payment and maps the device reply. docType picks the sale, refund or
         /// expense-slip path. isIptal picks the cancel variant for card payments. paymentIndex
         /// selects this payment's slot in the returned ticket.
         /// </summary>
-        OkcPaymentResponse ProcessPayment(PaymentItem paymentInfo, int paymentIndex, OkcDocumentTypes docype, bool isIptal)
+        OkcPaymentResponse ProcessPayment(PaymentItem paymentInfo, int paymentIndex, OkcDocumentTypes docType, bool isIptal)
         {
-            var paymentResponse = new Telbetra.Pos.BaseLibrary.Models.OkcPaymentResponse();
+            var paymentResponse = new OkcPaymentResponse();
 
-            var requestPayment = new GmpSampleSim.ST_PAYMENT_REQUEST();
+            var requestPayment = new ST_PAYMENT_REQUEST();
 
-            if (docype == OkcDocumentTypes.GIDERPUSULASI || docype == OkcDocumentTypes.IADE_FISI)
+            if (docType == OkcDocumentTypes.GIDERPUSULASI || docType == OkcDocumentTypes.IADE_FISI)
             {
                 // Refund and expense-slip payments carry this flag bit and use their own payment
                 // type codes, separate from the sale codes in the else branch.
@@ -566,7 +567,7 @@ namespace Telbetra.Pos.Ingenico
                     requestPayment.typeOfPayment = 0x100000;
                 else if (paymentInfo.Type == PaymentTypes.CREDIT)
                 {
-                    if (docype == OkcDocumentTypes.GIDERPUSULASI)
+                    if (docType == OkcDocumentTypes.GIDERPUSULASI)
                     {
                         if (isIptal)
                             requestPayment.typeOfPayment = 0x200000;
@@ -589,7 +590,7 @@ namespace Telbetra.Pos.Ingenico
                     requestPayment.typeOfPayment = 0x8000000;
                 else if (paymentInfo.Type == PaymentTypes.CEK)
                     requestPayment.typeOfPayment = 0x40000000;
-                requestPayment.OrgTransData = new GmpSampleSim._ST_PAYMENT_REQUEST_ORGINAL_DATA();
+                requestPayment.OrgTransData = new _ST_PAYMENT_REQUEST_ORGINAL_DATA();
                 // Original transaction data is copied only when present, so a partial set sends
                 // the fields the caller has and leaves the rest unset.
                 if (!JsonStringExtender.IsEmpty(paymentInfo.Rrn))
@@ -659,30 +660,30 @@ namespace Telbetra.Pos.Ingenico
             requestPayment.payAmount = (uint)(paymentInfo.Amount * 100);
             requestPayment.payAmountBonus = 0;
             requestPayment.LoyaltyServiceId = 0;
-            requestPayment.payAmountCurrencyCode = (uint)GmpSampleSim.ECurrency.CURRENCY_TL;//949;
+            requestPayment.payAmountCurrencyCode = (uint)ECurrency.CURRENCY_TL;
             // A bank id of 0 or less leaves bank choice to the terminal.
             if (paymentInfo.BankaId > 0)
                 requestPayment.bankBkmId = (ushort)paymentInfo.BankaId;
             if (paymentInfo.QRCode)
-                requestPayment.AllowedInput = (byte)GmpSampleSim.E_AllowedInput.GMP_EXT_DEVICE_P_SWIPE_INSERT_QR_TAP_RETRY;
+                requestPayment.AllowedInput = (byte)E_AllowedInput.GMP_EXT_DEVICE_P_SWIPE_INSERT_QR_TAP_RETRY;
 
 
-            var response = new GmpSampleSim.ST_TICKET();
+            var response = new ST_TICKET();
             try
             {
                 uint result = 0;
                 // Refunds run as a standalone banking call with no transaction handle. The other
                 // paths add the payment to the open transaction.
-                if (docype == OkcDocumentTypes.IADE_FISI)
+                if (docType == OkcDocumentTypes.IADE_FISI)
                 {
-                    var responsePayment = new GmpSampleSim.ST_PAYMENT_RESPONSE();
-                    result = GmpSampleSim.Json_GMPSmartDLL.FP3_FunctionBankingRefundExt(CurrentInterface, ref requestPayment, ref responsePayment, 120000);
+                    var responsePayment = new ST_PAYMENT_RESPONSE();
+                    result = Json_GMPSmartDLL.FP3_FunctionBankingRefundExt(CurrentInterface, ref requestPayment, ref responsePayment, 120000);
                     _logger.LogInfo("FP3_FunctionBankingRefundExt", result);
                     paymentResponse = UtilityTools.ToOkcPaymentResponse(responsePayment);
                 }
-                else if (docype == OkcDocumentTypes.GIDERPUSULASI)
+                else if (docType == OkcDocumentTypes.GIDERPUSULASI)
                 {
-                    result = GmpSampleSim.Json_GMPSmartDLL.FP3_ReversePayment(CurrentInterface, GetTransactionHandle(),
+                    result = Json_GMPSmartDLL.FP3_ReversePayment(CurrentInterface, GetTransactionHandle(),
                         ref requestPayment, 1, ref response, 90000);
                     _logger.LogInfo("FP3_Payment", result);
                     // The device ticket lists every payment so far, so this payment's reply is
@@ -695,7 +696,7 @@ namespace Telbetra.Pos.Ingenico
                 }
                 else
                 {
-                    result = GmpSampleSim.Json_GMPSmartDLL.FP3_Payment(CurrentInterface, GetTransactionHandle(), ref requestPayment, ref response, 90000);
+                    result = Json_GMPSmartDLL.FP3_Payment(CurrentInterface, GetTransactionHandle(), ref requestPayment, ref response, 90000);
                     _logger.LogInfo("FP3_Payment", result);
                     var responsePayment = response.stPayment[paymentIndex];
                     if (responsePayment != null)
@@ -733,7 +734,7 @@ namespace Telbetra.Pos.Ingenico
             catch (Exception ex)
             {
                 paymentResponse.Error = ex.Message;
-                System.Windows.Forms.MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
             }
 
             paymentResponse.DocumentPaymentId = paymentInfo.DocumentPaymentId;
@@ -850,26 +851,26 @@ namespace Telbetra.Pos.Ingenico
                 if (command_byteArrayLength != 0)
                 {
                     uint tag;
-                    string TAGhexNumberS = "";
+                    string tagHex = "";
 
                     // The last 4 reversed bytes are the tag. Example: 00 FF 8A 89 reads as
                     // 0xFF8A89.
                     for (int ix = command_byteArrayLength - 4; ix < command_byteArrayLength; ix++)
                     {
-                        TAGhexNumberS += command_byteArray[ix].ToString("X2");
+                        tagHex += command_byteArray[ix].ToString("X2");
                     }
 
-                    tag = UInt32.Parse(TAGhexNumberS,
+                    tag = UInt32.Parse(tagHex,
                         System.Globalization.NumberStyles.HexNumber);
-                    TAGhexNumberS = "";
+                    tagHex = "";
 
                     // The 2 bytes before them are the length. Example: 01 2C reads as 300.
                     for (int ix = command_byteArrayLength - 6; ix < command_byteArrayLength - 4; ix++)
                     {
-                        TAGhexNumberS += command_byteArray[ix].ToString("X2");
+                        tagHex += command_byteArray[ix].ToString("X2");
                     }
 
-                    commandLen = UInt16.Parse(TAGhexNumberS,
+                    commandLen = UInt16.Parse(tagHex,
                         System.Globalization.NumberStyles.HexNumber);
                     if (tagPrev == 0)
                         tagPrev = tag;
@@ -908,21 +909,21 @@ namespace Telbetra.Pos.Ingenico
         /// </summary>
         DocumentResponse ProcessBatchCommand()
         {
-            var BatchResponse = new DocumentResponse();
-            BatchResponse.Success = true;
+            var batchResponse = new DocumentResponse();
+            batchResponse.Success = true;
             uint retCode = 0;
 
             byte[] myDoc = new byte[1024 * 16];
-            ushort sendBufferLen1 = 0;
-            var responseCodes = new GmpSampleSim.ST_MULTIPLE_RETURN_CODE[1024];
-            var ticket = new GmpSampleSim.ST_TICKET();
+            ushort sendBufferLen = 0;
+            var responseCodes = new ST_MULTIPLE_RETURN_CODE[1024];
+            var ticket = new ST_TICKET();
             UInt32 rcvTag = 0;
             byte[] rcvBuffer = new byte[1024 * 16];
             ushort rcvBufferLen = 0;
             ushort responseCodeLength = 512;
             // The total length is cast to ushort, so the batch must stay under 65536 bytes.
-            sendBufferLen1 = (ushort)GetBatchCommand(myDoc);
-            if (sendBufferLen1 == 0)
+            sendBufferLen = (ushort)GetBatchCommand(myDoc);
+            if (sendBufferLen == 0)
             {
                 ClearCommandBatch();
                 return null;
@@ -932,20 +933,20 @@ namespace Telbetra.Pos.Ingenico
             ulong pulTransaction = 0;
             // Walks the TLVs of the built buffer. The walk stops at the first non-zero return
             // code.
-            while (i < sendBufferLen1 && retCode == 0)
+            while (i < sendBufferLen && retCode == 0)
             {
-                i += (ushort)GmpSampleSim.GMPSmartDLL.gmpReadTLVtag(ref rcvTag, myDoc, i);
-                i += (ushort)GmpSampleSim.GMPSmartDLL.gmpReadTLVlen_HL(ref rcvBufferLen, myDoc, i);
+                i += (ushort)GMPSmartDLL.gmpReadTLVtag(ref rcvTag, myDoc, i);
+                i += (ushort)GMPSmartDLL.gmpReadTLVlen_HL(ref rcvBufferLen, myDoc, i);
                 Buffer.BlockCopy(myDoc, i, rcvBuffer, 0, rcvBufferLen);
                 i += rcvBufferLen;
                 switch (rcvTag)
                 {
                     // Multiple-command groups go to the device in one call. The handle it returns
                     // replaces the active one, so a queued start takes effect here.
-                    case 0xFF8A89:
+                    case MULTIPLE_COMMAND_TAG:
                     case 0xFF8B89:
                         pulTransaction = GetTransactionHandle();
-                        retCode = GmpSampleSim.Json_GMPSmartDLL.FP3_MultipleCommand(CurrentInterface,
+                        retCode = Json_GMPSmartDLL.FP3_MultipleCommand(CurrentInterface,
                             ref pulTransaction, ref responseCodes, ref responseCodeLength, rcvBuffer, rcvBufferLen, ref ticket, 100000);
                         _logger.LogInfo("FP3_MultipleCommand", retCode);
                         ActiveTransactionHandle = pulTransaction;
@@ -961,7 +962,7 @@ namespace Telbetra.Pos.Ingenico
 
             if (retCode == 0)
             {
-                var sb = new System.Text.StringBuilder();
+                var sb = new StringBuilder();
                 // Entries with index 0 or sub-command 0 are skipped. A null entry still appends
                 // the text of an empty buffer.
                 for (int k = 0; k < responseCodeLength && k < responseCodes.Length; k++)
@@ -971,23 +972,23 @@ namespace Telbetra.Pos.Ingenico
                     {
                         if (responseCodes[k].indexOfSubCommand == 0 || responseCodes[k].subCommand == 0)
                             continue;
-                        GmpSampleSim.GMPSmartDLL.GetErrorMessage(responseCodes[k].retcode, byteArray);
+                        GMPSmartDLL.GetErrorMessage(responseCodes[k].retcode, byteArray);
                     }
-                    sb.AppendLine(GmpSampleSim.GMP_Tools.SetEncoding(byteArray));
+                    sb.AppendLine(GMP_Tools.SetEncoding(byteArray));
                     // A sub-command that needs the device to go online closes the transaction.
                     // That close voids it, and the whole batch is then reported as failed.
                     if (responseCodes[k]?.retcode == FP3_SUB_NEED_TO_GO_ONLINE)
                     {
-                        if (!Close2())
+                        if (!CloseForBatch())
                         {
-                            BatchResponse.Success = false;
+                            batchResponse.Success = false;
                         }
                     }
                 }
                 var commandErrorsMessage = sb.ToString();
 
-                BatchResponse.Zno = ticket.ZNo.ToString();
-                BatchResponse.FisNo = ticket.FNo.ToString();
+                batchResponse.Zno = ticket.ZNo.ToString();
+                batchResponse.FisNo = ticket.FNo.ToString();
 
                 // Ticket date is yyMMdd and time HHmmss, with the year taken as 2000 + yy.
                 // Example: yy 07 gives 2007. The time string is expected whenever a date is
@@ -1001,11 +1002,11 @@ namespace Telbetra.Pos.Ingenico
                     var h = ticket.szTicketTime.Substring(0, 2);
                     var m = ticket.szTicketTime.Substring(2, 2);
                     var s = ticket.szTicketTime.Substring(4, 2);
-                    BatchResponse.Time = new DateTime(2000 + int.Parse(yy), int.Parse(mm), int.Parse(dd), int.Parse(h), int.Parse(m), int.Parse(s));
+                    batchResponse.Time = new DateTime(2000 + int.Parse(yy), int.Parse(mm), int.Parse(dd), int.Parse(h), int.Parse(m), int.Parse(s));
                 }
                 ClearCommandBatch();
 
-                return BatchResponse;
+                return batchResponse;
             }
 
             ClearCommandBatch();
@@ -1021,12 +1022,12 @@ namespace Telbetra.Pos.Ingenico
         {
             uint ret = 0;
 
-            var responseData = new GmpSampleSim.ST_TICKET();
+            var responseData = new ST_TICKET();
 
             ulong TransactionFlags = 0;
             int subCommand = 0;
             int mask = 7;
-            ret = GmpSampleSim.GMPSmartDLL.FP3_OptionFlags(CurrentInterface, GetTransactionHandle(), ref TransactionFlags, (uint)mask, (uint)subCommand, 10000);
+            ret = GMPSmartDLL.FP3_OptionFlags(CurrentInterface, GetTransactionHandle(), ref TransactionFlags, (uint)mask, (uint)subCommand, 10000);
             _logger.LogInfo("FP3_OptionFlags", ret);
             if (ret != FP3_RET_SUCCESS)
             {
@@ -1034,7 +1035,7 @@ namespace Telbetra.Pos.Ingenico
                 return null;
             }
 
-            ret = GmpSampleSim.Json_GMPSmartDLL.FP3_GetTicket(CurrentInterface, GetTransactionHandle(), ref responseData, 10000);
+            ret = Json_GMPSmartDLL.FP3_GetTicket(CurrentInterface, GetTransactionHandle(), ref responseData, 10000);
             _logger.LogInfo("FP3_GetTicket", ret);
             if (ret != FP3_RET_SUCCESS)
             {
@@ -1050,17 +1051,14 @@ namespace Telbetra.Pos.Ingenico
         /// </summary>
         bool PrintTotalsAndPayments()
         {
-            uint ret = 0;
-
-            var responseData = new GmpSampleSim.ST_TICKET();
-            ret = GmpSampleSim.GMPSmartDLL.FP3_PrintTotalsAndPayments(CurrentInterface, GetTransactionHandle(), 10000);
+            var ret = GMPSmartDLL.FP3_PrintTotalsAndPayments(CurrentInterface, GetTransactionHandle(), 10000);
             _logger.LogInfo("FP3_PrintTotalsAndPayments", ret);
             if (ret == FP3_MF_MESSAGE_FETCH)
             {
                 var ticket = GetLastTicket();
                 if (ticket == null)
                     return false;
-                if ((ticket.TransactionFlags & (uint)GmpSampleSim.TransactionFlags.FE_PRINTED) != 0)
+                if ((ticket.TransactionFlags & (uint)TransactionFlags.FE_PRINTED) != 0)
                     return true;
 
                 return PrintTotalsAndPayments();
@@ -1081,17 +1079,14 @@ namespace Telbetra.Pos.Ingenico
         /// </summary>
         bool PrintBeforeMF()
         {
-            uint ret = 0;
-
-            var responseData = new GmpSampleSim.ST_TICKET();
-            ret = GmpSampleSim.GMPSmartDLL.FP3_PrintBeforeMF(CurrentInterface, GetTransactionHandle(), 10000);
+            var ret = GMPSmartDLL.FP3_PrintBeforeMF(CurrentInterface, GetTransactionHandle(), 10000);
             _logger.LogInfo("FP3_PrintBeforeMF", ret);
             if (ret == FP3_MF_MESSAGE_FETCH)
             {
                 var ticket = GetLastTicket();
                 if (ticket == null)
                     return false;
-                if ((ticket.TransactionFlags & (uint)GmpSampleSim.TransactionFlags.FE_PRINTED_BMF) != 0)
+                if ((ticket.TransactionFlags & (uint)TransactionFlags.FE_PRINTED_BMF) != 0)
                     return true;
                 return PrintBeforeMF();
             }
@@ -1110,17 +1105,14 @@ namespace Telbetra.Pos.Ingenico
         /// </summary>
         bool PrintMF()
         {
-            uint ret = 0;
-
-            var responseData = new GmpSampleSim.ST_TICKET();
-            ret = GmpSampleSim.GMPSmartDLL.FP3_PrintMF(CurrentInterface, GetTransactionHandle(), 10000);
+            var ret = GMPSmartDLL.FP3_PrintMF(CurrentInterface, GetTransactionHandle(), 10000);
             _logger.LogInfo("FP3_PrintMF", ret);
             if (ret == FP3_MF_MESSAGE_FETCH)
             {
                 var ticket = GetLastTicket();
                 if (ticket == null)
                     return false;
-                if ((ticket.TransactionFlags & (uint)GmpSampleSim.TransactionFlags.FE_PRINTED_POST_FP3PRINT) != 0)
+                if ((ticket.TransactionFlags & (uint)TransactionFlags.FE_PRINTED_POST_FP3PRINT) != 0)
                     return true;
                 return PrintMF();
             }
@@ -1138,17 +1130,17 @@ namespace Telbetra.Pos.Ingenico
         /// Prints the footer lines in one call. A null or empty list prints nothing and returns
         /// true.
         /// </summary>
-        bool PrintUserMesssage(List<MessageItem> FooterMessages)
+        bool PrintUserMessage(List<MessageItem> FooterMessages)
         {
             uint ret = 0;
-            GmpSampleSim.ST_TICKET responseData = new GmpSampleSim.ST_TICKET();
+            ST_TICKET responseData = new ST_TICKET();
             if (FooterMessages != null && FooterMessages.Count > 0)
             {
-                GmpSampleSim.ST_USER_MESSAGE[] userMessages = new GmpSampleSim.ST_USER_MESSAGE[FooterMessages.Count];
+                ST_USER_MESSAGE[] userMessages = new ST_USER_MESSAGE[FooterMessages.Count];
                 int i = 0;
                 foreach (var item in FooterMessages)
                 {
-                    userMessages[i] = new GmpSampleSim.ST_USER_MESSAGE();
+                    userMessages[i] = new ST_USER_MESSAGE();
                     // len is the character count, not a byte count.
                     userMessages[i].len = (ushort)item.Text.Length;
                     userMessages[i].message = item.Text;
@@ -1213,13 +1205,13 @@ namespace Telbetra.Pos.Ingenico
                     i++;
                 }
 
-                ret = GmpSampleSim.Json_GMPSmartDLL.FP3_PrintUserMessage_Ex(CurrentInterface, GetTransactionHandle(), ref userMessages, (ushort)FooterMessages.Count, ref responseData, 10000);
+                ret = Json_GMPSmartDLL.FP3_PrintUserMessage_Ex(CurrentInterface, GetTransactionHandle(), ref userMessages, (ushort)FooterMessages.Count, ref responseData, 10000);
                 _logger.LogInfo("FP3_PrintUserMessage_Ex", ret);
                 // A message-fetch reply counts as success after the ticket is read. The ticket
                 // itself is not checked.
                 if (ret == FP3_MF_MESSAGE_FETCH)
                 {
-                    var ticket = GetLastTicket();
+                    GetLastTicket();
                     return true;
                 }
 
@@ -1235,13 +1227,13 @@ namespace Telbetra.Pos.Ingenico
 
         /// <summary>
         /// Builds one header message and queues it in the batch rather than sending it. Flags are
-        /// built the same way as in PrintUserMesssage. Barcode messages use the extended prepare
+        /// built the same way as in PrintUserMessage. Barcode messages use the extended prepare
         /// call.
         /// </summary>
         void PrepareMessage(MessageItem msg)
         {
-            GmpSampleSim.ST_USER_MESSAGE[] userMessages = new GmpSampleSim.ST_USER_MESSAGE[1];
-            userMessages[0] = new GmpSampleSim.ST_USER_MESSAGE();
+            ST_USER_MESSAGE[] userMessages = new ST_USER_MESSAGE[1];
+            userMessages[0] = new ST_USER_MESSAGE();
             userMessages[0].len = (ushort)msg.Text.Length;
             userMessages[0].message = msg.Text;
 
@@ -1304,7 +1296,7 @@ namespace Telbetra.Pos.Ingenico
             if (msg.MsgType == MessageTypes.BARCODE)
             {
                 Array.Clear(commandBuffer, 0, commandBuffer.Length);
-                commandBufferLen = GmpSampleSim.Json_GMPSmartDLL.prepare_PrintUserMessage_Ex(commandBuffer,
+                commandBufferLen = Json_GMPSmartDLL.prepare_PrintUserMessage_Ex(commandBuffer,
                                 commandBuffer.Length, ref userMessages, 1);
                 AddIntoCommandBatch(MULTIPLE_COMMAND_TAG,
                                     commandBuffer, commandBufferLen);
@@ -1313,7 +1305,7 @@ namespace Telbetra.Pos.Ingenico
             else
             {
                 Array.Clear(commandBuffer, 0, commandBuffer.Length);
-                commandBufferLen = GmpSampleSim.Json_GMPSmartDLL.prepare_PrintUserMessage(commandBuffer,
+                commandBufferLen = Json_GMPSmartDLL.prepare_PrintUserMessage(commandBuffer,
                                 commandBuffer.Length, ref userMessages, 1);
                 AddIntoCommandBatch(MULTIPLE_COMMAND_TAG,
                                     commandBuffer, commandBufferLen);
@@ -1387,7 +1379,7 @@ namespace Telbetra.Pos.Ingenico
                 return response;
             }
 
-            var bArray = new byte[] { 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255,
+            var uniqueId = new byte[] { 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255, 255,
                         255, 255, 255, 255, 255, 255, 255, 255, 255 };
 
             byte[] commandBuffer = new byte[1024];
@@ -1397,42 +1389,42 @@ namespace Telbetra.Pos.Ingenico
             // object from above, and the refund is done only through ProcessPayment.
             if (model.DocType != OkcDocumentTypes.IADE_FISI)
             {
-                commandBufferLen = GmpSampleSim.GMPSmartDLL.prepare_Start(commandBuffer, commandBuffer.Length, bArray,
+                commandBufferLen = GMPSmartDLL.prepare_Start(commandBuffer, commandBuffer.Length, uniqueId,
                                               24, null, 0, null, 0);
                 AddIntoCommandBatch(MULTIPLE_COMMAND_TAG, commandBuffer, commandBufferLen);
                 _logger.LogInfo("prepare_Start");
 
                 Array.Clear(commandBuffer, 0, commandBuffer.Length);
                 // Mask 7 with sub-command 0, the same values used before reading tickets.
-                commandBufferLen = GmpSampleSim.GMPSmartDLL.prepare_OptionFlags(commandBuffer, commandBuffer.Length,
+                commandBufferLen = GMPSmartDLL.prepare_OptionFlags(commandBuffer, commandBuffer.Length,
                                                   7, 0);
                 AddIntoCommandBatch(MULTIPLE_COMMAND_TAG, commandBuffer, commandBufferLen);
                 _logger.LogInfo("prepare_OptionFlags");
 
                 // The default applies only to document types not listed below. REFUND never
                 // reaches this switch because of the check above.
-                GmpSampleSim.TTicketType ticketType = GmpSampleSim.TTicketType.TZReport;
+                TTicketType ticketType = TTicketType.TZReport;
                 switch (model.DocType)
                 {
                     case OkcDocumentTypes.FIS:
                         ticketType =
-                            GmpSampleSim.TTicketType.TProcessSale;
+                            TTicketType.TProcessSale;
                         break;
                     case OkcDocumentTypes.EARSIV:
                     case OkcDocumentTypes.EFATURA:
-                        ticketType = GmpSampleSim.TTicketType.TInvoice;
+                        ticketType = TTicketType.TInvoice;
                         break;
                     case OkcDocumentTypes.YEMEKCEKI:
-                        ticketType = GmpSampleSim.TTicketType.TYemekceki;
+                        ticketType = TTicketType.TYemekceki;
                         break;
                     case OkcDocumentTypes.GIDERPUSULASI:
-                        ticketType = GmpSampleSim.TTicketType.TGiderPusulasi;
+                        ticketType = TTicketType.TGiderPusulasi;
                         break;
                     case OkcDocumentTypes.CARIHESAP_TAHSILAT:
-                        ticketType = GmpSampleSim.TTicketType.TCariHesap;
+                        ticketType = TTicketType.TCariHesap;
                         break;
                     case OkcDocumentTypes.IADE_FISI:
-                        ticketType = GmpSampleSim.TTicketType.TRefund;
+                        ticketType = TTicketType.TRefund;
                         break;
                 }
 
@@ -1448,8 +1440,7 @@ namespace Telbetra.Pos.Ingenico
 
                 if (model.DocType == OkcDocumentTypes.EFATURA || model.DocType == OkcDocumentTypes.EARSIV)
                 {
-                    var responseData = new GmpSampleSim.ST_TICKET();
-                    GmpSampleSim.ST_INVIOCE_INFO stInvoice = new GmpSampleSim.ST_INVIOCE_INFO();
+                    ST_INVIOCE_INFO stInvoice = new ST_INVIOCE_INFO();
                     stInvoice.source = (byte)model.DocType;
                     stInvoice.no = new byte[25];
                     UtilityTools.ConvertAscToBcdArray(model.OkcFatura.DocNo, ref stInvoice.no, stInvoice.no.Length);
@@ -1471,14 +1462,13 @@ namespace Telbetra.Pos.Ingenico
                     Array.Reverse(stInvoice.date);
 
                     Array.Clear(commandBuffer, 0, commandBuffer.Length);
-                    commandBufferLen = GmpSampleSim.Json_GMPSmartDLL.prepare_SetInvoice(commandBuffer, commandBuffer.Length, ref stInvoice);
+                    commandBufferLen = Json_GMPSmartDLL.prepare_SetInvoice(commandBuffer, commandBuffer.Length, ref stInvoice);
                     AddIntoCommandBatch(MULTIPLE_COMMAND_TAG, commandBuffer, commandBufferLen);
                     _logger.LogInfo("prepare_SetInvoice");
                 }
                 else if (model.DocType == OkcDocumentTypes.GIDERPUSULASI)
                 {
-                    var responseData = new GmpSampleSim.ST_TICKET();
-                    GmpSampleSim.ST_GIDER_PUSULASI sendData = new GmpSampleSim.ST_GIDER_PUSULASI
+                    ST_GIDER_PUSULASI sendData = new ST_GIDER_PUSULASI
                     {
                         AliciUnvan = model.OkcGiderPusulasi.AliciUnvan, //GIDER PUSULASI ALICI ÜNVAN BİLGİSİ
                         AliciAdres = model.OkcGiderPusulasi.AliciAdres, //GIDER PUSULASI ALICI ADRES BİLGİSİ
@@ -1491,7 +1481,7 @@ namespace Telbetra.Pos.Ingenico
                     sendData.KDVDahil = true;
 
                     Array.Clear(commandBuffer, 0, commandBuffer.Length);
-                    commandBufferLen = GmpSampleSim.Json_GMPSmartDLL.prepare_SendGiderPusulasi(commandBuffer,
+                    commandBufferLen = Json_GMPSmartDLL.prepare_SendGiderPusulasi(commandBuffer,
                                                         commandBuffer.Length,
                                                         ref sendData);
                     AddIntoCommandBatch(MULTIPLE_COMMAND_TAG,
@@ -1500,7 +1490,7 @@ namespace Telbetra.Pos.Ingenico
                 }
 
                 Array.Clear(commandBuffer, 0, commandBuffer.Length);
-                commandBufferLen = GmpSampleSim.GMPSmartDLL.prepare_TicketHeader(commandBuffer, commandBuffer.Length,
+                commandBufferLen = GMPSmartDLL.prepare_TicketHeader(commandBuffer, commandBuffer.Length,
                                                     ticketType);
                 AddIntoCommandBatch(MULTIPLE_COMMAND_TAG, commandBuffer,
                                     commandBufferLen);
@@ -1511,15 +1501,15 @@ namespace Telbetra.Pos.Ingenico
                     int subDoc = 0;
                     foreach (var item in model.Items)
                     {
-                        var document = new GmpSampleSim.ST_ITEM
+                        var document = new ST_ITEM
                         {
-                            type = (byte)GmpSampleSim.ItemType.SATIS,
-                            subType = (byte)GmpSampleSim.ItemSubType.NORMAL,
+                            type = (byte)ItemType.SATIS,
+                            subType = (byte)ItemSubType.NORMAL,
                             deptIndex = (byte)(item.Departmant - 1),
                             amount = (uint)(item.Price * 100),
-                            currency = (uint)GmpSampleSim.ECurrency.CURRENCY_TL,
+                            currency = (uint)ECurrency.CURRENCY_TL,
                             count = (uint)item.Quantity,
-                            unitType = (byte)GmpSampleSim.EItemUnitTypes.ITEM_NONE,
+                            unitType = (byte)EItemUnitTypes.ITEM_NONE,
                             pluPriceIndex = 0,
                             countPrecition = 0,
                             name = item.Name,
@@ -1536,7 +1526,7 @@ namespace Telbetra.Pos.Ingenico
                         }
 
                         Array.Clear(commandBuffer, 0, commandBuffer.Length);
-                        commandBufferLen = GmpSampleSim.Json_GMPSmartDLL.prepare_ItemSale(commandBuffer,
+                        commandBufferLen = Json_GMPSmartDLL.prepare_ItemSale(commandBuffer,
                                                             commandBuffer.Length, ref document);
                         AddIntoCommandBatch(MULTIPLE_COMMAND_TAG, commandBuffer,
                                             commandBufferLen);
@@ -1550,9 +1540,9 @@ namespace Telbetra.Pos.Ingenico
                                 // Discount amounts are in hundredths like prices. Example: 2.50
                                 // becomes 250.
                                 uint priceDiscount = (uint)(item.Discount.Amount * 100);
-                                byte[] msg = GmpSampleSim.GMP_Tools.GetBytesFromString(item.Discount.Description ?? "");
+                                byte[] msg = GMP_Tools.GetBytesFromString(item.Discount.Description ?? "");
                                 Array.Clear(commandBuffer, 0, commandBuffer.Length);
-                                commandBufferLen = GmpSampleSim.GMPSmartDLL.prepare_Minus_Ex(
+                                commandBufferLen = GMPSmartDLL.prepare_Minus_Ex(
                                                                     commandBuffer,
                                                                     commandBuffer.Length,
                                                                     priceDiscount,
@@ -1568,7 +1558,7 @@ namespace Telbetra.Pos.Ingenico
                                 // values are expected from 1 to 100.
                                 byte percentageDiscount = (byte)item.Discount.Percentage;
                                 Array.Clear(commandBuffer, 0, commandBuffer.Length);
-                                commandBufferLen = GmpSampleSim.GMPSmartDLL.prepare_Dec(
+                                commandBufferLen = GMPSmartDLL.prepare_Dec(
                                                                  commandBuffer,
                                                                  commandBuffer.Length,
                                                                  percentageDiscount,
@@ -1590,9 +1580,9 @@ namespace Telbetra.Pos.Ingenico
                         if (model.Discount.Type == OkcDiscountTypes.VALUE)
                         {
                             uint priceDiscount = (uint)(model.Discount.Amount * 100);
-                            byte[] msg = GmpSampleSim.GMP_Tools.GetBytesFromString(model.Discount.Description ?? "");
+                            byte[] msg = GMP_Tools.GetBytesFromString(model.Discount.Description ?? "");
                             Array.Clear(commandBuffer, 0, commandBuffer.Length);
-                            commandBufferLen = GmpSampleSim.GMPSmartDLL.prepare_Minus_Ex(
+                            commandBufferLen = GMPSmartDLL.prepare_Minus_Ex(
                                                                 commandBuffer,
                                                                 commandBuffer.Length,
                                                                 priceDiscount,
@@ -1607,7 +1597,7 @@ namespace Telbetra.Pos.Ingenico
                         {
                             byte percentageDiscount = (byte)model.Discount.Percentage;
                             Array.Clear(commandBuffer, 0, commandBuffer.Length);
-                            commandBufferLen = GmpSampleSim.GMPSmartDLL.prepare_Dec(
+                            commandBufferLen = GMPSmartDLL.prepare_Dec(
                                                                  commandBuffer,
                                                                  commandBuffer.Length,
                                                                  percentageDiscount,
@@ -1642,11 +1632,10 @@ namespace Telbetra.Pos.Ingenico
             // hundredths. Example: 100.00 + 50.50 gives 15050.
             if (model.DocType == OkcDocumentTypes.CARIHESAP_TAHSILAT)
             {
-                var ret = FP3_ERR_FAILED;
-                var responseData = new GmpSampleSim.ST_TICKET();
+                var responseData = new ST_TICKET();
                 var total = (uint)(model.Payments.Sum(x => x.Amount) * 100);
 
-                ret = GmpSampleSim.Json_GMPSmartDLL.Json_FP3_CariHesap(CurrentInterface, GetTransactionHandle(), total, ref responseData,
+                var ret = Json_GMPSmartDLL.Json_FP3_CariHesap(CurrentInterface, GetTransactionHandle(), total, ref responseData,
                     JsonStringExtender.IsEmpty(model.OkcCariTahsilat.AdSoyad) ? "" : model.OkcCariTahsilat.AdSoyad,
                     JsonStringExtender.IsEmpty(model.OkcCariTahsilat.Tc) ? "" : model.OkcCariTahsilat.Tc,
                     JsonStringExtender.IsEmpty(model.OkcCariTahsilat.Vkn) ? "" : model.OkcCariTahsilat.Vkn,
@@ -1670,7 +1659,7 @@ namespace Telbetra.Pos.Ingenico
             var isSuccessfulPayment = true;
             var count = 0;
             response.Payments = new List<OkcPaymentResponse>();
-            foreach (var pymnt in model.Payments)
+            foreach (var payment in model.Payments)
             {
                 if (!isSuccessfulPayment)
                     break;
@@ -1680,7 +1669,7 @@ namespace Telbetra.Pos.Ingenico
                 {
                     // count is the index of this payment on the ticket and only grows for
                     // successful payments, matching the device's payment list.
-                    paymentResponse = ProcessPayment(pymnt, count, model.DocType, (model.OkcGiderPusulasi != null && model.OkcGiderPusulasi.Iptal) || (model.IadeFisi != null && model.IadeFisi.Iptal));
+                    paymentResponse = ProcessPayment(payment, count, model.DocType, (model.OkcGiderPusulasi != null && model.OkcGiderPusulasi.Iptal) || (model.IadeFisi != null && model.IadeFisi.Iptal));
                     if (paymentResponse.Success)
                         break;
 
@@ -1722,7 +1711,7 @@ namespace Telbetra.Pos.Ingenico
                     return response;
                 }
 
-                if (!PrintUserMesssage(model.FooterMessages))
+                if (!PrintUserMessage(model.FooterMessages))
                 {
                     Close();
                     response.Success = false;
@@ -1753,7 +1742,7 @@ namespace Telbetra.Pos.Ingenico
 
         public bool OpenDrawer()
         {
-            var ret = GmpSampleSim.GMPSmartDLL.FP3_FunctionOpenDrawer(CurrentInterface);
+            var ret = GMPSmartDLL.FP3_FunctionOpenDrawer(CurrentInterface);
             _logger.LogInfo("FP3_FunctionOpenDrawer", ret);
             if (ret != FP3_RET_SUCCESS)
             {
@@ -1770,27 +1759,27 @@ namespace Telbetra.Pos.Ingenico
         public bool SendFunction(OkcReportTypes report, OkcZFisBilgi model = null)
         {
             uint ret = 0;
-            GmpSampleSim.ST_FUNCTION_PARAMETERS functionParameters = new GmpSampleSim.ST_FUNCTION_PARAMETERS();
+            ST_FUNCTION_PARAMETERS functionParameters = new ST_FUNCTION_PARAMETERS();
             // The Z report is the default for report types not listed.
-            GmpSampleSim.FunctionFlags sendFunction = GmpSampleSim.FunctionFlags.GMP_EXT_DEVICE_FUNC_BIT_Z_RAPOR;
+            FunctionFlags sendFunction = FunctionFlags.GMP_EXT_DEVICE_FUNC_BIT_Z_RAPOR;
             switch (report)
             {
                 case OkcReportTypes.Z_REPORT:
-                    sendFunction = GmpSampleSim.FunctionFlags.GMP_EXT_DEVICE_FUNC_BIT_Z_RAPOR;
+                    sendFunction = FunctionFlags.GMP_EXT_DEVICE_FUNC_BIT_Z_RAPOR;
                     functionParameters.Password.supervisor = model.Password;
                     break;
                 case OkcReportTypes.X_REPORT:
-                    sendFunction = GmpSampleSim.FunctionFlags.GMP_EXT_DEVICE_FUNC_BIT_X_RAPOR;
+                    sendFunction = FunctionFlags.GMP_EXT_DEVICE_FUNC_BIT_X_RAPOR;
                     functionParameters.Password.supervisor = model.Password;
                     break;
                 case OkcReportTypes.LOAD_PARAMETERS:
-                    sendFunction = GmpSampleSim.FunctionFlags.GMP_EXT_DEVICE_FUNC_BIT_PARAM_YUKLE;
+                    sendFunction = FunctionFlags.GMP_EXT_DEVICE_FUNC_BIT_PARAM_YUKLE;
                     break;
                 case OkcReportTypes.LAST_COPY:
-                    sendFunction = GmpSampleSim.FunctionFlags.GMP_EXT_DEVICE_FUNC_EKU_RAPOR_SON_KOPYA;
+                    sendFunction = FunctionFlags.GMP_EXT_DEVICE_FUNC_EKU_RAPOR_SON_KOPYA;
                     break;
                 case OkcReportTypes.LAST_FIS_COPY:
-                    sendFunction = GmpSampleSim.FunctionFlags.GMP_EXT_DEVICE_FUNC_EKU_RAPOR_SON_FIS_KOPYA;
+                    sendFunction = FunctionFlags.GMP_EXT_DEVICE_FUNC_EKU_RAPOR_SON_FIS_KOPYA;
                     functionParameters.Password.supervisor = model.Password;
                     functionParameters.start.ZNo = (uint)model.ZNo;
                     functionParameters.finish.ZNo = (uint)model.ZNo;
@@ -1798,13 +1787,13 @@ namespace Telbetra.Pos.Ingenico
                     functionParameters.finish.FNo = (uint)model.FisNo;
                     break;
                 case OkcReportTypes.EKU:
-                    sendFunction = GmpSampleSim.FunctionFlags.GMP_EXT_DEVICE_FUNC_EKU_RAPOR_DETAIL;
+                    sendFunction = FunctionFlags.GMP_EXT_DEVICE_FUNC_EKU_RAPOR_DETAIL;
                     break;
                 case OkcReportTypes.EKU_OZET:
-                    sendFunction = GmpSampleSim.FunctionFlags.GMP_EXT_DEVICE_FUNC_EKU_RAPOR_SUMMARY;
+                    sendFunction = FunctionFlags.GMP_EXT_DEVICE_FUNC_EKU_RAPOR_SUMMARY;
                     break;
             }
-            ret = GmpSampleSim.Json_GMPSmartDLL.FP3_FunctionReports(CurrentInterface, (int)sendFunction, ref functionParameters, 120000);
+            ret = Json_GMPSmartDLL.FP3_FunctionReports(CurrentInterface, (int)sendFunction, ref functionParameters, 120000);
             _logger.LogInfo("FP3_FunctionReports " + sendFunction.ToString(), ret);
             HandleErrorCode(ret);
             return ret == FP3_RET_SUCCESS;
@@ -1818,11 +1807,11 @@ namespace Telbetra.Pos.Ingenico
         public bool UploadLogo(OkcFileUpload model)
         {
             uint ret = 0;
-            if (!System.IO.File.Exists(model.FilePath))
+            if (!File.Exists(model.FilePath))
                 return false;
-            // Code page 65001 is UTF-8, so non-ASCII file names are sent as UTF-8 bytes.
-            var file1 = System.Text.Encoding.GetEncoding(65001).GetBytes("/HOST/" + model.FileName);
-            using (var reader = new System.IO.BinaryReader(System.IO.File.Open(model.FilePath, System.IO.FileMode.Open)))
+            // Non-ASCII file names are sent as UTF-8 bytes.
+            var devicePath = Encoding.UTF8.GetBytes("/HOST/" + model.FileName);
+            using (var reader = new BinaryReader(File.Open(model.FilePath, FileMode.Open)))
             {
                 long length = reader.BaseStream.Length;
                 byte[] fileBuffer = new byte[1024];
@@ -1838,10 +1827,10 @@ namespace Telbetra.Pos.Ingenico
                         // stops the upload.
                         do
                         {
-                            ret = GmpSampleSim.GMPSmartDLL.FP3_FileSystem_FileWrite(CurrentInterface, file1, i, 0, fileBuffer, j);
+                            ret = GMPSmartDLL.FP3_FileSystem_FileWrite(CurrentInterface, devicePath, i, 0, fileBuffer, j);
                             if (ret == FP3_BUSY)
                             {
-                                System.Threading.Thread.Sleep(1000);
+                                Thread.Sleep(1000);
                             }
                         } while (ret == FP3_BUSY);
                         if (ret != FP3_RET_SUCCESS)
@@ -1859,10 +1848,10 @@ namespace Telbetra.Pos.Ingenico
                 {
                     do
                     {
-                        ret = GmpSampleSim.GMPSmartDLL.FP3_FileSystem_FileWrite(CurrentInterface, file1, i, 0, fileBuffer, j);
+                        ret = GMPSmartDLL.FP3_FileSystem_FileWrite(CurrentInterface, devicePath, i, 0, fileBuffer, j);
                         if (ret == FP3_BUSY)
                         {
-                            System.Threading.Thread.Sleep(1000);
+                            Thread.Sleep(1000);
                         }
                         else if (ret != FP3_RET_SUCCESS)
                             break;

@@ -9,7 +9,7 @@ namespace Telbetra.Pos.Ingenico
 {
     /// <summary>
     /// Serves one client over the named pipe "Telbetra-Ingenico". Each request is one text line, and
-    /// each handled request gets one reply line that starts with the SUCCESS or ERROR command
+    /// each handled request gets one reply line that starts with the OKAAY or ERROR command
     /// prefix.
     /// </summary>
     public class PipeServer
@@ -43,13 +43,13 @@ namespace Telbetra.Pos.Ingenico
         /// </summary>
         private void SendSuccess(object data = null)
         {
-            var d = "";
+            var json = "";
             if (data != null)
             {
-                d = data.ToJson();
+                json = data.ToJson();
             }
 
-            _writer.WriteLine(_pipeUtil.GetCommand(IngenicoCommands.OKAAY) + d);
+            _writer.WriteLine(_pipeUtil.GetCommand(IngenicoCommands.OKAAY) + json);
         }
 
         /// <summary>
@@ -68,10 +68,9 @@ namespace Telbetra.Pos.Ingenico
         /// </summary>
         public void Execute(CancellationToken stoppingToken)
         {
-            var msg = "";
             while (!stoppingToken.IsCancellationRequested)
             {
-                msg = _reader.ReadLine();
+                var msg = _reader.ReadLine();
                 // A null read means the client has gone, so the server stops.
                 if (msg == null) break;
                 // The whole raw line is logged, including any JSON payload after the command.

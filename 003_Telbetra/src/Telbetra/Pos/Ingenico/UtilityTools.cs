@@ -3,7 +3,9 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.Security.Cryptography;
+using GmpSampleSim;
 using Telbetra.Pos.BaseLibrary.Models;
 using Telbetra.Pos.BaseLibrary.Utils;
 
@@ -20,7 +22,7 @@ namespace Telbetra.Pos.Ingenico
         {
             // The terminal library writes its message text into this fixed 256-byte buffer.
             byte[] errMsgArray = new byte[256];
-            GmpSampleSim.GMPSmartDLL.GetErrorMessage(errorCode, errMsgArray);
+            GMPSmartDLL.GetErrorMessage(errorCode, errMsgArray);
 
             string errStr = "";
             if (functionName != null)
@@ -28,7 +30,7 @@ namespace Telbetra.Pos.Ingenico
                 errStr = functionName + " - ";
             }
 
-            errStr += "Hata Kodu = " + errorCode.ToString() + " (0x" + errorCode.ToString("X4") + ") : " + GmpSampleSim.GMP_Tools.SetEncoding(errMsgArray);
+            errStr += "Hata Kodu = " + errorCode.ToString() + " (0x" + errorCode.ToString("X4") + ") : " + GMP_Tools.SetEncoding(errMsgArray);
             return errStr;
         }
 
@@ -70,10 +72,10 @@ namespace Telbetra.Pos.Ingenico
             Bitmap newBitmap = new Bitmap(original.Width, original.Height);
 
             //get a graphics object from the new image
-            System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(newBitmap);
+            Graphics g = Graphics.FromImage(newBitmap);
 
             //create the grayscale ColorMatrix
-            System.Drawing.Imaging.ColorMatrix colorMatrix = new System.Drawing.Imaging.ColorMatrix(
+            ColorMatrix colorMatrix = new ColorMatrix(
                new float[][]
               {
                  new float[] {.3f, .3f, .3f, 0, 0},
@@ -84,7 +86,7 @@ namespace Telbetra.Pos.Ingenico
               });
 
             //create some image attributes
-            using (System.Drawing.Imaging.ImageAttributes attributes = new System.Drawing.Imaging.ImageAttributes())
+            using (ImageAttributes attributes = new ImageAttributes())
             using (g)
             {
                 //set the color matrix attribute
@@ -103,7 +105,7 @@ namespace Telbetra.Pos.Ingenico
         /// stay empty, BankId and Batch are -1, and Installment and Stan are 0. The overload below
         /// repeats this mapping without LoyaltyAmount, so the two must be kept in step.
         /// </summary>
-        public static OkcPaymentResponse ToOkcPaymentResponse(GmpSampleSim.ST_PAYMENT stPayment)
+        public static OkcPaymentResponse ToOkcPaymentResponse(ST_PAYMENT stPayment)
         {
             OkcPaymentResponse row = new OkcPaymentResponse
             {
@@ -113,7 +115,7 @@ namespace Telbetra.Pos.Ingenico
                 Batch = stPayment.stBankPayment != null ? Convert.ToInt32(stPayment.stBankPayment.batchNo) : -1,
                 Installment = stPayment.stBankPayment != null ? stPayment.stBankPayment.numberOfInstallments : 0,
                 MerchantId = stPayment.stBankPayment != null ? stPayment.stBankPayment.merchantId : "",
-                PaidTotal = Convert.ToDecimal(stPayment.payAmount / 100m),
+                PaidTotal = stPayment.payAmount / 100m,
                 Rrn = stPayment.stBankPayment != null ? stPayment.stBankPayment.rrn : "",
                 Stan = stPayment.stBankPayment != null ? Convert.ToInt32(stPayment.stBankPayment.stan) : 0,
                 TerminalId = stPayment.stBankPayment != null ? stPayment.stBankPayment.terminalId : "",
@@ -147,21 +149,21 @@ namespace Telbetra.Pos.Ingenico
             // Several terminal subtypes collapse into one till subtype. Sale and instalment sale
             // both become SALE, every refund kind becomes REFUND, and anything unlisted becomes
             // NONE.
-            var stPaymentSubtype = (GmpSampleSim.EPaymentSubtypes)stPayment.subtypeOfPayment;
+            var stPaymentSubtype = (EPaymentSubtypes)stPayment.subtypeOfPayment;
             switch (stPaymentSubtype)
             {
-                case GmpSampleSim.EPaymentSubtypes.PAYMENT_SUBTYPE_SALE:
-                case GmpSampleSim.EPaymentSubtypes.PAYMENT_SUBTYPE_INSTALMENT_SALE:
+                case EPaymentSubtypes.PAYMENT_SUBTYPE_SALE:
+                case EPaymentSubtypes.PAYMENT_SUBTYPE_INSTALMENT_SALE:
                     row.SubType = PaymentSubTypes.SALE;
                     break;
-                case GmpSampleSim.EPaymentSubtypes.PAYMENT_SUBTYPE_PROCESS_ON_POS:
+                case EPaymentSubtypes.PAYMENT_SUBTYPE_PROCESS_ON_POS:
                     row.SubType = PaymentSubTypes.ONPOS;
                     break;
-                case GmpSampleSim.EPaymentSubtypes.PAYMENT_SUBTYPE_ADVANCE_REFUND:
-                case GmpSampleSim.EPaymentSubtypes.PAYMENT_SUBTYPE_INSTALLMENT_REFUND:
-                case GmpSampleSim.EPaymentSubtypes.PAYMENT_SUBTYPE_REFERENCED_REFUND:
-                case GmpSampleSim.EPaymentSubtypes.PAYMENT_SUBTYPE_REFERENCED_REFUND_WITH_CARD:
-                case GmpSampleSim.EPaymentSubtypes.PAYMENT_SUBTYPE_REFERENCED_REFUND_WITHOUT_CARD:
+                case EPaymentSubtypes.PAYMENT_SUBTYPE_ADVANCE_REFUND:
+                case EPaymentSubtypes.PAYMENT_SUBTYPE_INSTALLMENT_REFUND:
+                case EPaymentSubtypes.PAYMENT_SUBTYPE_REFERENCED_REFUND:
+                case EPaymentSubtypes.PAYMENT_SUBTYPE_REFERENCED_REFUND_WITH_CARD:
+                case EPaymentSubtypes.PAYMENT_SUBTYPE_REFERENCED_REFUND_WITHOUT_CARD:
                     row.SubType = PaymentSubTypes.REFUND;
                     break;
                 default:
@@ -192,7 +194,7 @@ namespace Telbetra.Pos.Ingenico
         /// <summary>
         /// Same mapping as the ST_PAYMENT overload, but LoyaltyAmount is not set here.
         /// </summary>
-        public static OkcPaymentResponse ToOkcPaymentResponse(GmpSampleSim.ST_PAYMENT_RESPONSE stPayment)
+        public static OkcPaymentResponse ToOkcPaymentResponse(ST_PAYMENT_RESPONSE stPayment)
         {
             OkcPaymentResponse row = new OkcPaymentResponse
             {
@@ -202,7 +204,7 @@ namespace Telbetra.Pos.Ingenico
                 Batch = stPayment.stBankPayment != null ? Convert.ToInt32(stPayment.stBankPayment.batchNo) : -1,
                 Installment = stPayment.stBankPayment != null ? stPayment.stBankPayment.numberOfInstallments : 0,
                 MerchantId = stPayment.stBankPayment != null ? stPayment.stBankPayment.merchantId : "",
-                PaidTotal = Convert.ToDecimal(stPayment.payAmount / 100m),
+                PaidTotal = stPayment.payAmount / 100m,
                 Rrn = stPayment.stBankPayment != null ? stPayment.stBankPayment.rrn : "",
                 Stan = stPayment.stBankPayment != null ? Convert.ToInt32(stPayment.stBankPayment.stan) : 0,
                 TerminalId = stPayment.stBankPayment != null ? stPayment.stBankPayment.terminalId : "",
@@ -231,21 +233,21 @@ namespace Telbetra.Pos.Ingenico
             }
 
             // Subtype mapping must match the ST_PAYMENT overload.
-            var stPaymentSubtype = (GmpSampleSim.EPaymentSubtypes)stPayment.subtypeOfPayment;
+            var stPaymentSubtype = (EPaymentSubtypes)stPayment.subtypeOfPayment;
             switch (stPaymentSubtype)
             {
-                case GmpSampleSim.EPaymentSubtypes.PAYMENT_SUBTYPE_SALE:
-                case GmpSampleSim.EPaymentSubtypes.PAYMENT_SUBTYPE_INSTALMENT_SALE:
+                case EPaymentSubtypes.PAYMENT_SUBTYPE_SALE:
+                case EPaymentSubtypes.PAYMENT_SUBTYPE_INSTALMENT_SALE:
                     row.SubType = PaymentSubTypes.SALE;
                     break;
-                case GmpSampleSim.EPaymentSubtypes.PAYMENT_SUBTYPE_PROCESS_ON_POS:
+                case EPaymentSubtypes.PAYMENT_SUBTYPE_PROCESS_ON_POS:
                     row.SubType = PaymentSubTypes.ONPOS;
                     break;
-                case GmpSampleSim.EPaymentSubtypes.PAYMENT_SUBTYPE_ADVANCE_REFUND:
-                case GmpSampleSim.EPaymentSubtypes.PAYMENT_SUBTYPE_INSTALLMENT_REFUND:
-                case GmpSampleSim.EPaymentSubtypes.PAYMENT_SUBTYPE_REFERENCED_REFUND:
-                case GmpSampleSim.EPaymentSubtypes.PAYMENT_SUBTYPE_REFERENCED_REFUND_WITH_CARD:
-                case GmpSampleSim.EPaymentSubtypes.PAYMENT_SUBTYPE_REFERENCED_REFUND_WITHOUT_CARD:
+                case EPaymentSubtypes.PAYMENT_SUBTYPE_ADVANCE_REFUND:
+                case EPaymentSubtypes.PAYMENT_SUBTYPE_INSTALLMENT_REFUND:
+                case EPaymentSubtypes.PAYMENT_SUBTYPE_REFERENCED_REFUND:
+                case EPaymentSubtypes.PAYMENT_SUBTYPE_REFERENCED_REFUND_WITH_CARD:
+                case EPaymentSubtypes.PAYMENT_SUBTYPE_REFERENCED_REFUND_WITHOUT_CARD:
                     row.SubType = PaymentSubTypes.REFUND;
                     break;
                 default:
