@@ -74,16 +74,16 @@ namespace Telbetra.PosLibrary.Hugin
         /// </summary>
         private string GetIPAddress()
         {
-            string IP = "?";
+            string ip = "?";
             IPAddress[] addressList = Dns.GetHostEntry(Dns.GetHostName()).AddressList;
             foreach (IPAddress ipAddr in addressList)
             {
                 if (ipAddr.AddressFamily == AddressFamily.InterNetwork)
                 {
-                    IP = ipAddr.ToString();
+                    ip = ipAddr.ToString();
                 }
             }
-            return IP;
+            return ip;
         }
 
         /// <summary>
@@ -146,8 +146,8 @@ namespace Telbetra.PosLibrary.Hugin
         /// </summary>
         public void SetFiscalId(string strId)
         {
-            int _2sayi = int.Parse(strId.Substring(2));
-            if (_2sayi == 0 || _2sayi > 99999999)
+            int registerNumber = int.Parse(strId.Substring(2));
+            if (registerNumber == 0 || registerNumber > 99999999)
             {
                 throw new Exception("Geçersiz mali numara.");
             }
@@ -222,8 +222,8 @@ namespace Telbetra.PosLibrary.Hugin
                     {
                         // Adjustment type 3 is a percentage discount and 2 an amount discount;
                         // both values are passed and the type selects which one the printer uses.
-                        var _type = item.Discount.Type == OkcDiscountTypes.PERCENT ? 3 : 2;
-                        var resp2 = new CPResponse(Printer.PrintAdjustment(_type, item.Discount.Amount, item.Discount.Percentage));
+                        var adjustmentType = item.Discount.Type == OkcDiscountTypes.PERCENT ? 3 : 2;
+                        var resp2 = new CPResponse(Printer.PrintAdjustment(adjustmentType, item.Discount.Amount, item.Discount.Percentage));
                         if (resp2.ErrorCode == 0)
                         {
                             _logger.LogInfo("Ürün/hizmet indirimli yazdırıldı.");
@@ -616,8 +616,8 @@ namespace Telbetra.PosLibrary.Hugin
                         {
                             _logger.LogError(null, "Ara toplam hatası: " + resp3.ErrorCode + " " + resp3.ErrorMessage);
                         }
-                        var _type = model.Discount.Type == OkcDiscountTypes.PERCENT ? 3 : 2;
-                        var resp2 = new CPResponse(Printer.PrintAdjustment(_type, model.Discount.Amount, model.Discount.Percentage));
+                        var adjustmentType = model.Discount.Type == OkcDiscountTypes.PERCENT ? 3 : 2;
+                        var resp2 = new CPResponse(Printer.PrintAdjustment(adjustmentType, model.Discount.Amount, model.Discount.Percentage));
                         if (resp2.ErrorCode == 0)
                         {
                             _logger.LogInfo("Dip indirim yazdırıldı.");

@@ -103,7 +103,7 @@ namespace Telbetra.PosLibrary.Pavo
         /// <param name="path"></param>
         /// <param name="data"></param>
         /// <returns></returns>
-        private PavoHttpResponse PostDataAsync(string path, string data)
+        private PavoHttpResponse PostData(string path, string data)
         {
             var content = new StringContent(data, Encoding.UTF8, "application/json");
             var response = httpClient.PostAsync(_url + path, content).Result;
@@ -161,7 +161,7 @@ namespace Telbetra.PosLibrary.Pavo
             try
             {
                 var jsonData = deviceInfoRequest.ToJson();
-                var resp = PostDataAsync("/GetDeviceInfo", jsonData);
+                var resp = PostData("/GetDeviceInfo", jsonData);
                 this._logger.LogInfo("DeviceInfo Res: " + resp.Result);
                 if (resp.Success)
                 {
@@ -189,7 +189,7 @@ namespace Telbetra.PosLibrary.Pavo
             try
             {
                 var jsonData = request.ToJson();
-                var resp = PostDataAsync("/PaymentMediators", jsonData);
+                var resp = PostData("/PaymentMediators", jsonData);
                 this._logger.LogInfo("PaymentMediators Res: " + resp.Result);
                 if (resp.Success)
                 {
@@ -221,7 +221,7 @@ namespace Telbetra.PosLibrary.Pavo
             try
             {
                 var jsonData = request.ToJson();
-                var resp = PostDataAsync("/Pairing", jsonData);
+                var resp = PostData("/Pairing", jsonData);
                 this._logger.LogInfo("Paired: " + resp.Result);
                 if (resp.Success)
                 {
@@ -258,78 +258,78 @@ namespace Telbetra.PosLibrary.Pavo
         /// <returns></returns>
         private PavoTopPrintableItems PrintMessage(MessageItem msg)
         {
-            var vr = new PavoTopPrintableItems();
+            var printable = new PavoTopPrintableItems();
             if (msg.MsgType == MessageTypes.TEXT)
             {
                 //TEXT BAS
-                vr.type = "dText";
-                vr.text = msg.Text;
+                printable.type = "dText";
+                printable.text = msg.Text;
                 if (msg.Alignment == FontAlignment.CENTER)
                 {
-                    vr.alignment = "center";
+                    printable.alignment = "center";
                 }
                 else if (msg.Alignment == FontAlignment.RIGHT)
                 {
-                    vr.alignment = "right";
+                    printable.alignment = "right";
                 }
                 switch (msg.Size)
                 {
                     case FontSizes.SIZE_12:
-                        vr.fontSize = 12;
+                        printable.fontSize = 12;
                         break;
                     case FontSizes.SIZE_16:
-                        vr.fontSize = 16;
+                        printable.fontSize = 16;
                         break;
                     case FontSizes.SIZE_24:
-                        vr.fontSize = 24;
+                        printable.fontSize = 24;
                         break;
                     case FontSizes.SIZE_32:
-                        vr.fontSize = 32;
+                        printable.fontSize = 32;
                         break;
                     case FontSizes.SIZE_38:
-                        vr.fontSize = 38;
+                        printable.fontSize = 38;
                         break;
                     case FontSizes.SIZE_48:
-                        vr.fontSize = 48;
+                        printable.fontSize = 48;
                         break;
                     case FontSizes.SIZE_64:
-                        vr.fontSize = 64;
+                        printable.fontSize = 64;
                         break;
                     case FontSizes.SIZE_128:
-                        vr.fontSize = 128;
+                        printable.fontSize = 128;
                         break;
                 }
                 if (msg.IsBold)
                 {
-                    vr.fontWeight = "bold";
+                    printable.fontWeight = "bold";
                 }
             }
             else if (msg.MsgType == MessageTypes.LINE)
             {
-                vr.type = "dLine";
-                vr.dashWidth = msg.PavoLineWidth;
+                printable.type = "dLine";
+                printable.dashWidth = msg.PavoLineWidth;
             }
             else if (msg.MsgType == MessageTypes.SPACE)
             {
-                vr.type = "dSpace";
-                vr.height = msg.PavoLineHeight;
+                printable.type = "dSpace";
+                printable.height = msg.PavoLineHeight;
             }
             else if (msg.MsgType == MessageTypes.QRCODE)
             {
                 /*Qr code*/
-                vr.type = "dQRCode";
-                vr.qrData = msg.Text;
-                vr.size = msg.PavoQrSize;
+                printable.type = "dQRCode";
+                printable.qrData = msg.Text;
+                printable.size = msg.PavoQrSize;
                 if (msg.Alignment == FontAlignment.CENTER)
                 {
-                    vr.alignment = "center";
+                    printable.alignment = "center";
                 }
                 else if (msg.Alignment == FontAlignment.RIGHT)
                 {
-                    vr.alignment = "right";
+                    printable.alignment = "right";
                 }
             }
-            return vr;
+            return printable;
         }
         /// <summary>
         /// İşlem sonrasında statü kodlarını kontrol ediyor
@@ -627,7 +627,7 @@ namespace Telbetra.PosLibrary.Pavo
                 try
                 {
                     var jsonData = request.ToJson();
-                    var resp = PostDataAsync("/CompleteSale", jsonData);
+                    var resp = PostData("/CompleteSale", jsonData);
                     this._logger.LogInfo("Sale Resp: " + resp.Result);
                     if (resp.Success)
                     {
@@ -730,7 +730,7 @@ namespace Telbetra.PosLibrary.Pavo
             try
             {
                 var jsonData = request.ToJson();
-                var resp = PostDataAsync("/CancelSale", jsonData);
+                var resp = PostData("/CancelSale", jsonData);
                 this._logger.LogInfo("Void result: " + resp.Result);
                 if (resp.Success)
                 {
@@ -913,7 +913,7 @@ namespace Telbetra.PosLibrary.Pavo
                 try
                 {
                     var jsonData = request.ToJson();
-                    var resp = PostDataAsync("/CurrentSale", jsonData);
+                    var resp = PostData("/CurrentSale", jsonData);
                     this._logger.LogInfo("Tahsilat result: " + resp.Result);
                     if (resp.Success)
                     {
@@ -985,7 +985,7 @@ namespace Telbetra.PosLibrary.Pavo
         /// <returns></returns>
         public BankList GetBankList()
         {
-            var bnkList = new BankList
+            var bankList = new BankList
             {
                 Items = new List<BankItem>()
             };
@@ -995,7 +995,7 @@ namespace Telbetra.PosLibrary.Pavo
                 {
                     foreach (var term in _terminalList)
                     {
-                        bnkList.Items.Add(new BankItem
+                        bankList.Items.Add(new BankItem
                         {
                             BankaId = term.AcquirerId,
                             Name = term.AcquirerName,
@@ -1004,7 +1004,7 @@ namespace Telbetra.PosLibrary.Pavo
                     }
                 }
             }
-            return bnkList;
+            return bankList;
         }
         /// <summary>
         /// Yemek ödeme tipleri listesi döner
@@ -1012,7 +1012,7 @@ namespace Telbetra.PosLibrary.Pavo
         /// <returns></returns>
         public BankList GetYemekList()
         {
-            var bnkList = new BankList
+            var bankList = new BankList
             {
                 Items = new List<BankItem>()
             };
@@ -1022,7 +1022,7 @@ namespace Telbetra.PosLibrary.Pavo
                 {
                     foreach (var yem in _mediatorsList.Where(d => d.PaymentTypeId == PavoPaymentTypes.FOOD))
                     {
-                        bnkList.Items.Add(new BankItem
+                        bankList.Items.Add(new BankItem
                         {
                             BankaId = yem.Id,
                             Name = yem.Name
@@ -1030,7 +1030,7 @@ namespace Telbetra.PosLibrary.Pavo
                     }
                 }
             }
-            return bnkList;
+            return bankList;
         }
         /// <summary>
         /// Rapor isteği gönderir
@@ -1055,7 +1055,7 @@ namespace Telbetra.PosLibrary.Pavo
             try
             {
                 var jsonData = request.ToJson();
-                var resp = PostDataAsync("/CreateReport", jsonData);
+                var resp = PostData("/CreateReport", jsonData);
                 this._logger.LogInfo("Report Res: " + resp.Result);
                 if (resp.Success)
                 {
@@ -1138,7 +1138,7 @@ namespace Telbetra.PosLibrary.Pavo
             try
             {
                 var jsonData = request.ToJson();
-                var resp = PostDataAsync("/PerformBatchEod", jsonData);
+                var resp = PostData("/PerformBatchEod", jsonData);
                 this._logger.LogInfo("EOD: " + resp.Result);
                 if (resp.Success)
                 {
@@ -1170,7 +1170,7 @@ namespace Telbetra.PosLibrary.Pavo
             try
             {
                 var jsonData = request.ToJson();
-                var resp = PostDataAsync("/RebootDevice", jsonData);
+                var resp = PostData("/RebootDevice", jsonData);
                 this._logger.LogInfo("Reboot: " + resp.Result);
                 if (resp.Success)
                 {
