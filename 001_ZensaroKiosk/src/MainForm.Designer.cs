@@ -20,7 +20,7 @@ namespace Zensaro.Kiosk
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MainForm));
             this.txtLog = new System.Windows.Forms.TextBox();
-            this.button3 = new System.Windows.Forms.Button();
+            this.btnLogout = new System.Windows.Forms.Button();
             this.clearLogBtn = new System.Windows.Forms.Button();
             this.lblClientName = new System.Windows.Forms.Label();
             this.settingsBtn = new System.Windows.Forms.Button();
@@ -79,17 +79,17 @@ namespace Zensaro.Kiosk
             this.txtLog.Size = new System.Drawing.Size(801, 338);
             this.txtLog.TabIndex = 4;
             // 
-            // button3
+            // btnLogout
             // 
-            this.button3.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.button3.Location = new System.Drawing.Point(657, 144);
-            this.button3.Margin = new System.Windows.Forms.Padding(6);
-            this.button3.Name = "button3";
-            this.button3.Size = new System.Drawing.Size(160, 40);
-            this.button3.TabIndex = 5;
-            this.button3.Text = "Oturumu Kapat";
-            this.button3.UseVisualStyleBackColor = true;
-            this.button3.Click += new System.EventHandler(this.button3_Click);
+            this.btnLogout.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.btnLogout.Location = new System.Drawing.Point(657, 144);
+            this.btnLogout.Margin = new System.Windows.Forms.Padding(6);
+            this.btnLogout.Name = "btnLogout";
+            this.btnLogout.Size = new System.Drawing.Size(160, 40);
+            this.btnLogout.TabIndex = 5;
+            this.btnLogout.Text = "Oturumu Kapat";
+            this.btnLogout.UseVisualStyleBackColor = true;
+            this.btnLogout.Click += new System.EventHandler(this.btnLogout_Click);
             // 
             // clearLogBtn
             // 
@@ -453,7 +453,7 @@ namespace Zensaro.Kiosk
             this.btnKiosk2.TabIndex = 20;
             this.btnKiosk2.Text = "Kiosk Aç";
             this.btnKiosk2.UseVisualStyleBackColor = true;
-            this.btnKiosk2.Click += new System.EventHandler(this.button1_Click);
+            this.btnKiosk2.Click += new System.EventHandler(this.btnKiosk2_Click);
             // 
             // btnRetry
             // 
@@ -503,7 +503,7 @@ namespace Zensaro.Kiosk
             this.Controls.Add(this.btnCheckUpdate);
             this.Controls.Add(this.btnExit);
             this.Controls.Add(this.tabControl1);
-            this.Controls.Add(this.button3);
+            this.Controls.Add(this.btnLogout);
             this.Controls.Add(this.clearLogBtn);
             this.Controls.Add(this.lblClientName);
             this.Controls.Add(this.signalrConnLbl);
@@ -535,7 +535,7 @@ namespace Zensaro.Kiosk
         #endregion
 
         private System.Windows.Forms.TextBox txtLog;
-        private System.Windows.Forms.Button button3;
+        private System.Windows.Forms.Button btnLogout;
         private System.Windows.Forms.Button clearLogBtn;
         private System.Windows.Forms.Label lblClientName;
         private System.Windows.Forms.Button settingsBtn;

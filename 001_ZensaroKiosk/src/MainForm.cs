@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.IO;
@@ -98,7 +99,7 @@ namespace Zensaro.Kiosk
             });
 
             // Exit from the tray closes the Ingenico app and the process, but keeps the saved
-            // config and server registration, unlike button3_Click.
+            // config and server registration, unlike btnLogout_Click.
             contextMenu.MenuItems.Add("Çıkış", (s, e) => LogoutAndExit());
 
             trayIcon.ContextMenu = contextMenu;
@@ -183,7 +184,7 @@ namespace Zensaro.Kiosk
             // Scale connect labelı
             SafeUi(() =>
             {
-                btnScaleConnect.Text = ConnectorStore.ScaleConnector != null && ConnectorStore.ScaleConnector.IsConnected == true
+                btnScaleConnect.Text = ConnectorStore.ScaleConnector != null && ConnectorStore.ScaleConnector.IsConnected
                     ? "Bağlantıyı Kes"
                     : "Bağlan";
             });
@@ -284,7 +285,7 @@ namespace Zensaro.Kiosk
                         // YEMEK, both at 10. Only YEMEK is flagged as a meal voucher.
                         var depts = new OkcDepartmantList()
                         {
-                            Items = new System.Collections.Generic.List<OkcDepartmantItem>()
+                            Items = new List<OkcDepartmantItem>()
                             {
                                 new OkcDepartmantItem { Name = "KDV0", TaxRate = 0, YemekCeki = false },
                                 new OkcDepartmantItem { Name = "KDV1", TaxRate = 1, YemekCeki = false },
@@ -467,7 +468,7 @@ namespace Zensaro.Kiosk
                     {
                         var depts = new OkcDepartmantList()
                         {
-                            Items = new System.Collections.Generic.List<OkcDepartmantItem>()
+                            Items = new List<OkcDepartmantItem>()
                             {
                                 new OkcDepartmantItem { Name = "KDV0", TaxRate = 0, YemekCeki = false },
                                 new OkcDepartmantItem { Name = "KDV1", TaxRate = 1, YemekCeki = false },
@@ -492,7 +493,7 @@ namespace Zensaro.Kiosk
                         _hspLogger.LogError("inPos cihaz ile bağlantı kurulamadı.");
                 }
 
-                var connected = ConnectorStore.InposConnector.Ping() == true;
+                var connected = ConnectorStore.InposConnector.Ping();
                 GlobalSettings.Config.InPos.Enabled = connected;
                 ConfigProvider.Save();
                 UpdateTerminalSettings();//API'ye bildir
@@ -515,7 +516,7 @@ namespace Zensaro.Kiosk
         /// the same Id. When no Id is stored, the API step is skipped and only local settings are
         /// cleared.
         /// </summary>
-        private async void button3_Click(object sender, EventArgs e)
+        private async void btnLogout_Click(object sender, EventArgs e)
         {
             try
             {
@@ -1093,7 +1094,7 @@ namespace Zensaro.Kiosk
             ConfigProvider.Save();
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void btnKiosk2_Click(object sender, EventArgs e)
         {
             // The same button toggles the kiosk window. Its label is also corrected on every
             // status tick.

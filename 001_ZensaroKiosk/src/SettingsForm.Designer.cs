@@ -50,7 +50,7 @@ namespace Zensaro.Kiosk
             this.label3 = new System.Windows.Forms.Label();
             this.label4 = new System.Windows.Forms.Label();
             this.inposPortTxt = new System.Windows.Forms.TextBox();
-            this.inpoısSicilTxt = new System.Windows.Forms.TextBox();
+            this.inposSicilTxt = new System.Windows.Forms.TextBox();
             this.inposIpAddress = new System.Windows.Forms.TextBox();
             this.workTab.SuspendLayout();
             this.pavoTabPage.SuspendLayout();
@@ -380,7 +380,7 @@ namespace Zensaro.Kiosk
             this.inposTabPage.Controls.Add(this.label3);
             this.inposTabPage.Controls.Add(this.label4);
             this.inposTabPage.Controls.Add(this.inposPortTxt);
-            this.inposTabPage.Controls.Add(this.inpoısSicilTxt);
+            this.inposTabPage.Controls.Add(this.inposSicilTxt);
             this.inposTabPage.Controls.Add(this.inposIpAddress);
             this.inposTabPage.Location = new System.Drawing.Point(4, 33);
             this.inposTabPage.Name = "inposTabPage";
@@ -432,14 +432,14 @@ namespace Zensaro.Kiosk
             this.inposPortTxt.TabIndex = 15;
             this.inposPortTxt.Text = "59000";
             // 
-            // inpoısSicilTxt
+            // inposSicilTxt
             // 
-            this.inpoısSicilTxt.Location = new System.Drawing.Point(198, 140);
-            this.inpoısSicilTxt.Margin = new System.Windows.Forms.Padding(6);
-            this.inpoısSicilTxt.Name = "inpoısSicilTxt";
-            this.inpoısSicilTxt.Size = new System.Drawing.Size(460, 29);
-            this.inpoısSicilTxt.TabIndex = 17;
-            this.inpoısSicilTxt.Text = "T60008697969";
+            this.inposSicilTxt.Location = new System.Drawing.Point(198, 140);
+            this.inposSicilTxt.Margin = new System.Windows.Forms.Padding(6);
+            this.inposSicilTxt.Name = "inposSicilTxt";
+            this.inposSicilTxt.Size = new System.Drawing.Size(460, 29);
+            this.inposSicilTxt.TabIndex = 17;
+            this.inposSicilTxt.Text = "T60008697969";
             // 
             // inposIpAddress
             // 
@@ -520,7 +520,7 @@ namespace Zensaro.Kiosk
         private System.Windows.Forms.Label label3;
         private System.Windows.Forms.Label label4;
         private System.Windows.Forms.TextBox inposPortTxt;
-        private System.Windows.Forms.TextBox inpoısSicilTxt;
+        private System.Windows.Forms.TextBox inposSicilTxt;
         private System.Windows.Forms.TextBox inposIpAddress;
     }
 }

@@ -66,16 +66,15 @@ namespace Zensaro.Kiosk
 
             pavoSerialNumberTextBox.Text = GlobalSettings.Config.Pavo.SerialNo;
             pavoIpAddressTextBox.Text = GlobalSettings.Config.Pavo.IpAdress;
-            // Port is an int, so ToString never yields null and the ?? "" fallback never applies;
-            // an unset port shows as "0", not as empty text.
-            pavoPortTextbox.Text = GlobalSettings.Config.Pavo.Port.ToString() ?? "";
+            // Port is an int, so an unset port shows as "0", not as empty text.
+            pavoPortTextbox.Text = GlobalSettings.Config.Pavo.Port.ToString();
 
             huginIpAddressTextBox.Text = GlobalSettings.Config.Hugin.IpAdress;
-            huginPortTextBox.Text = GlobalSettings.Config.Hugin.Port.ToString() ?? "";
+            huginPortTextBox.Text = GlobalSettings.Config.Hugin.Port.ToString();
             huginSicilNoTextBox.Text = GlobalSettings.Config.Hugin.SerialNo;
 
             ingenicoIpTextBox.Text = GlobalSettings.Config.Ingenico.IpAdress;
-            ingenicoPortTextBox.Text = GlobalSettings.Config.Ingenico.Port.ToString() ?? "";
+            ingenicoPortTextBox.Text = GlobalSettings.Config.Ingenico.Port.ToString();
 
             //default setttings
             if (pavoSerialNumberTextBox.Text.Length == 0)
@@ -130,9 +129,9 @@ namespace Zensaro.Kiosk
                 inposPortTxt.Text = "59000";
             }
 
-            if (inpoısSicilTxt.Text.Length == 0)
+            if (inposSicilTxt.Text.Length == 0)
             {
-                inpoısSicilTxt.Text = "T60008697969";
+                inposSicilTxt.Text = "T60008697969";
             }
             // These run while isFormLoading is still true, so the SelectedIndexChanged handler
             // skips them here. Tabs, match panel and save button state are built once from the
@@ -221,7 +220,7 @@ namespace Zensaro.Kiosk
 
         private void matchBtn_Click(object sender, EventArgs e)
         {
-            newMatchFunction();
+            matchSelectedDevice();
 
         }
 
@@ -353,7 +352,7 @@ namespace Zensaro.Kiosk
         /// button cannot be clicked twice. No finally block restores it here, so each match method
         /// must catch its own exceptions.
         /// </summary>
-        private void newMatchFunction()
+        private void matchSelectedDevice()
         {
 
             string selectedWork = workTypeComboBox.SelectedValue?.ToString();
@@ -386,9 +385,9 @@ namespace Zensaro.Kiosk
         /// </summary>
         private void autoConnectSignalR()
         {
-            if (Utils.SocketStore.RetailPos != null && Utils.SocketStore.RetailPos.State == HubConnectionState.Connected)
+            if (SocketStore.RetailPos != null && SocketStore.RetailPos.State == HubConnectionState.Connected)
             {
-                Utils.SocketStore.RetailPos.DisposeAsync();
+                SocketStore.RetailPos.DisposeAsync();
                 _connection.Init(_trayIcon);
             }
             else
@@ -409,10 +408,10 @@ namespace Zensaro.Kiosk
                 matchLabel.Text = "bağlanıyor...";
                 matchLabel.ForeColor = Color.Blue;
 
-                int txdpwn_port = 0;
+                int port = 0;
                 // A non-numeric port becomes 0 for the pairing attempt, but int.Parse further down
                 // throws on the same text and sends control to the catch.
-                int.TryParse(huginPortTextBox.Text, out txdpwn_port);
+                int.TryParse(huginPortTextBox.Text, out port);
 
                 if (ConnectorStore.HuginConnector == null)
                 {
@@ -425,7 +424,7 @@ namespace Zensaro.Kiosk
                 {
 
 
-                    if (!ConnectorStore.HuginConnector.StartPair(huginIpAddressTextBox.Text, txdpwn_port, huginSicilNoTextBox.Text))
+                    if (!ConnectorStore.HuginConnector.StartPair(huginIpAddressTextBox.Text, port, huginSicilNoTextBox.Text))
                     {
                         matchLabel.Text = "eşleşemedi";
                         matchLabel.ForeColor = Color.Red;
@@ -512,8 +511,8 @@ namespace Zensaro.Kiosk
                 matchLabel.ForeColor = Color.Blue;
 
 
-                int txdpwn_port = 0;
-                int.TryParse(inposPortTxt.Text, out txdpwn_port);
+                int port = 0;
+                int.TryParse(inposPortTxt.Text, out port);
 
                 if (ConnectorStore.InposConnector == null)
                 {
@@ -528,7 +527,7 @@ namespace Zensaro.Kiosk
                 {
 
 
-                    if (!ConnectorStore.InposConnector.StartPair(inposIpAddress.Text, txdpwn_port, inpoısSicilTxt.Text))
+                    if (!ConnectorStore.InposConnector.StartPair(inposIpAddress.Text, port, inposSicilTxt.Text))
                     {
                         matchLabel.Text = "eşleşemedi";
                         matchLabel.ForeColor = Color.Red;
@@ -574,7 +573,7 @@ namespace Zensaro.Kiosk
                 bool paired = ConnectorStore.InposConnector.Ping();
                 GlobalSettings.Config.InPos.IpAdress = inposIpAddress.Text;
                 GlobalSettings.Config.InPos.Port = int.Parse(inposPortTxt.Text);
-                GlobalSettings.Config.InPos.SerialNo = inpoısSicilTxt.Text;
+                GlobalSettings.Config.InPos.SerialNo = inposSicilTxt.Text;
                 GlobalSettings.Config.InPos.Enabled = paired;
                 GlobalSettings.Config.Pavo.Enabled = paired ? false : GlobalSettings.Config.Pavo.Enabled;
                 GlobalSettings.Config.Ingenico.Enabled = paired ? false : GlobalSettings.Config.Ingenico.Enabled;

@@ -32,8 +32,7 @@ namespace Zensaro.Kiosk.ApiClients
 
 		public async Task<ZensaroTokenModel> GetToken()
 		{
-			HttpClientHandler handler = new HttpClientHandler();
-			using HttpClient client = new HttpClient(handler);
+			using HttpClient client = new HttpClient();
 			if (string.IsNullOrEmpty(_userName) || string.IsNullOrEmpty(_password))
 			{
 				throw new Exception("Giriş bilgileri eksik. Lütfen kullanıcı adı ve parola sağlayın.");
@@ -56,27 +55,20 @@ namespace Zensaro.Kiosk.ApiClients
 
 		public async Task<ZensaroTerminalModel> GetTerminals()
 		{
-			HttpClientHandler handler = new HttpClientHandler();
-			using HttpClient client = new HttpClient(handler);
-			HttpRequestHeaders defaultRequestHeaders = client.DefaultRequestHeaders;
-			string tokenAsync = await GlobalSettings.GetTokenAsync();
-			defaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", tokenAsync);
+			using HttpClient client = new HttpClient();
+			client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", await GlobalSettings.GetTokenAsync());
 			HttpResponseMessage response = await client.PostAsync(_url + "/api/client/terminals/selectlist-exe", null);
 			if (response.IsSuccessStatusCode)
 			{
-				ZensaroTerminalModel terminalModel = JsonConvert.DeserializeObject<ZensaroTerminalModel>(await response.Content.ReadAsStringAsync());
-				return terminalModel;
+				return JsonConvert.DeserializeObject<ZensaroTerminalModel>(await response.Content.ReadAsStringAsync());
 			}
 			throw new Exception("Terminaller getirilemedi. Hata kodu: " + response.StatusCode);
 		}
 
 		public async Task<ZensaroApiResultModel> UpdateTerminalSettings(string terminalId, ZensaroTerminalUpdate updateModel)
 		{
-			HttpClientHandler handler = new HttpClientHandler();
-			using HttpClient client = new HttpClient(handler);
-			HttpRequestHeaders defaultRequestHeaders = client.DefaultRequestHeaders;
-			string tokenAsync = await GlobalSettings.GetTokenAsync();
-			defaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", tokenAsync);
+			using HttpClient client = new HttpClient();
+			client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", await GlobalSettings.GetTokenAsync());
 			StringContent content = new StringContent(JsonConvert.SerializeObject(updateModel), Encoding.UTF8, "application/json");
 			HttpResponseMessage response = await client.PostAsync(_url + "/api/client/terminals/edit-settings/" + terminalId, content);
 			if (response.IsSuccessStatusCode || response.StatusCode == HttpStatusCode.BadRequest)

@@ -173,14 +173,14 @@ namespace Zensaro.Kiosk.Socket
                             throw new Exception($"{posName} bağlantısı bulunamadı! Lütfen eşleştirme yapınız!");
 
                         // The same payload type is passed to both the Z and X report calls.
-                        var zBilgiis = JsonConvert.DeserializeObject<OkcZFisBilgi>(mesaj.Data);
+                        var zFisBilgi = JsonConvert.DeserializeObject<OkcZFisBilgi>(mesaj.Data);
                         bool isReportSuccess = false;
                         // Only "ZREPORT" and "XREPORT" are accepted. Any other type becomes an
                         // error reply rather than being ignored.
                         if (mesaj.ReportType == "ZREPORT")
-                            isReportSuccess = connector.SendZReport(zBilgiis);
+                            isReportSuccess = connector.SendZReport(zFisBilgi);
                         else if (mesaj.ReportType == "XREPORT")
-                            isReportSuccess = connector.SendXReport(zBilgiis);
+                            isReportSuccess = connector.SendXReport(zFisBilgi);
                         else
                             throw new Exception($"{posName} Geçersiz yazdırma tipi!");
                         if (!isReportSuccess)
